@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty behaviour that can be attached to an animator state.
+/// </summary>
+public class BlindBagOpen : StateMachineBehaviour
+{
+}

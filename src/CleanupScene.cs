@@ -1,0 +1,10 @@
+using UnityEngine;
+using GridBasedRunner;
+
+/// <summary>
+/// Has no overrides, so it adds no behaviour to its state.
+/// </summary>
+public class CleanupScene : StateMachineBehaviour 
+{
+	 
+}

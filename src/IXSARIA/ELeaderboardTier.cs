@@ -1,0 +1,15 @@
+namespace IXSARIA
+{
+	/// <summary>
+	/// None is 0, then values rise from Tier_D 1 to GOD_TIER 5.
+	/// </summary>
+	public enum ELeaderboardTier
+	{
+		None = 0,
+		Tier_D,
+		Tier_C,
+		Tier_B,
+		Tier_A,
+		GOD_TIER
+	}
+}
