@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Framework;
-using Framework.Analytics;
 using Framework.Core;
 using Framework.Localization;
 using UnityEngine;

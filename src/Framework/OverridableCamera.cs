@@ -6,7 +6,7 @@ namespace Framework {
 		public enum UpdateModeEnum{Update,FixedUpdate,LateUpdate}
 		
 		public static OverridableCamera Instance;
-		public Camera Camera;
+		public UnityEngine.Camera Camera;
 		public Component TotalOverrideCamera;
 		public Transform TargetPositionTracker;
 		public Transform TargetAimTracker;
@@ -44,7 +44,7 @@ namespace Framework {
 			go.transform.position = pos;
 			go.transform.LookAt(Target,Up);
 			d.SetAllDampers(1f);
-			d.Camera = go.AddComponent<Camera>();
+			d.Camera = go.AddComponent<UnityEngine.Camera>();
 			d.AssingTargets(pos,Target,Up);
 			d.Camera.near = .01f;
 			
@@ -168,7 +168,7 @@ namespace Framework {
 			UpNode.position = TotalOverrideCamera.transform.position + TotalOverrideCamera.transform.up + UpNodeTrackerOffset;
 			
 			
-			Camera cam = TotalOverrideCamera.GetComponent<Camera>();
+			UnityEngine.Camera cam = TotalOverrideCamera.GetComponent<UnityEngine.Camera>();
 			if( cam != null ){
 				Fov.Target = cam.fieldOfView;
 			}

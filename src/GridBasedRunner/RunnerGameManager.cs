@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using Framework;
 using Framework.Core;
 using Framework.UI;
-using Framework.UI.Core;
-using Framework.Core.Sound;
 
 using IXSARIA;
 using System;

@@ -6,7 +6,6 @@ namespace IXSARIA
     using UnityEngine.UI;
 	using Framework.Audio;
 	using Framework.Core;
-	using Framework.Core.Timers;
 	using Framework.Cheat;
 	using Framework.UI;
 	using Framework.Localization;

@@ -7,13 +7,11 @@ namespace IXSARIA
     using Framework;
     using Framework.UI;
     using Framework.Core;
-    using Framework.Res;
     using Framework.Localization;
     using Framework.Audio;
     using Framework.Cheat;
     using GridBasedRunner;
     using UnityEngine.UI;
-    using Framework.Core.ShadowLoadables;
     using System.Collections.Generic;
 
     /// <summary>

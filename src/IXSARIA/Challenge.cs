@@ -1,7 +1,6 @@
 using UnityEngine;
 using Framework.Core;
 using Framework;
-using C = Gameplay.Localization.LocKeys;
 
 namespace IXSARIA
 {

@@ -2,7 +2,6 @@ namespace IXSARIA
 {
     using Framework;
     using Framework.Localization;
-    using Framework.Store;
     using Framework.UI;
     using Framework.Web;
 

@@ -6,7 +6,6 @@ namespace IXSARIA
 	using Framework.Core;
 	using Framework.Manager;
 	using Framework.Audio;
-	using Framework.TilemapEnum;
 	using GridBasedRunner;
 
 	using System.Collections;

@@ -2,7 +2,6 @@ using System;
 using Framework;
 using Framework.Core;
 using UnityEngine;
-using C = Gameplay.Localization.LocKeys;
 using Object = UnityEngine.Object;
 
 namespace IXSARIA

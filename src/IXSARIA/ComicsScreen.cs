@@ -3,13 +3,11 @@ namespace IXSARIA
     using Framework;
     using Framework.Core;
     using Framework.Localization;
-    using Framework.Store;
     using Framework.UI;
     using Framework.Web;
     using System.Collections;
     using System.Collections.Generic;
 
-    using Swrve;
 
     using TMPro;
     using UnityEngine;

@@ -2,7 +2,6 @@ using Framework;
 using Framework.Localization;
 using Framework.UI;
 using Framework.Core;
-using Framework.Analytics.ServerView;
 using TMPro;
 using UnityEngine;
 

@@ -1,7 +1,7 @@
 namespace IXSARIA
 {
 	/// <summary>
-	/// None is 0, then values rise from Tier_D 1 to GOD_TIER 5.
+	/// None is 0, then values rise from Tier_D 1 to GOD_TIER 5. God is another name for GOD_TIER.
 	/// </summary>
 	public enum ELeaderboardTier
 	{
@@ -10,6 +10,7 @@ namespace IXSARIA
 		Tier_C,
 		Tier_B,
 		Tier_A,
-		GOD_TIER
+		GOD_TIER,
+		God = GOD_TIER
 	}
 }

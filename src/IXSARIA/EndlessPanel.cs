@@ -2,14 +2,11 @@ using Framework;
 using Framework.Core;
 using Framework.UI;
 using GridBasedRunner;
-using GridBasedRunner.Mission;
-using GridBasedRunner.Source;
 using UnityEngine;
 using UnityEngine.UI;
 namespace IXSARIA
 {
     using TMPro;
-    using Assets.Scripts.Source.Mission;
     using System;
     using System.Collections.Generic;
 

@@ -4,8 +4,6 @@ using UnityEngine.UI;
 using Framework.UI;
 using TMPro;
 using Framework;
-using JsonFx.Json;
-using SimpleJSON;
 
 namespace IXSARIA
 {

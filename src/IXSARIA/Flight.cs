@@ -2,7 +2,6 @@ using Framework;
 using Framework.Audio;
 using Framework.Camera;
 using Framework.Core;
-using English = SmartLocalization.LanguageManager;
 using GridBasedRunner;
 using UnityEngine;
 

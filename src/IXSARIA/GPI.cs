@@ -1,6 +1,7 @@
 using Framework;
 using UnityEngine;
 using Framework.Core;
+using GridBasedRunner;
 using System;
 
 namespace IXSARIA

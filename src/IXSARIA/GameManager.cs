@@ -1,18 +1,12 @@
 using System.Collections;
 using System.Collections.Generic;
-using SmartLib.Achievements;
 using UnityEngine;
 using Framework.UI;
-using DG.Tweening;
 using Framework.Core;
-using UnityEngine.SocialPlatforms;
 using System;
 using Framework;
-using Framework.Social.Cloud;
 using Framework.Camera;
-using Firebase.Analytics;
 using GridBasedRunner;
-using Wingnut_Production.Core;
 using Framework.Cheat;
 
 namespace IXSARIA

@@ -7,7 +7,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Unibill;
 using System;
 using Framework;
 using Framework.UI;
@@ -732,7 +731,7 @@ namespace IXSARIA
 				// For example, RequiredEmblem 5 with 2 owned shows 3.
 				int remainingEmblem = currentHeroItem.Hero.RequiredEmblem - Manager<UserManager>.Instance.GetEmblemAmount(currentHeroItem.Hero);
 
-				unlockText.text = Localization.LocalizationManager.GetText(
+				unlockText.text = Framework.Localization.LocalizationManager.GetText(
 					"HeroesCustomization", "GetMoreEmblems").Replace("[emblems]",
 					remainingEmblem.ToString());
 

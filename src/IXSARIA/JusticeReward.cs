@@ -2,7 +2,6 @@ using GridBasedRunner;
 using Framework;
 using Framework.Core;
 using Framework.Localization;
-using Framework.Widgets;
 using System.Collections.Generic;
 using UnityEngine;
 

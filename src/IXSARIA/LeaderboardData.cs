@@ -1,6 +1,5 @@
 using Framework;
 using Framework.Localization;
-using Framework.Widgets;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

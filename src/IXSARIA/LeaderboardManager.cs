@@ -4,7 +4,7 @@ using UnityEngine;
 using Framework;
 using Framework.Core;
 using IXSARIA.Procedural;
-using GridBasedRunner.Mission;
+using MissionType = IXSARIA.Mission.MissionType;
 
 namespace IXSARIA
 {

@@ -1,10 +1,7 @@
 using Framework.Audio;
 using Framework.Core;
 using GridBasedRunner;
-using GridBasedRunner.MEC;
 using Framework.Localization;
-using Framework.UX;
-using Framework.UX.Slider;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,11 +1,7 @@
 using UnityEngine;
 using Framework.UI;
-using Framework.UI.Data;
 using GridBasedRunner;
-using SC.XML;
-using SC;
 using Framework.Localization;
-using Framework.DesignPattern;
 
 namespace IXSARIA
 {

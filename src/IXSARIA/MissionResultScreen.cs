@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Framework.UI;
-using Framework.Service;
 using Framework.Audio;
 using Framework.Manager;
 using Framework;

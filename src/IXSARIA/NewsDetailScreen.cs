@@ -6,7 +6,6 @@ using Framework.Core;
 using Framework.UI;
 using UnityEngine.UI;
 using Framework.Audio;
-using UnityEngine.Analytics;
 using TMPro;
 
 namespace IXSARIA

@@ -43,11 +43,11 @@ namespace IXSARIA
 			// its next ability from the secondary list to the primary list.
 			Manager<UserManager>.Instance.OnCostumeUnlocked += UnlockHeroAbilities;
 
-			if (Core.Preference.ActiveProfile.HasKey(REDEEMED_LEVEL_UPS_KEY))
+			if (Framework.Core.Preference.ActiveProfile.HasKey(REDEEMED_LEVEL_UPS_KEY))
 			{
 				// A stored value can load as null, so fall back to an empty list; the key is only
 				// read when it already exists.
-				redeemedLevelUps = Core.Preference.ActiveProfile.GetValue<List<int>>(REDEEMED_LEVEL_UPS_KEY);
+				redeemedLevelUps = Framework.Core.Preference.ActiveProfile.GetValue<List<int>>(REDEEMED_LEVEL_UPS_KEY);
 				if(redeemedLevelUps == null)
 				{
 					redeemedLevelUps = new List<int>();
@@ -185,7 +185,7 @@ namespace IXSARIA
 			GiveBlindBags(reward.BlindBags);
             reward.RewardGiven();
 
-            Core.Preference.Save();
+            Framework.Core.Preference.Save();
 		}
 
 		#region Cadeaux aux user
@@ -299,7 +299,7 @@ namespace IXSARIA
 		void RedeemLevelUpReward(int id)
 		{
 			redeemedLevelUps.Add(id);
-			Core.Preference.ActiveProfile.SetValue(REDEEMED_LEVEL_UPS_KEY, redeemedLevelUps);
+			Framework.Core.Preference.ActiveProfile.SetValue(REDEEMED_LEVEL_UPS_KEY, redeemedLevelUps);
 		}
 
 		bool IsRewardRedeemed(int index)

@@ -1,7 +1,6 @@
 using Framework;
 using Framework.Core;
 using Framework.Localization;
-using Framework.Social;
 using GridBasedRunner;
 using System;
 using System.Collections;

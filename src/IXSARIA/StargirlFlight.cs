@@ -2,8 +2,6 @@ using UnityEngine;
 using GridBasedRunner;
 using Framework;
 using Framework.Camera;
-using Framework.Timeline;
-using English = SmartLocalization.LanguageManager;
 using Framework.Audio;
 
 namespace IXSARIA

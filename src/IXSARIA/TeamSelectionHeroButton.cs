@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using Framework.Localization;
 using TMPro;
 using GridBasedRunner;
-using Framework.Cloud;
 
 namespace IXSARIA
 {

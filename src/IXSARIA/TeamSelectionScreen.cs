@@ -113,7 +113,7 @@ namespace IXSARIA
 
 		public void OnLoadingCompleted() {
 			ChapterGeneralInfo localEndlessChapterInfo = Manager<UserManager>.Instance.GetEndlessChapter();
-			GridBasedRunner.Mission mission = null;
+			Mission mission = null;
 
 			// The chapter must be loaded before Chapter.Missions is read.
 			localEndlessChapterInfo.LoadChapter();
@@ -121,9 +121,8 @@ namespace IXSARIA
 			// Find mission according to mission data
 			for (int i = 0; i < localEndlessChapterInfo.Chapter.Missions.Count; i++)
 			{
-				// The mission type is compared as a float, and the first mission with a matching
-				// type wins.
-				if (localEndlessChapterInfo.Chapter.Missions[i].Mission_Type == (float)GameManager.Instance.CurrentEndlessMissionData.type)
+				// The first mission with a matching type wins.
+				if (localEndlessChapterInfo.Chapter.Missions[i].Mission_Type == GameManager.Instance.CurrentEndlessMissionData.type)
 				{
 					mission = localEndlessChapterInfo.Chapter.Missions[i];
 					break;
@@ -641,7 +640,7 @@ namespace IXSARIA
 
 		private void SendSwrveEventMissionStart()
 		{
-			GridBasedRunner.Mission mission = GameManager.Instance.CurrentMission;
+			Mission mission = GameManager.Instance.CurrentMission;
 
 			// Find mission data
 			MissionProgressionData missionData = new MissionProgressionData();

@@ -1,7 +1,6 @@
 using Framework;
 
 using com.amazon.device.iap.cpt;
-using Framework.Analytics;
 using IXSARIA;
 using System;
 using System.Collections;

@@ -135,6 +135,11 @@ namespace Framework.Audio
 		SFX_PICK_EMBLEM										=3075,
 		SFX_PICK_TOKEN										=3076,
 		SFX_PICK_BIG_TOKEN									=3077,
+		/// <summary>
+		/// The coin names of the two token pick-ups.
+		/// </summary>
+		SFX_PICK_UP_COIN_DEFAULT								=SFX_PICK_TOKEN,
+		SFX_PICK_UP_COIN_BIG								=SFX_PICK_BIG_TOKEN,
 		SFX_RESULT_FIRST_TRY_FAIL							=3078,
 		SFX_RESULT_FIRST_TRY_SUCCESS						=3079,
 		SFX_RESULT_IXSARIA_TOKEN								=3080,

@@ -1,0 +1,50 @@
+using System.Collections;
+using UnityEngine;
+
+namespace Framework.UI {
+
+	/// <summary>
+	/// The base of every screen. The UIManager creates it, calls Init with the info it was shown
+	/// with, then runs Load and Intro; CloseView runs Outro before Destroy, ForceClose goes
+	/// straight to Destroy. A view draws on its own canvas and plays its intro and outro on the
+	/// animator of its own object, both put there by the UIManager.
+	/// </summary>
+	public class View : MonoBehaviour, IView {
+
+		protected Animator animator {
+			get { return GetComponent<Animator>(); }
+		}
+
+		public virtual void Init(IViewInfo viewInfo) {
+		}
+
+		public virtual void Start() {
+		}
+
+		/// <summary>
+		/// Runs after Init, before the intro: the view counts as shown only once both are done.
+		/// </summary>
+		public virtual IEnumerator Load() {
+			yield break;
+		}
+
+		/// <summary>
+		/// The animator enters the view's opening state by itself, so there is nothing to wait for
+		/// here; a view that waits for its own states overrides this.
+		/// </summary>
+		public virtual IEnumerator Intro() {
+			yield break;
+		}
+
+		public virtual IEnumerator Outro() {
+			yield break;
+		}
+
+		public virtual void Destroy() {
+			Destroy(gameObject);
+		}
+
+		public virtual void OnDestroy() {
+		}
+	}
+}

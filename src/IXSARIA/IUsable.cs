@@ -1,0 +1,10 @@
+namespace IXSARIA
+{
+    /// <summary>
+    /// Something the player can use.
+    /// </summary>
+    public interface IUsable
+    {
+        void Use();
+    }
+}

@@ -1,0 +1,54 @@
+// Stands in for Prime31's GoogleIABManager: the events of Google Play billing, raised on a later frame as the plugin's native callbacks are.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Prime31
+{
+	public class GoogleIABManager : MonoBehaviour
+	{
+		public static event Action billingSupportedEvent;
+		public static event Action<string> billingNotSupportedEvent;
+		public static event Action<List<GooglePurchase>, List<GoogleSkuInfo>> queryInventorySucceededEvent;
+		public static event Action<string> queryInventoryFailedEvent;
+		public static event Action<string, string> purchaseCompleteAwaitingVerificationEvent;
+		public static event Action<GooglePurchase> purchaseSucceededEvent;
+		public static event Action<string, int> purchaseFailedEvent;
+		public static event Action<GooglePurchase> consumePurchaseSucceededEvent;
+		public static event Action<string> consumePurchaseFailedEvent;
+
+		static GoogleIABManager instance;
+		readonly List<Action> pending = new List<Action>();
+
+		// Queues a callback; the manager object raises it in its next Update.
+		internal static void Post(Action callback)
+		{
+			if (instance == null)
+			{
+				GameObject go = new GameObject("GoogleIABManager");
+				DontDestroyOnLoad(go);
+				instance = go.AddComponent<GoogleIABManager>();
+			}
+			instance.pending.Add(callback);
+		}
+
+		void Update()
+		{
+			if (pending.Count == 0)
+				return;
+			Action[] callbacks = pending.ToArray();
+			pending.Clear();
+			foreach (Action callback in callbacks)
+				callback();
+		}
+
+		internal static void RaiseBillingSupported() { billingSupportedEvent?.Invoke(); }
+		internal static void RaiseQueryInventorySucceeded(List<GooglePurchase> purchases, List<GoogleSkuInfo> skus) { queryInventorySucceededEvent?.Invoke(purchases, skus); }
+		internal static void RaiseQueryInventoryFailed(string error) { queryInventoryFailedEvent?.Invoke(error); }
+		internal static void RaisePurchaseCompleteAwaitingVerification(string purchaseData, string signature) { purchaseCompleteAwaitingVerificationEvent?.Invoke(purchaseData, signature); }
+		internal static void RaisePurchaseSucceeded(GooglePurchase purchase) { purchaseSucceededEvent?.Invoke(purchase); }
+		internal static void RaisePurchaseFailed(string error, int response) { purchaseFailedEvent?.Invoke(error, response); }
+		internal static void RaiseConsumePurchaseSucceeded(GooglePurchase purchase) { consumePurchaseSucceededEvent?.Invoke(purchase); }
+		internal static void RaiseConsumePurchaseFailed(string error) { consumePurchaseFailedEvent?.Invoke(error); }
+	}
+}

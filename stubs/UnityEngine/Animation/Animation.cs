@@ -1,0 +1,18 @@
+// Stand-in for UnityEngine's legacy Animation component and AnimationClip: a clip played runs to its end at once.
+namespace UnityEngine
+{
+	public class AnimationClip : Object { }
+
+	public class Animation : Behaviour
+	{
+		public AnimationClip clip { get; set; }
+
+		// A clip played has already run to its end, so nothing is ever still playing.
+		public bool isPlaying => false;
+		public bool IsPlaying(string name) => false;
+
+		public bool Play() => clip != null;
+		public bool Play(string animation) => true;
+		public void Stop() { }
+	}
+}

@@ -1,0 +1,155 @@
+// Stand-in for UnityEngine's Animator, AnimatorStateInfo, RuntimeAnimatorController and StateMachineBehaviour.
+// No controller graph is known here: the Animator keeps its parameters and its current state; a state that is
+// played runs to its end at once. What a trigger, the entry, or the end of a state leads to is not known, so
+// the first state name (or tag) asked about afterwards is taken as the state reached. A frozen (speed 0) or
+// disabled animator runs nothing, so it reaches nothing new.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class RuntimeAnimatorController : Object { }
+
+	public class Animator : Behaviour
+	{
+		RuntimeAnimatorController controller;
+		readonly Dictionary<int, bool> bools = new Dictionary<int, bool>();
+		readonly Dictionary<int, int> ints = new Dictionary<int, int>();
+		readonly Dictionary<int, float> floats = new Dictionary<int, float>();
+		readonly HashSet<int> triggers = new HashSet<int>();
+		readonly Dictionary<int, string> names = new Dictionary<int, string>();	// the names hashed so far, for Play(hash)
+
+		// Run-time state, not copied by Instantiate (a copy starts from its entry, as in Unity).
+		[System.NonSerialized] string state;		// the state last played or reached; null before any
+		[System.NonSerialized] string stateTag;
+		[System.NonSerialized] bool open = true;	// what comes next is not known yet (entry, a fired trigger, a state run to its end)
+
+		[field: System.NonSerialized] public float speed { get; set; } = 1f;
+
+		// A new controller starts again from its entry.
+		public RuntimeAnimatorController runtimeAnimatorController
+		{
+			get => controller;
+			set { controller = value; state = null; stateTag = null; open = true; }
+		}
+
+		public static int StringToHash(string name) => Crc32(name ?? "");
+
+		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => Enter(stateName);
+		public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) => Enter(NameOf(stateNameHash));
+		public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity) => Enter(stateName);
+
+		public void SetTrigger(string name) => SetTrigger(Hash(name));
+		public void SetTrigger(int id)
+		{
+			triggers.Add(id);
+			open = true;
+		}
+		public void ResetTrigger(string name) => ResetTrigger(Hash(name));
+		public void ResetTrigger(int id) => triggers.Remove(id);
+
+		public void SetBool(string name, bool value) => bools[Hash(name)] = value;
+		public void SetBool(int id, bool value) => bools[id] = value;
+		public bool GetBool(string name) => GetBool(Hash(name));
+		public bool GetBool(int id) => bools.TryGetValue(id, out var v) ? v : triggers.Contains(id);
+		public void SetInteger(string name, int value) => ints[Hash(name)] = value;
+		public void SetInteger(int id, int value) => ints[id] = value;
+		public int GetInteger(string name) => GetInteger(Hash(name));
+		public int GetInteger(int id) => ints.TryGetValue(id, out var v) ? v : 0;
+		public void SetFloat(string name, float value) => floats[Hash(name)] = value;
+		public void SetFloat(int id, float value) => floats[id] = value;
+		public float GetFloat(string name) => GetFloat(Hash(name));
+		public float GetFloat(int id) => floats.TryGetValue(id, out var v) ? v : 0f;
+
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(this, state, stateTag, Running ? 1f : 0f);
+
+		bool Running => speed != 0f && isActiveAndEnabled;
+
+		void Enter(string stateName)
+		{
+			state = stateName;
+			stateTag = null;
+			open = true;
+		}
+
+		// Asked whether it is in a state: yes if it is; or, while what comes next is open and the animator runs,
+		// that state is taken as the one reached (the trigger that led there is used up).
+		internal bool Reaches(string name, bool isTag)
+		{
+			if (isTag ? stateTag == name : Same(state, name)) return true;
+			if (!open || !Running) return false;
+			if (isTag) stateTag = name;
+			else { state = name; stateTag = null; }
+			open = false;
+			triggers.Clear();
+			return true;
+		}
+
+		// A state's short name or its path ("Base Layer.Idle") name the same state.
+		internal static bool Same(string state, string name)
+		{
+			if (state == null || name == null) return false;
+			if (state == name) return true;
+			int dot = name.LastIndexOf('.');
+			return dot >= 0 && name.Substring(dot + 1) == state;
+		}
+
+		int Hash(string name)
+		{
+			int h = StringToHash(name);
+			names[h] = name;
+			return h;
+		}
+
+		string NameOf(int hash) => names.TryGetValue(hash, out var n) ? n : hash.ToString();
+
+		static uint[] table;
+
+		static int Crc32(string s)
+		{
+			if (table == null)
+			{
+				var t = new uint[256];
+				for (uint i = 0; i < 256; i++)
+				{
+					uint c = i;
+					for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320u ^ (c >> 1) : c >> 1;
+					t[i] = c;
+				}
+				table = t;
+			}
+			uint crc = 0xFFFFFFFFu;
+			foreach (byte b in System.Text.Encoding.UTF8.GetBytes(s)) crc = table[(crc ^ b) & 0xFF] ^ (crc >> 8);
+			return (int)(crc ^ 0xFFFFFFFFu);
+		}
+	}
+
+	// What GetCurrentAnimatorStateInfo saw; asking it about a name goes to its animator (see Animator).
+	public struct AnimatorStateInfo
+	{
+		readonly Animator animator;
+		readonly string name;
+		readonly string stateTag;
+
+		internal AnimatorStateInfo(Animator animator, string name, string stateTag, float normalizedTime)
+		{
+			this.animator = animator;
+			this.name = name;
+			this.stateTag = stateTag;
+			this.normalizedTime = normalizedTime;
+		}
+
+		public bool IsName(string name) => Animator.Same(this.name, name) || (animator != null && animator.Reaches(name, false));
+		public bool IsTag(string tag) => (stateTag != null && stateTag == tag) || (animator != null && animator.Reaches(tag, true));
+		public int shortNameHash => name == null ? 0 : Animator.StringToHash(name);
+		public int fullPathHash => name == null ? 0 : Animator.StringToHash("Base Layer." + name);
+		// A played state runs to its end at once: 1 once the animator runs, 0 while it is frozen.
+		public float normalizedTime { get; }
+	}
+
+	public abstract class StateMachineBehaviour : ScriptableObject
+	{
+		public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+		public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+		public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+	}
+}
