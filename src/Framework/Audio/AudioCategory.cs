@@ -16,7 +16,7 @@ namespace Framework.Audio
 		readonly string name;
 		bool muted;
 
-		public AudioCategory(string name)
+		internal AudioCategory(string name)
 		{
 			this.name = name;
 			muted = PlayerPrefs.GetInt(MUTE_KEY + name, 0) == 1;

@@ -10,7 +10,7 @@ namespace Framework.Web
 	{
 		public WWW WWW;
 
-		public WebCall(WWW www)
+		internal WebCall(WWW www)
 		{
 			WWW = www;
 		}

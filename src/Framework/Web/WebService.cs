@@ -15,7 +15,7 @@ namespace Framework.Web
 
 		static WebService instance;
 
-		public static string ServerUrl
+		static string ServerUrl
 		{
 			get
 			{

@@ -3,11 +3,39 @@
 // played runs to its end at once. What a trigger, the entry, or the end of a state leads to is not known, so
 // the first state name (or tag) asked about afterwards is taken as the state reached. A frozen (speed 0) or
 // disabled animator runs nothing, so it reaches nothing new.
+// Where a controller's data names its states (the graph Unity keeps in the controller asset), the animator follows
+// it: entering a state calls its StateMachineBehaviours' OnStateEnter, a frame later the state has run to its end
+// (OnStateUpdate, then on to its "next" state, whose OnStateExit/OnStateEnter follow), and a trigger takes the
+// transition that the state or "anyState" names for it.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class RuntimeAnimatorController : Object { }
+	public class RuntimeAnimatorController : Object
+	{
+		public string entry;
+		public AnimatorControllerState[] states;
+		public Dictionary<string, string> anyState;		// trigger -> state, from any state
+
+		internal AnimatorControllerState Find(string name)
+		{
+			if (states != null)
+				foreach (var s in states)
+					if (Animator.Same(s.name, name)) return s;
+			return null;
+		}
+	}
+
+	// A state of a controller's graph, as its data gives it.
+	[System.Serializable]
+	public class AnimatorControllerState
+	{
+		public string name;
+		public string tag;
+		public StateMachineBehaviour[] behaviours;
+		public string next;								// where the state goes once it has run to its end
+		public Dictionary<string, string> transitions;	// trigger -> state
+	}
 
 	public class Animator : Behaviour
 	{
@@ -24,12 +52,26 @@ namespace UnityEngine
 		[System.NonSerialized] bool open = true;	// what comes next is not known yet (entry, a fired trigger, a state run to its end)
 
 		[field: System.NonSerialized] public float speed { get; set; } = 1f;
+		[System.NonSerialized] bool entered;		// the graph's entry has been taken
+		[System.NonSerialized] bool ended = true;	// the current state has run to its end
+		[System.NonSerialized] Dictionary<AnimatorControllerState, StateMachineBehaviour[]> behaviours;
+
+		static Animator()
+		{
+			PlayerLoop.FrameStarted += () =>
+			{
+				foreach (var a in FindObjectsOfType<Animator>())
+					try { a.Tick(); } catch (System.Exception e) { Debug.LogException(e); }
+			};
+		}
+
+		bool HasGraph => controller != null && controller.states != null && controller.states.Length > 0;
 
 		// A new controller starts again from its entry.
 		public RuntimeAnimatorController runtimeAnimatorController
 		{
 			get => controller;
-			set { controller = value; state = null; stateTag = null; open = true; }
+			set { controller = value; state = null; stateTag = null; open = true; entered = false; ended = true; behaviours = null; }
 		}
 
 		public static int StringToHash(string name) => Crc32(name ?? "");
@@ -41,6 +83,13 @@ namespace UnityEngine
 		public void SetTrigger(string name) => SetTrigger(Hash(name));
 		public void SetTrigger(int id)
 		{
+			if (HasGraph)
+			{
+				var name = NameOf(id);
+				var current = controller.Find(state);
+				if (current?.transitions != null && current.transitions.TryGetValue(name, out var to)) { Enter(to); return; }
+				if (controller.anyState != null && controller.anyState.TryGetValue(name, out to)) { Enter(to); return; }
+			}
 			triggers.Add(id);
 			open = true;
 		}
@@ -66,9 +115,49 @@ namespace UnityEngine
 
 		void Enter(string stateName)
 		{
+			if (HasGraph)
+			{
+				var from = controller.Find(state);
+				var to = controller.Find(stateName);
+				if (from != null) foreach (var b in Behaviours(from)) b.OnStateExit(this, GetCurrentAnimatorStateInfo(0), 0);
+				state = to?.name ?? stateName;
+				stateTag = to?.tag;
+				entered = true;
+				ended = false;
+				if (to != null) foreach (var b in Behaviours(to)) b.OnStateEnter(this, GetCurrentAnimatorStateInfo(0), 0);
+				return;
+			}
 			state = stateName;
 			stateTag = null;
 			open = true;
+		}
+
+		// Each animator has its own copies of a state's behaviours, as in Unity.
+		StateMachineBehaviour[] Behaviours(AnimatorControllerState s)
+		{
+			if (s.behaviours == null) return new StateMachineBehaviour[0];
+			behaviours ??= new Dictionary<AnimatorControllerState, StateMachineBehaviour[]>();
+			if (!behaviours.TryGetValue(s, out var copies))
+				behaviours[s] = copies = System.Array.ConvertAll(s.behaviours, b => Instantiate(b));
+			return copies;
+		}
+
+		// Once a frame: the entry is taken, and the current state runs to its end and goes on to its next.
+		void Tick()
+		{
+			if (!HasGraph || !Running) return;
+			if (!entered)
+			{
+				entered = true;
+				if (state == null && controller.entry != null) Enter(controller.entry);
+				return;
+			}
+			if (ended) return;
+			var current = controller.Find(state);
+			ended = true;
+			if (current == null) return;
+			foreach (var b in Behaviours(current)) b.OnStateUpdate(this, GetCurrentAnimatorStateInfo(0), 0);
+			if (!string.IsNullOrEmpty(current.next) && Same(state, current.name)) Enter(current.next);
 		}
 
 		// Asked whether it is in a state: yes if it is; or, while what comes next is open and the animator runs,
@@ -76,7 +165,7 @@ namespace UnityEngine
 		internal bool Reaches(string name, bool isTag)
 		{
 			if (isTag ? stateTag == name : Same(state, name)) return true;
-			if (!open || !Running) return false;
+			if (!open || !Running || HasGraph) return false;
 			if (isTag) stateTag = name;
 			else { state = name; stateTag = null; }
 			open = false;
