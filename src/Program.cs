@@ -19,7 +19,9 @@ namespace IXSARIA
 
 		public static GameObject Boot()
 		{
-			Player.ScreenRoots = () => UIManager.ShownViews.Select(v => v.gameObject);
+			// On screen: a canvas of its own (a cinematic) over the views.
+			Player.ScreenRoots = () => UnityEngine.Object.FindObjectsOfType<Canvas>().Where(c => c.transform.parent == null)
+				.Select(c => c.gameObject).Concat(UIManager.ShownViews.Select(v => v.gameObject));
 			var managers = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("GameManager"));
 			managers.name = "GameManager";
 			return managers;

@@ -45,7 +45,7 @@ public class StoreItem : ScriptableObject
 
 	public void Award ()
 	{
-		if(category == StoreItemCategory.RESURRECTION){
+		if(category == StoreItemCategory.REVIVES){
 
 			Manager<IXSARIA.BoosterInventoryManager>.Instance.AddBooster (IXSARIA.BoostersType.REVIVES, amount);
 

@@ -54,7 +54,9 @@ namespace IXSARIA
 
                 // Subtracting 1 keeps the fraction, so ticks do not drift, e.g. 1.02 carries 0.02
                 // into the next second.
-                if (deltaTime > 1)
+                // The last tick is also due when the time runs out while the accumulated second
+                // is still a hair short of 1, or the countdown would never finish.
+                if (deltaTime > 1 || remainingTime <= 0)
                 {
                     deltaTime--;
                     Countdown();

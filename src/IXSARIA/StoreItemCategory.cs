@@ -4,6 +4,5 @@
 public enum StoreItemCategory
 {
     REVIVES,
-    RESURRECTION,
     BLIND_BAG_PACKS
 }

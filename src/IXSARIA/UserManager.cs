@@ -301,9 +301,9 @@ namespace IXSARIA
                 return false;
             }
             Debug.Log("CAN UNLOCK HERO : " + _hero.Costumes[_hero.Costumes.Count - 1].RequiredEmblems + " et " + GetEmblemAmount(_hero));
-            // Uses the last costume's requirement as the threshold, so the hero needs at least one
-            // costume.
-            return GetEmblemAmount(_hero) >= _hero.Costumes[_hero.Costumes.Count - 1].RequiredEmblems;
+            // A hero can still be unlocked while it holds fewer emblems than its last costume
+            // needs, so the hero needs at least one costume.
+            return GetEmblemAmount(_hero) < _hero.Costumes[_hero.Costumes.Count - 1].RequiredEmblems;
         }
 
         public bool ShowEndGame
@@ -1288,10 +1288,10 @@ namespace IXSARIA
                 unlockedAbilities.Add(Manager<DataManager>.Instance.DefaultAbilities[i].Id);
             }
 
-            // Grants the ability rewards of every level from 0 through CurrentLevel, but reads no
-            // index past CHAPTER_COUNT_BEFORE_1_7 - 1. For example, at level 30 only
-            // XpLevels[0..24] are read.
-            for (var i = 0; i <= CurrentLevel; ++i)
+            // Grants the ability rewards of every level already left (XpLevels[n] is given on
+            // leaving level n, so at level 3 those of XpLevels[0..2]), but reads no index past
+            // CHAPTER_COUNT_BEFORE_1_7 - 1. For example, at level 30 only XpLevels[0..24] are read.
+            for (var i = 0; i < CurrentLevel; ++i)
             {
                 if (i >= CHAPTER_COUNT_BEFORE_1_7)
                     break;

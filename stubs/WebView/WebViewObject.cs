@@ -1,4 +1,4 @@
-// Stands in for the unity-webview plugin's WebViewObject: a page laid over the game, fetched over HTTP and reported loaded (or failed) through the callbacks.
+// Stands in for the unity-webview plugin's WebViewObject: a page laid over the game, fetched over HTTP (its host mapped by HostMap) and reported loaded (or failed) through the callbacks.
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -52,7 +52,7 @@ public class WebViewObject : MonoBehaviour
 			client.Timeout = TimeSpan.FromSeconds(30);
 			if (!string.IsNullOrEmpty(userAgent))
 				client.DefaultRequestHeaders.TryAddWithoutValidation("User-Agent", userAgent);
-			using (HttpResponseMessage response = await client.GetAsync(url).ConfigureAwait(false))
+			using (HttpResponseMessage response = await client.GetAsync(UnityEngine.Networking.HostMap.Map(url)).ConfigureAwait(false))
 			{
 				response.EnsureSuccessStatusCode();
 				return await response.Content.ReadAsStringAsync().ConfigureAwait(false);

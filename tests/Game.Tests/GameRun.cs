@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using Xunit;
@@ -19,7 +20,10 @@ namespace Game.Tests
 		public GameRun() { Directory.CreateDirectory(DataPath); }
 
 		/// <summary>Starts the game, types the commands, and returns what it printed.</summary>
-		public string Play(params string[] commands)
+		public string Play(params string[] commands) => Play(null, commands);
+
+		/// <summary>The same, with these settings (environment variables) given to the game.</summary>
+		public string Play(IDictionary<string, string> settings, params string[] commands)
 		{
 			var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Game.dll"))
 			{
@@ -29,6 +33,8 @@ namespace Game.Tests
 				WorkingDirectory = AppContext.BaseDirectory,
 			};
 			start.Environment["GAME_DATA_PATH"] = DataPath;
+			if (settings != null)
+				foreach (var setting in settings) start.Environment[setting.Key] = setting.Value;
 			using (var game = Process.Start(start))
 			{
 				var error = game.StandardError.ReadToEndAsync();

@@ -130,18 +130,22 @@ namespace Framework.UI {
 				}
 			}
 
-			GameObject viewObject = new GameObject(viewType.Name);
+			// A view whose prefab ships in Resources (UI/<view type>) is made from it; any other is a
+			// new object whose parts the serialized wiring makes.
+			GameObject prefab = Resources.Load<GameObject>("UI/" + viewType.Name);
+			GameObject viewObject = prefab != null ? Instantiate(prefab) : new GameObject(viewType.Name);
+			viewObject.name = viewType.Name;
 			viewObject.transform.SetParent(layers[layer], false);
 
 			ShownView shown = new ShownView();
 			shown.layer = layer;
 			shown.viewInfo = viewInfo;
-			shown.view = (View)viewObject.AddComponent(viewType);
+			shown.view = (View)(viewObject.GetComponent(viewType) ?? viewObject.AddComponent(viewType));
 			// The view's own canvas and animator are added after the view, whose serialized parts
 			// are made as it is added: no Animator or Canvas part is made under an object that
 			// already has one.
-			viewObject.AddComponent<Canvas>();
-			viewObject.AddComponent<Animator>();
+			if (viewObject.GetComponent<Canvas>() == null) viewObject.AddComponent<Canvas>();
+			if (viewObject.GetComponent<Animator>() == null) viewObject.AddComponent<Animator>();
 			views.Add(shown);
 
 			if (OnViewLoaded != null) {

@@ -4,9 +4,11 @@
 // the first state name (or tag) asked about afterwards is taken as the state reached. A frozen (speed 0) or
 // disabled animator runs nothing, so it reaches nothing new.
 // Where a controller's data names its states (the graph Unity keeps in the controller asset), the animator follows
-// it: entering a state calls its StateMachineBehaviours' OnStateEnter, a frame later the state has run to its end
-// (OnStateUpdate, then on to its "next" state, whose OnStateExit/OnStateEnter follow), and a trigger takes the
-// transition that the state or "anyState" names for it.
+// it: entering a state calls its StateMachineBehaviours' OnStateEnter, each frame it plays calls their OnStateUpdate,
+// a frame later (or once its "length" in seconds has played) it has run to its end and goes on to its "next" state
+// (OnStateExit, then the next one's OnStateEnter), and a trigger takes the transition that the state or "anyState"
+// names for it. A state's "active" shows or hides the animator's children
+// as its clip would.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -35,6 +37,8 @@ namespace UnityEngine
 		public StateMachineBehaviour[] behaviours;
 		public string next;								// where the state goes once it has run to its end
 		public Dictionary<string, string> transitions;	// trigger -> state
+		public Dictionary<string, bool> active;			// child path -> shown, as the state's clip sets it
+		public float length;							// seconds its clip plays before it has run to its end (0: the next frame)
 	}
 
 	public class Animator : Behaviour
@@ -54,6 +58,7 @@ namespace UnityEngine
 		[field: System.NonSerialized] public float speed { get; set; } = 1f;
 		[System.NonSerialized] bool entered;		// the graph's entry has been taken
 		[System.NonSerialized] bool ended = true;	// the current state has run to its end
+		[System.NonSerialized] float played;		// game time the current state has played
 		[System.NonSerialized] Dictionary<AnimatorControllerState, StateMachineBehaviour[]> behaviours;
 
 		static Animator()
@@ -124,6 +129,10 @@ namespace UnityEngine
 				stateTag = to?.tag;
 				entered = true;
 				ended = false;
+				played = 0f;
+				if (to?.active != null)
+					foreach (var pair in to.active)
+						transform.Find(pair.Key)?.gameObject.SetActive(pair.Value);
 				if (to != null) foreach (var b in Behaviours(to)) b.OnStateEnter(this, GetCurrentAnimatorStateInfo(0), 0);
 				return;
 			}
@@ -154,10 +163,13 @@ namespace UnityEngine
 			}
 			if (ended) return;
 			var current = controller.Find(state);
-			ended = true;
-			if (current == null) return;
+			if (current == null) { ended = true; return; }
 			foreach (var b in Behaviours(current)) b.OnStateUpdate(this, GetCurrentAnimatorStateInfo(0), 0);
-			if (!string.IsNullOrEmpty(current.next) && Same(state, current.name)) Enter(current.next);
+			if (!Same(state, current.name)) return;	// a behaviour moved it on
+			played += Time.deltaTime;
+			if (played < current.length) return;
+			ended = true;
+			if (!string.IsNullOrEmpty(current.next)) Enter(current.next);
 		}
 
 		// Asked whether it is in a state: yes if it is; or, while what comes next is open and the animator runs,

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Events: UnityEvent (with 0 to 4 arguments), UnityEventBase and the UnityAction delegates.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -10,10 +11,42 @@ namespace UnityEngine.Events
 	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 	public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
-	// Listeners added from code. They are not serialized, so a copied object starts with none, as in Unity.
+	// A listener set in the editor: a method of the script named m_TargetAssemblyTypeName on the target's object (or of
+	// the target itself when no type is named), taking the event's arguments (a dynamic call) or none.
+	[Serializable]
+	class PersistentCall
+	{
+		public Object m_Target;
+		public string m_TargetAssemblyTypeName;
+		public string m_MethodName;
+
+		public void Run(params object[] args)
+		{
+			object target = m_Target;
+			var go = m_Target is Component c ? c.gameObject : m_Target as GameObject;
+			if (!string.IsNullOrEmpty(m_TargetAssemblyTypeName) && go != null)
+				target = go.GetComponent(m_TargetAssemblyTypeName.Split(',')[0].Trim());
+			if (target == null || (target is Object o && o == null)) return;
+			var types = Array.ConvertAll(args, a => a?.GetType() ?? typeof(object));
+			var method = target.GetType().GetMethod(m_MethodName, BindingFlags.Instance | BindingFlags.Public, null, types, null);
+			if (method != null) { method.Invoke(target, args); return; }
+			method = target.GetType().GetMethod(m_MethodName, BindingFlags.Instance | BindingFlags.Public, null, Type.EmptyTypes, null);
+			if (method != null) method.Invoke(target, null);
+		}
+	}
+
+	[Serializable]
+	class PersistentCallGroup
+	{
+		public List<PersistentCall> m_Calls = new List<PersistentCall>();
+	}
+
+	// Listeners added from code are not serialized, so a copied object starts with none, as in Unity; those set in
+	// the editor (m_PersistentCalls, from the prefab's data) are copied and run first.
 	[Serializable]
 	public abstract class UnityEventBase
 	{
+		[SerializeField] PersistentCallGroup m_PersistentCalls;
 		[NonSerialized] List<Delegate> calls;
 
 		protected List<Delegate> Calls => calls ??= new List<Delegate>();
@@ -32,6 +65,12 @@ namespace UnityEngine.Events
 		// A listener added or removed during Invoke counts from the next Invoke on.
 		protected Delegate[] Snapshot() => Calls.ToArray();
 
+		protected void InvokePersistent(params object[] args)
+		{
+			if (m_PersistentCalls != null)
+				foreach (var call in m_PersistentCalls.m_Calls.ToArray()) call.Run(args);
+		}
+
 		public void RemoveAllListeners() => Calls.Clear();
 	}
 
@@ -42,7 +81,9 @@ namespace UnityEngine.Events
 		public void RemoveListener(UnityAction call) => Remove(call);
 		public void Invoke()
 		{
-			foreach (UnityAction call in Snapshot()) call();
+			var snapshot = Snapshot();
+			InvokePersistent();
+			foreach (UnityAction call in snapshot) call();
 		}
 	}
 
@@ -53,7 +94,9 @@ namespace UnityEngine.Events
 		public void RemoveListener(UnityAction<T0> call) => Remove(call);
 		public void Invoke(T0 arg0)
 		{
-			foreach (UnityAction<T0> call in Snapshot()) call(arg0);
+			var snapshot = Snapshot();
+			InvokePersistent(arg0);
+			foreach (UnityAction<T0> call in snapshot) call(arg0);
 		}
 	}
 
@@ -64,7 +107,9 @@ namespace UnityEngine.Events
 		public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
 		public void Invoke(T0 arg0, T1 arg1)
 		{
-			foreach (UnityAction<T0, T1> call in Snapshot()) call(arg0, arg1);
+			var snapshot = Snapshot();
+			InvokePersistent(arg0, arg1);
+			foreach (UnityAction<T0, T1> call in snapshot) call(arg0, arg1);
 		}
 	}
 
@@ -75,7 +120,9 @@ namespace UnityEngine.Events
 		public void RemoveListener(UnityAction<T0, T1, T2> call) => Remove(call);
 		public void Invoke(T0 arg0, T1 arg1, T2 arg2)
 		{
-			foreach (UnityAction<T0, T1, T2> call in Snapshot()) call(arg0, arg1, arg2);
+			var snapshot = Snapshot();
+			InvokePersistent(arg0, arg1, arg2);
+			foreach (UnityAction<T0, T1, T2> call in snapshot) call(arg0, arg1, arg2);
 		}
 	}
 
@@ -86,7 +133,9 @@ namespace UnityEngine.Events
 		public void RemoveListener(UnityAction<T0, T1, T2, T3> call) => Remove(call);
 		public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3)
 		{
-			foreach (UnityAction<T0, T1, T2, T3> call in Snapshot()) call(arg0, arg1, arg2, arg3);
+			var snapshot = Snapshot();
+			InvokePersistent(arg0, arg1, arg2, arg3);
+			foreach (UnityAction<T0, T1, T2, T3> call in snapshot) call(arg0, arg1, arg2, arg3);
 		}
 	}
 }

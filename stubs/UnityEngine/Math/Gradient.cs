@@ -17,6 +17,7 @@ namespace UnityEngine
 		public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; }
 	}
 
+	[System.Serializable]
 	public class Gradient
 	{
 		// Unity's new gradient: white, opaque, from 0 to 1.

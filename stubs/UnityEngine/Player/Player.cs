@@ -14,13 +14,25 @@ namespace UnityEngine
 	{
 		public const int FramesPerSecond = 30;
 
+		// The device's locale, whatever the host's: the invariant formats, with money in US dollars (a phone always
+		// has a currency, which the store's prices are shown and read in).
+		static Player()
+		{
+			var device = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+			device.NumberFormat.CurrencySymbol = "$";
+			CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = device;
+		}
+
 		// What `screen` lists, top first: by default the active root objects, newest first. The game's start may set it.
-		public static Func<IEnumerable<GameObject>> ScreenRoots = () => Roots().Reverse();
+		public static Func<IEnumerable<GameObject>> ScreenRoots = AllRoots;
+
+		static IEnumerable<GameObject> AllRoots() => Roots().Reverse();
 
 		// Starts afresh: every object gone, time at zero, nothing loaded or pressed.
 		public static void Restart()
 		{
 			PlayerLoop.Reset();
+			ScreenRoots = AllRoots;
 			Resources.Clear();
 			Input.Clear();
 			Application.ResetQuit();
@@ -49,17 +61,30 @@ namespace UnityEngine
 			var rest = words.Length > 1 ? words[1].Trim() : "";
 			switch (words[0])
 			{
-				case "tap": Say(output, Tap(rest)); break;
-				case "call": Say(output, Call(rest)); break;
+				case "tap": Say(output, Guarded(() => Tap(rest))); break;
+				case "call": Say(output, Guarded(() => Call(rest))); break;
 				case "key": Key(rest.Split('+').Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true))); break;
 				case "swipe": Swipe(rest); break;
-				case "type": Say(output, Type(rest)); break;
+				case "type": Say(output, Guarded(() => Type(rest))); break;
 				case "wait": Frames(Math.Max(1, (int)Math.Ceiling(float.Parse(rest, CultureInfo.InvariantCulture) * FramesPerSecond))); break;
 				case "screen": Screen(output); Frames(1); break;
 				case "quit": return false;
 				default: output.WriteLine("unknown command: " + words[0]); break;
 			}
 			return true;
+		}
+
+		// An exception in what the game does for a tap, a call or a typed text is logged and the game goes on, as with
+		// Unity's event system.
+		static string Guarded(Func<string> command)
+		{
+			try { return command(); }
+			catch (Exception e)
+			{
+				PlayerLoop.LogException(e is TargetInvocationException && e.InnerException != null ? e.InnerException : e);
+				Frames(1);
+				return null;
+			}
 		}
 
 		static void Say(TextWriter output, string problem)
@@ -97,6 +122,41 @@ namespace UnityEngine
 				foreach (var h in handlers.OfType<IPointerClickHandler>()) h.OnPointerClick(data);
 				Frames(1);
 				return null;
+			}
+			// Else what is shown as NAME, a text or a link in a text: the tap lands on it, and the click goes to the first
+			// object up from the text that takes one.
+			foreach (var text in ScreenRoots().Concat(Roots().Reverse()).Distinct().SelectMany(TopFirst).Select(go => go.GetComponent<TMPro.TMP_Text>()))
+			{
+				if (text == null || !text.isActiveAndEnabled) continue;
+				int link = Array.FindIndex(text.textInfo.linkInfo, l => l.GetLinkText() == name);
+				if (link < 0 && text.text != name) continue;
+				var data = new PointerEventData(EventSystem.current)
+					{ position = link >= 0 ? text.LinkPoint(link) : new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f) };
+				for (var t = text.transform; t != null; t = t.parent)
+				{
+					var handlers = t.GetComponents<MonoBehaviour>().Where(c => c.isActiveAndEnabled && !(c is UI.Selectable s && !s.interactable))
+						.OfType<IPointerClickHandler>().ToList();
+					if (handlers.Count == 0) continue;
+					foreach (var h in handlers) h.OnPointerClick(data);
+					break;
+				}
+				Frames(1);
+				return null;
+			}
+			// Else a shown text (a hero's name on a list's button): the click goes to the first object up from it that takes one.
+			foreach (var go in ScreenRoots().Concat(Roots().Reverse()).Distinct().SelectMany(TopFirst))
+			{
+				var text = go.GetComponent<UI.Text>()?.text ?? go.GetComponent<TMPro.TMP_Text>()?.text;
+				if (text != name) continue;
+				for (var t = go.transform; t != null; t = t.parent)
+				{
+					var handlers = t.GetComponents<MonoBehaviour>().Where(c => c.isActiveAndEnabled).OfType<IPointerClickHandler>().ToList();
+					if (handlers.Count == 0) continue;
+					var data = new PointerEventData(EventSystem.current) { position = new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f) };
+					foreach (var h in handlers) h.OnPointerClick(data);
+					Frames(1);
+					return null;
+				}
 			}
 			Frames(1);
 			return "nothing to tap named " + name;

@@ -115,13 +115,13 @@ namespace UnityEngine
 					if (root.ValueKind != JsonValueKind.Object)
 						asset = new TextAsset(text);
 					else if (root.TryGetProperty("$type", out _))
-						asset = BuildAsset(root, FindType(root.GetProperty("$type").GetString()));
+						asset = BuildAsset(root, FindType(root.GetProperty("$type").GetString()), path);
 					else if (root.TryGetProperty("components", out _) || root.TryGetProperty("children", out _))
 					{
 						// The data is the prefab: what it leaves empty stays empty, as in an unassigned prefab field.
 						var wiring = GameObject.Wiring;
 						GameObject.Wiring = false;
-						try { asset = BuildPrefab(root, Holder().transform, null); }
+						try { asset = BuildPrefab(root, Holder().transform); }
 						finally { GameObject.Wiring = wiring; }
 					}
 					else
@@ -155,10 +155,16 @@ namespace UnityEngine
 			return holder;
 		}
 
-		static Object BuildAsset(JsonElement e, Type type)
+		// An asset file is known by its path before its fields are read, so assets that name each other meet.
+		static Object BuildAsset(JsonElement e, Type type, string path = null)
 		{
 			if (type == null) throw new InvalidOperationException("Unknown asset type " + e.GetProperty("$type").GetString());
 			var asset = (Object)Activator.CreateInstance(type, true);
+			if (path != null)
+			{
+				asset.name = Path.GetFileName(path);
+				cache[path] = asset;
+			}
 			SerializedWiring.Defaults(asset);
 			if (asset is ScriptableObject) Messages.Send(asset, "Awake");
 			Populate(asset, e, null);
@@ -166,21 +172,30 @@ namespace UnityEngine
 			return asset;
 		}
 
-		static GameObject BuildPrefab(JsonElement e, Transform parent, GameObject root)
+		// The whole hierarchy with its components is made first, then the fields are read, so that a "./" reference
+		// finds a component that the data lists later.
+		static GameObject BuildPrefab(JsonElement e, Transform parent)
+		{
+			var fields = new List<(Component, JsonElement)>();
+			var go = BuildPrefab(e, parent, fields);
+			foreach (var (component, c) in fields)
+				Populate(component, c, go);
+			return go;
+		}
+
+		static GameObject BuildPrefab(JsonElement e, Transform parent, List<(Component, JsonElement)> fields)
 		{
 			var go = new GameObject(e.TryGetProperty("name", out var n) ? n.GetString() : "GameObject");
 			go.transform.SetParent(parent, false);
-			root = root ?? go;
 			if (e.TryGetProperty("children", out var children))
 				foreach (var child in children.EnumerateArray())
-					BuildPrefab(child, go.transform, root);
+					BuildPrefab(child, go.transform, fields);
 			if (e.TryGetProperty("components", out var components))
 				foreach (var c in components.EnumerateArray())
 				{
 					var type = FindType(c.GetProperty("$type").GetString());
 					if (type == null) throw new InvalidOperationException("Unknown component type " + c.GetProperty("$type").GetString());
-					var component = go.GetComponent(type) ?? go.AddComponent(type);
-					Populate(component, c, root);
+					fields.Add((go.GetComponent(type) ?? go.AddComponent(type), c));
 				}
 			if (e.TryGetProperty("active", out var active) && active.ValueKind == JsonValueKind.False)
 				go.SetActive(false);

@@ -52,6 +52,10 @@ namespace TMPro
 				return m_textInfo = new TMP_TextInfo { linkCount = links.Count, linkInfo = links.ToArray() };
 			}
 		}
+
+		// Characters are not laid out here: each link of a text has a point of its own, off the screen, where a tap on
+		// that link lands (the player's `tap` of a link's shown text).
+		internal Vector2 LinkPoint(int index) => new Vector2(-1 - index, -1 - System.Math.Abs(GetInstanceID()));
 	}
 
 	public class TextMeshProUGUI : TMP_Text
@@ -66,8 +70,13 @@ namespace TMPro
 
 	public static class TMP_TextUtilities
 	{
-		// Characters are not laid out here, so no point lies over a link: -1, as Unity answers for a miss.
-		public static int FindIntersectingLink(TMP_Text text, Vector3 position, Camera camera) => -1;
+		// The index of the text's link under that point (see TMP_Text.LinkPoint), or -1, as Unity answers for a miss.
+		public static int FindIntersectingLink(TMP_Text text, Vector3 position, Camera camera)
+		{
+			for (int i = 0; i < text.textInfo.linkCount; i++)
+				if (text.LinkPoint(i) == (Vector2)position) return i;
+			return -1;
+		}
 	}
 
 	public static class TMPro_ExtensionMethods
