@@ -65,15 +65,10 @@ namespace Game.Tests
 		}
 	}
 
-	/// <summary>
-	/// News, comics, videos and bios, opened from the hub's tabs as a new user opens them, on the stand-in servers.
-	/// </summary>
-	public class ContentTests
+	static class Screens
 	{
-		const string Hub = "wait 3";
-
 		// Each part is found after the one before it.
-		static void Order(string text, params string[] parts)
+		public static void Order(string text, params string[] parts)
 		{
 			int at = -1;
 			foreach (var part in parts)
@@ -83,7 +78,15 @@ namespace Game.Tests
 			}
 		}
 
-		static int Count(string text, string part) => text.Split(part).Length - 1;
+		public static int Count(string text, string part) => text.Split(part).Length - 1;
+	}
+
+	/// <summary>
+	/// News, comics, videos and bios, opened from the hub's tabs as a new user opens them, on the stand-in servers.
+	/// </summary>
+	public class ContentTests
+	{
+		const string Hub = "wait 3";
 
 		[Fact]
 		public void NewsListsTheServersArticlesWithTheirThumbnailsAndOneOpensItsDetails()
@@ -93,7 +96,7 @@ namespace Game.Tests
 			{
 				var output = run.Play(server.Settings, Hub, "call MainMenuPanel.ChangeStateFromClick 1", "wait 3", "screen",
 					"tap NewsItem(Clone)", "wait 1", "screen", "tap patch notes", "wait 1");
-				Order(output, "[NewsScreen]", "title: Season two begins", "title: Weekend challenge", "title: Patch notes 1.4",
+				Screens.Order(output, "[NewsScreen]", "title: Season two begins", "title: Weekend challenge", "title: Patch notes 1.4",
 					"[NewsDetailScreen]", "body: Version 1.4 fixes the jump timing and speeds up loading. Full <link=\"https://news.example/patch-1-4\">patch notes</link> online.");
 				Assert.Contains("GET http://stage.newsportal.example/media/news/weekend.png -> 200", server.Requests);
 				Assert.Contains("Application.OpenURL: https://news.example/patch-1-4", run.Log);
@@ -107,7 +110,7 @@ namespace Game.Tests
 			{
 				var output = run.Play(ContentServerRun.Point(ContentServerRun.Closed()), Hub,
 					"call MainMenuPanel.ChangeStateFromClick 1", "wait 35", "screen");
-				Order(output, "[GenericAlertScreen]", "displayedMessage: Check your internet connection and try again.", "[NewsScreen]");
+				Screens.Order(output, "[GenericAlertScreen]", "displayedMessage: Check your internet connection and try again.", "[NewsScreen]");
 			}
 		}
 
@@ -119,9 +122,9 @@ namespace Game.Tests
 			{
 				var output = run.Play(server.Settings, Hub, "call MainMenuPanel.ChangeStateFromClick 4", "wait 3", "screen",
 					"tap topComic1", "wait 1", "screen", "call ComicReader.CloseWebView", "wait 1", "screen");
-				Order(output, "[ComicsScreen]", "title: The Last Run", "title: Origins #2", "title: Origins #1", "title: City Lights",
+				Screens.Order(output, "[ComicsScreen]", "title: The Last Run", "title: Origins #2", "title: Origins #1", "title: City Lights",
 					"[ComicReader]", "[ComicsScreen]", "[ComicsScreen]");
-				Assert.Equal(1, Count(output, "[ComicReader]"));
+				Assert.Equal(1, Screens.Count(output, "[ComicReader]"));
 				Assert.DoesNotContain("Not For This Game", output);
 				Assert.Contains("Swrve event article.start {article_id=202, article_name=Origins #2}", run.Log);
 				Assert.Contains("CallOnLoaded[" + server.Settings["CONTENT_SERVER_URL"] + "/comics/origins-2.html]", run.Log);
@@ -136,7 +139,7 @@ namespace Game.Tests
 			{
 				var output = run.Play(server.Settings, Hub, "call MainMenuPanel.ChangeStateFromClick 0", "wait 3", "screen",
 					"tap Video1", "wait 2");
-				Order(output, "[VideoSelection]", "Video0: Launch trailer", "Video1: How to slide under the barriers", "Video2: Season two teaser");
+				Screens.Order(output, "[VideoSelection]", "Video0: Launch trailer", "Video1: How to slide under the barriers", "Video2: Season two teaser");
 				Assert.Contains("Handheld.PlayFullScreenMovie https://www.youtube.com/watch?v=tip-0002&vq=hd720", run.Log);
 			}
 		}
@@ -148,9 +151,9 @@ namespace Game.Tests
 			{
 				var output = run.Play(Hub, "call MainMenuPanel.ChangeStateFromClick 3", "wait 2", "tap BioButton", "wait 1", "screen",
 					"tap closeButton", "wait 1", "screen");
-				Order(output, "[BioDetailsScreen]", "heroName: Swamp Thing", "bioText: A guardian of every green thing",
+				Screens.Order(output, "[BioDetailsScreen]", "heroName: Swamp Thing", "bioText: A guardian of every green thing",
 					"[BiosScreen]", "heroName: Batman", "heroName: Wonder Woman", "heroName: Flash", "heroName: Swamp Thing", "[BiosScreen]");
-				Assert.Equal(1, Count(output, "[BioDetailsScreen]"));
+				Assert.Equal(1, Screens.Count(output, "[BioDetailsScreen]"));
 				Assert.Contains("Swrve event bios.swamp thing", run.Log);
 			}
 		}
@@ -197,14 +200,12 @@ namespace Game.Tests
 			using (var run = new GameRun())
 			{
 				var output = run.Play("wait 3", "key Z", "wait 1", "screen", "key LeftControl+H", "wait 1", "screen",
-					"tap Show Blind Bag(Z)", "wait 1", "type Input ten", "wait 1", "type Input 90", "wait 1", "screen");
-				var screens = output.Split("[BlindBag]");
-				Assert.Equal(3, screens.Length);
-				Assert.Contains("Text: Show Blind Bag(Z)", screens[1]);
-				Assert.Contains("Text: Set Justice Challenge Time", screens[1]);
+					"tap Open DailyGiftScreen(N)", "wait 1", "type Input ten", "wait 1", "type Input 90", "wait 1", "screen");
+				Screens.Order(output, "[BlindBag]", "[CheatPanel(Clone)]", "Text: Open DailyGiftScreen(N)", "Text: Set Justice Challenge Time",
+					"[DailyGiftScreen]", "justiceTimerHeader: 1 hours left");
+				Assert.Equal(1, Screens.Count(output, "[CheatPanel(Clone)]"));
+				Assert.Equal(1, Screens.Count(output, "[DailyGiftScreen]"));
 				Assert.Contains("System.FormatException: The input string 'ten' was not in a correct format.", run.Log);
-				Assert.DoesNotContain("[CheatPanel(Clone)]", screens[2]);
-				Assert.Contains("justiceTimerHeader: 1 hours left", screens[2]);
 			}
 		}
 
@@ -219,7 +220,7 @@ namespace Game.Tests
 			}
 			using (var run = new GameRun())
 			{
-				var output = run.Play((string.Format(FirstPopUps, 2012) + "|" + ToTeamSelection + "|screen").Split('|'));
+				var output = run.Play((string.Format(FirstPopUps, DateTime.Now.Year - 5) + "|" + ToTeamSelection + "|screen").Split('|'));
 				Assert.Contains("[TeamSelectionScreen]", output);
 				Assert.DoesNotContain("buttonRecorder", output);
 			}

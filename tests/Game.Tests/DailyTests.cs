@@ -86,6 +86,54 @@ namespace Game.Tests
 			}
 		}
 
+		// The run tutorial's end token is what starts the challenges; it is set here as that token does.
+		[Fact]
+		public void AVisitedSectionCompletesItsChallengeWhichGivesABlindBagAndMakesRoomForTheNextOne()
+		{
+			Player.Restart();
+			using (var run = new GameRun())
+			{
+				Application.persistentDataPath = run.DataPath;
+				var screen = new System.IO.StringWriter();
+				try
+				{
+					Program.Boot();
+					foreach (string command in Then("call DailyGiftScreen.OnClose", "wait 1")) Player.Execute(command, screen);
+					var challenges = Framework.Manager<ChallengeManager>.Instance;
+					Assert.Empty(challenges.CurrentActiveChallenges);
+
+					Framework.Manager<FtueManager>.Instance.SetRunTutoCompleted(ERunTutoType.Common);
+					Player.Restart();
+					Program.Boot();
+					Player.Execute("wait 3", screen);
+					challenges = Framework.Manager<ChallengeManager>.Instance;
+					Assert.Equal(new[] { "RunDistance", "VisitBios" }, challenges.CurrentActiveChallenges.ConvertAll(c => c.name));
+					Player.Execute("tap challengesButton", screen);
+					Player.Execute("wait 2", screen);
+					Player.Execute("screen", screen);
+					Assert.Contains("[ChallengesScreen]\n  description: Run 500 m\n  progressText: 0/500\n  description: Read the heroes' bios\n  progressText: 0/1\n", screen.ToString());
+
+					int bags = Framework.Manager<UserManager>.Instance.BlindBagCount;
+					Player.Execute("call MainMenuPanel.ChangeStateFromClick 3", screen);
+					Player.Execute("wait 2", screen);
+					Player.Execute("screen", screen);
+					Assert.Contains("ChallengeText: Read the heroes' bios", screen.ToString());
+					Assert.Equal(new[] { "RunDistance", "Jumps" }, challenges.CurrentActiveChallenges.ConvertAll(c => c.name));
+					Assert.Equal(bags + 1, Framework.Manager<UserManager>.Instance.BlindBagCount);
+
+					// The next start finds the same two, with the finished one not handed out again.
+					Player.Restart();
+					Program.Boot();
+					Player.Frames(3);
+					Assert.Equal(new[] { "RunDistance", "Jumps" }, Framework.Manager<ChallengeManager>.Instance.CurrentActiveChallenges.ConvertAll(c => c.name));
+				}
+				finally
+				{
+					Player.Restart();
+				}
+			}
+		}
+
 		[Fact]
 		public void CrimeTakesTheHoursPassedFromTheMeterAndBreaksTheGatesBelowIt()
 		{

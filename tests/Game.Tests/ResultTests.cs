@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
 using System.Reflection;
 using Framework.Core;
 using GridBasedRunner;
@@ -36,6 +38,113 @@ namespace Game.Tests
 			Player.Restart();
 			Application.persistentDataPath = run.DataPath;
 			Preference.Load("Default");
+		}
+
+		// A new user: the age gate, the daily gift, the justice meter's onboarding, then the first story mission started.
+		static string[] Then(params string[][] parts) => System.Linq.Enumerable.ToArray(System.Linq.Enumerable.SelectMany(parts, x => x));
+
+		static readonly string[] Hub =
+		{
+			"wait 3", "type yearOfBirth 1990", "tap confirmButton", "wait 2", "tap closeButton", "wait 1",
+			"tap nextButton", "wait 1", "tap nextButton", "wait 1", "tap nextButton", "wait 1", "tap closeButton", "wait 1",
+		};
+
+		static readonly string[] FirstMission = Then(Hub, new[] {
+			"tap storyButton", "wait 1", "tap JokerChapter", "wait 3", "tap hitbox", "wait 3", "tap startButton", "wait 10" });
+
+		static readonly string[] OpenBlindBag =
+			{ "tap tapButton", "wait 1", "tap tapButton", "wait 1", "tap tapButton", "wait 1", "tap tapButton", "wait 1" };
+
+
+		// Each text found after the one before it.
+		static void InOrder(string screen, params string[] texts)
+		{
+			int at = 0;
+			foreach (var text in texts)
+			{
+				int found = screen.IndexOf(text, at, System.StringComparison.Ordinal);
+				Assert.True(found >= 0, "not found after position " + at + ": " + text + "\n" + screen);
+				at = found + text.Length;
+			}
+		}
+
+		static JsonElement Profile(GameRun run) =>
+			JsonDocument.Parse(File.ReadAllText(Path.Combine(run.DataPath, "Profile_Default.json"))).RootElement;
+
+		[Fact]
+		public void TheResultShowsThePanelsCountsBonusesAndGoesWhereItsButtonsSay()
+		{
+			using (var run = new GameRun())
+			{
+				var screen = run.Play(Then(FirstMission, new[] {
+					"key F", "wait 8", "screen", "tap quitButton", "wait 5", "screen",
+					"tap JokerChapter", "wait 3", "tap playButton", "wait 3", "tap startButton", "wait 10",
+					"key F", "wait 8", "tap changeTeamButton", "wait 5", "screen", "tap startButton", "wait 10",
+					"key F", "wait 8", "tap retryButton", "wait 5", "screen", "tap startButton", "wait 10",
+					"key E", "wait 5", "tap skipButton", "wait 5" }, OpenBlindBag, new[] {
+					"tap tapButton", "wait 10", "screen", "tap playButton", "wait 5", "screen",
+					"tap playButton", "wait 3", "tap startButton", "wait 10", "key E", "wait 5", "tap skipButton", "wait 5" }, OpenBlindBag, new[] {
+					"tap skipButton", "wait 1", "screen", "tap claimButton", "wait 1", "tap claimButton", "wait 3",
+					"tap playButton", "wait 5", "screen", "quit" }));
+
+				InOrder(screen,
+					"missionCompleteText: Mission failed", "> retryButton", "> changeTeamButton", "> quitButton",
+					"[ChapterSelectionScreen]", "[TeamSelectionScreen]", "[TeamSelectionScreen]",
+					// A win after failed attempts: the mission's bonus and the blind bag's tokens, no first-try bonus.
+					"missionCompleteText: Completed", "missionCompletedTxt: + 50", "firstTryBonusTxt: + 0", "textCurrentXP: 80", "> playButton",
+					"[MissionSelectionScreen]", "completeText: Completed",
+					// The next mission won at the first try, its count skipped: the totals at once, then the level's reward.
+					"[LevelUpScreen]", "levelText: 2", "numberTokensTxt: 75", "missionCompletedTxt: + 50", "firstTryBonusTxt: + 25",
+					// The chapter is over: its last win unlocks the next chapters.
+					"[ChapterSelectionScreen]", "levelTxt: 2", "> LexChapter");
+			}
+		}
+
+		[Fact]
+		public void AnXpLevelCrossedGivesItsRewardOnceAndItIsKeptAfterARestart()
+		{
+			using (var run = new GameRun())
+			{
+				var screen = run.Play(Then(FirstMission, new[] { "key E", "wait 5", "tap skipButton", "wait 5" }, OpenBlindBag, new[] {
+					"tap tapButton", "wait 8", "screen", "tap claimButton", "wait 1", "screen", "tap claimButton", "wait 1", "tap claimButton", "quit" }));
+				// The first try's 75 tokens and the mission's blind bag cross level 2: its ability is shown, claimed, then closed;
+				// a third tap finds nothing left to claim.
+				InOrder(screen, "[LevelUpScreen]", "levelText: 2", "rewardText: ", "> claimButton", "[LevelUpScreen]", "nothing to tap named claimButton");
+
+				var again = run.Play("wait 3", "screen", "quit");
+				Assert.Contains("levelTxt: 2", again);
+				Assert.DoesNotContain("[LevelUpScreen]", again);
+				Assert.Equal(2, Profile(run).GetProperty("userLevel").GetInt32());
+			}
+		}
+
+		[Fact]
+		public void ABlindBagRevealsItsTokensBoostersAndEmblemsIntoTheProfile()
+		{
+			using (var run = new GameRun())
+			{
+				var screen = run.Play(Then(Hub, new[] { "key Z", "wait 1", "tap tapButton", "wait 1", "screen", "tap tapButton", "wait 1", "screen",
+					"tap tapButton", "wait 1", "screen", "tap tapButton", "wait 1", "screen", "tap tapButton", "wait 1", "screen", "quit" }));
+				InOrder(screen, "[BlindBag]", "tokensText: x 50", "rewardText: Shield", "tokensText: x 1",
+					"emblem!", "tokensText: x 2", "needMore: Collect ");
+				Assert.DoesNotContain("[BlindBag]", screen.Substring(screen.LastIndexOf("needMore: Collect ")));
+
+				var profile = Profile(run);
+				Assert.Equal(50, profile.GetProperty("userXp").GetInt32());
+				Assert.Equal(2, System.Linq.Enumerable.Sum(profile.GetProperty("userEmblems").EnumerateObject(), e => e.Value.GetInt32()));
+				Assert.True(profile.TryGetProperty("booster_SHIELD", out _));
+			}
+		}
+
+		[Fact]
+		public void TheSuperHeroEventShowsItsEmblemsTowardItsCostumeFromTheHub()
+		{
+			using (var run = new GameRun())
+			{
+				var screen = run.Play(Then(Hub, new[] { "tap superHeroEventButton", "wait 1", "screen", "tap closeBtn", "wait 1", "screen", "quit" }));
+				InOrder(screen, "[SuperHeroEventRewardScreen]", "costumeName: Wonder Woman", "status: ", "5", "tokenCount: 0/5", "> closeBtn");
+				Assert.DoesNotContain("[SuperHeroEventRewardScreen]", screen.Substring(screen.IndexOf("> closeBtn")));
+			}
 		}
 
 		[Fact]
@@ -77,16 +186,108 @@ namespace Game.Tests
 				var user = Make<UserManager>();
 				Hero unlocked = null;
 				user.OnCostumeUnlocked += (sender, hero) => unlocked = hero;
-				var costume = flash.Costumes[flash.Costumes.Count - 1];
+				var first = flash.Costumes.Find(c => c.IsLocked);
+				var last = flash.Costumes[flash.Costumes.Count - 1];
 
 				Assert.True(user.CanUnlockHero(flash));
-				user.AddEmblem(flash.heroName, costume.RequiredEmblems - 1);
+				user.AddEmblem(flash.heroName, first.RequiredEmblems - 1);
 				Assert.Null(unlocked);
-				Assert.True(costume.IsLocked);
+				Assert.True(first.IsLocked);
 				user.AddEmblem(flash.heroName, 1);
 				Assert.Same(flash, unlocked);
-				Assert.False(costume.IsLocked);
+				Assert.False(first.IsLocked);
+				user.AddEmblem(flash.heroName, last.RequiredEmblems - user.GetEmblemAmount(flash));
+				Assert.False(last.IsLocked);
 				Assert.False(user.CanUnlockHero(flash));
+				Player.Restart();
+			}
+		}
+
+		static DataManager Heroes(params string[] names)
+		{
+			var data = Make<DataManager>();
+			typeof(DataManager).GetField("playableHeroes", BindingFlags.Instance | BindingFlags.NonPublic)
+				.SetValue(data, System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(names, n => Resources.Load<Hero>("Heroes/" + n))));
+			data.superHeroEvent = Resources.Load<SuperHeroEvent>("Heroes/SuperHeroEvent");
+			return data;
+		}
+
+		[Fact]
+		public void OnlyTheEventsEmblemsUnlockItsCostumeWhileItRuns()
+		{
+			using (var run = new GameRun())
+			{
+				Fresh(run);
+				var superHeroEvent = Heroes("WonderWoman").superHeroEvent;
+				var user = Make<UserManager>();
+				var costume = superHeroEvent.costumeToUnlock;
+				Assert.True(superHeroEvent.isEventActive);
+
+				user.AddEmblem(costume.Hero.heroName, costume.RequiredEmblems);
+				Assert.True(costume.IsLocked);
+				Hero unlocked = null;
+				user.OnCostumeUnlocked += (sender, hero) => unlocked = hero;
+				user.AddSuperHeroEmblem(superHeroEvent.superHeroEmblemRequired - 1);
+				Assert.Null(unlocked);
+				Assert.True(costume.IsLocked);
+				user.AddSuperHeroEmblem();
+				Assert.Same(costume.Hero, unlocked);
+				Assert.False(costume.IsLocked);
+				Player.Restart();
+			}
+		}
+
+		[Fact]
+		public void ATryoutRunsForADayFromNoonThenExpires()
+		{
+			using (var run = new GameRun())
+			{
+				Fresh(run);
+				Heroes("Batman", "Flash");
+				Make<UserManager>();
+				var tryout = new Tryout();
+				tryout.GenerateNewTryout();
+
+				Assert.True(tryout.Unlockable.IsLocked);
+				var start = tryout.unlockablePP.startTime;
+				Assert.Equal(new System.TimeSpan(12, 0, 0), start.TimeOfDay);
+				Assert.InRange(System.DateTime.Now, start, start.AddDays(1));
+				Assert.False(tryout.IsExpired);
+				tryout.unlockablePP.startTime = start.AddDays(-1);
+				Assert.True(tryout.IsExpired);
+				Player.Restart();
+			}
+		}
+
+		[Fact]
+		public void TheBoardPlacesThePlayersBestScoreAmongTheRivalsOfItsTier()
+		{
+			using (var run = new GameRun())
+			{
+				Fresh(run);
+				var shipped = Resources.Load<GameObject>("GameManager").GetComponent<LeaderboardManager>();
+				var board = Make<LeaderboardManager>();
+				board.userPerTier = shipped.userPerTier;
+				board.scoreExpiration = shipped.scoreExpiration;
+				board.minNameDigit = shipped.minNameDigit;
+				board.maxNameDigit = shipped.maxNameDigit;
+				board.modeConfig = shipped.modeConfig;
+				Player.Frames(1);
+				var reach = Mission.MissionType.Reach;
+				int score = (board.modeConfig[(int)reach].scoreRequired[2] + board.modeConfig[(int)reach].scoreRequired[3]) / 2;
+
+				board.SetUserScore(reach, score);
+				board.SetUserScore(reach, 1);
+				board.SetUserName(2, 4, "77");
+				var rank = board.GetLeaderboard(reach);
+
+				Assert.Equal(ELeaderboardTier.Tier_C, board.GetTier(reach, score));
+				Assert.Equal(board.userPerTier, rank.Count);
+				Assert.Equal(score, rank[board.GetUserRank()].score.value);
+				Assert.Equal(score, board.GetHighscore(reach));
+				for (int i = 1; i < rank.Count; i++)
+					Assert.True(rank[i - 1].score.value >= rank[i].score.value);
+				Assert.Equal("BraveArrow77", board.UserName.GetName());
 				Player.Restart();
 			}
 		}

@@ -23,7 +23,9 @@ namespace Game.Tests
 			Player.Restart();
 			Application.persistentDataPath = run.DataPath;
 			Program.Boot();
-			Player.Frames(2 * Second);
+			// The hub settled: its chapter screen has let go of the last run's content.
+			RunUntil(() => UIManager.GetInstance<ChapterSelectionScreen>() != null);
+			Player.Frames(Second);
 			Manager<FtueManager>.Instance.SetRunTutoCompleted(ERunTutoType.Common, tutorialDone);
 			var info = Manager<UserManager>.Instance.GetChapterAtIndex(chapter);
 			GameManager.Instance.CurrentChapter = info;
@@ -41,6 +43,74 @@ namespace Game.Tests
 		{
 			for (int i = 0; i < seconds * Second && !done(); i++)
 				Player.Frames(1);
+		}
+
+		// A new user from the hub to the first mission's run: team preparation, the load, the intro skipped with a
+		// touch, then the objective seen (its tap-to-continue) and the countdown.
+		static readonly string[] ToFirstMission = {
+			"wait 3", "tap storyButton", "wait 1", "tap JokerChapter", "wait 3", "tap playButton", "wait 3", "tap startButton", "wait 5",
+			"key Mouse0", "wait 3", "call IngameHudScreen.OnObjectiveViewed" };
+
+		// The first mission's run tutorial, each prompt answered with its move, then the mission's end and result.
+		static readonly string[] FirstMission = ToFirstMission.Concat(new[] {
+			"wait 12", "screen", "swipe right", "wait 4", "screen", "key UpArrow", "wait 4", "screen", "swipe down", "wait 4", "screen",
+			"key Space", "wait 3", "screen", "call IngameHudScreen.UsePower", "wait 20", "screen", "tap skipButton", "wait 3", "screen" }).ToArray();
+
+		// The second mission (unlocked by the first) up to its countdown's end, its challenges recap skipped.
+		static readonly string[] ToSecondMission = {
+			"wait 3", "tap storyButton", "wait 1", "tap JokerChapter", "wait 3", "tap nextMissionButton", "wait 1", "tap playButton", "wait 3",
+			"tap startButton", "wait 5", "key Mouse0", "wait 3", "call IngameHudScreen.OnObjectiveViewed", "wait 1", "tap skipButton", "wait 6" };
+
+		static void InOrder(string screen, params string[] parts)
+		{
+			int at = 0;
+			foreach (var part in parts)
+			{
+				int found = screen.IndexOf(part, at, System.StringComparison.Ordinal);
+				Assert.True(found >= 0, "missing, in order: " + part + "\n" + screen);
+				at = found + part.Length;
+			}
+		}
+
+		[Fact]
+		public void TheFirstMissionRunsThroughItsTutorialToTheResult()
+		{
+			using (var run = new GameRun())
+			{
+				var screen = run.Play(FirstMission);
+				InOrder(screen,
+					"[FtueHudScreen]", "title: Change lane", "coinsCollected: 0",
+					"title: Jump", "desc: You changed lane.", "coinsCollected: 4",
+					"title: Slide", "desc: Nice jump!",
+					"title: Ability", "desc: Nice slide!",
+					"title: Hero power", "desc: The way is clear.",
+					"[MissionOverScreen]", "title: Mission completed",
+					"[MissionResultScreen]", "missionCompleteText: Completed", "progressBarText: 600 / 600");
+			}
+		}
+
+		[Fact]
+		public void APausedRunResumesAndAWipedTeamEndsTheMissionFailedOrIsRetriedOrQuit()
+		{
+			using (var run = new GameRun())
+			{
+				run.Play(FirstMission);
+				var screen = run.Play(ToSecondMission.Concat(new[] {
+					"call IngameHudScreen.PauseGameClick", "wait 1", "screen", "tap resumeButton", "wait 1", "screen", "wait 24", "screen",
+					"tap skipButton", "wait 3", "screen", "tap skipButton", "wait 3", "tap skipButton", "wait 3", "screen" }).ToArray());
+				InOrder(screen,
+					"[PauseScreen]", "missionDescription: Collect the tokens on the way.", "> resumeButton", "> retryButton", "> quitButton",
+					"[IngameHudScreen]", "countdownText: 3",
+					"[ReviveScreen]", "revivesOwned: 0", "> skipButton",
+					"[MissionOverScreen]", "> skipButton",
+					"[MissionResultScreen]", "missionCompleteText: Mission failed");
+
+				screen = run.Play(ToSecondMission.Concat(new[] {
+					"call IngameHudScreen.PauseGameClick", "wait 1", "tap retryButton", "wait 3", "screen",
+					"tap startButton", "wait 5", "key Mouse0", "wait 3", "call IngameHudScreen.OnObjectiveViewed", "wait 1", "tap skipButton", "wait 6",
+					"call IngameHudScreen.PauseGameClick", "wait 1", "tap quitButton", "wait 3", "screen" }).ToArray());
+				InOrder(screen, "[TeamSelectionScreen]", "> startButton", "[ChapterSelectionScreen]", "> JokerChapter");
+			}
 		}
 
 		[Fact]
@@ -112,6 +182,8 @@ namespace Game.Tests
 			{
 				var mission = StartRun(run, 0, 0);
 				var runner = Runner.Instance;
+				// Nothing met on the way stops it.
+				GameManager.Instance.UseGodMode = true;
 				bool complete = false;
 				GameManager.Instance.OnCurrentMissionComplete += () => complete = true;
 				Assert.Equal(600, mission.DistanceToTravel);

@@ -133,5 +133,38 @@ namespace Game.Tests
 				Assert.Contains("Application.Quit", run.Log);
 			}
 		}
+
+		[Fact]
+		public void TheSettingsShowTheCreditsAndTheLocalesAndFrenchChosenThereIsKeptAfterARestart()
+		{
+			using (var run = new GameRun())
+			{
+				string screen = run.Play("wait 3", "type yearOfBirth 1990", "tap confirmButton", "tap settingsButton", "wait 1",
+					"tap btnCredits", "wait 1", "screen", "tap btnLanguage", "wait 1", "screen", "tap Français", "wait 1");
+				Assert.Contains("txtCredits: Credits", screen);
+				Assert.Contains("label: English", screen);
+				Assert.Contains("label: Français", screen);
+
+				screen = run.Play("wait 3", "screen", "tap settingsButton", "wait 1", "tap btnPrivacy", "wait 1", "screen");
+				Assert.Contains("title: Menu principal", screen);
+				Assert.Contains("displayedTitle: Quitter le jeu", screen);
+			}
+		}
+
+		[Fact]
+		public void TheAlertsCloseOnConfirmAndCancelAndRateAppOpensTheStoreOnlyOnConfirm()
+		{
+			using (var run = new GameRun())
+			{
+				string screen = run.Play("wait 3", "type yearOfBirth 1990", "tap confirmButton", "tap settingsButton", "wait 1",
+					"tap btnRateApp", "wait 1", "tap cancelButton", "wait 1", "screen",
+					"tap btnTerms", "wait 1", "tap confirmButton", "wait 1", "screen",
+					"tap btnRateApp", "wait 1", "tap confirmButton", "wait 1", "screen");
+				Assert.DoesNotContain("[RateAppScreen]", screen);
+				Assert.DoesNotContain("[GenericAlertScreen]", screen);
+				Assert.Equal(2, run.Log.Split("Application.OpenURL").Length - 1);
+				Assert.Contains("Application.OpenURL: market://", run.Log);
+			}
+		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Events: UnityEvent (with 0 to 4 arguments), UnityEventBase and the UnityAction delegates.
+// Stand-in for UnityEngine.Events: UnityEvent (with 0 to 4 arguments), UnityEventBase, the UnityAction delegates and PersistentListenerMode.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -11,27 +11,57 @@ namespace UnityEngine.Events
 	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 	public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
+	public enum PersistentListenerMode { EventDefined = 0, Void = 1, Object = 2, Int = 3, Float = 4, String = 5, Bool = 6 }
+
+	// The argument that the editor gave a listener, used by its mode.
+	[Serializable]
+	class ArgumentCache
+	{
+		public Object m_ObjectArgument;
+		public string m_ObjectArgumentAssemblyTypeName;
+		public int m_IntArgument;
+		public float m_FloatArgument;
+		public string m_StringArgument;
+		public bool m_BoolArgument;
+	}
+
 	// A listener set in the editor: a method of the script named m_TargetAssemblyTypeName on the target's object (or of
-	// the target itself when no type is named), taking the event's arguments (a dynamic call) or none.
+	// the target itself when no type is named), taking the event's arguments (a dynamic call) or none, or the one
+	// argument that m_Mode picks from m_Arguments (an object argument is the component of the type it names).
 	[Serializable]
 	class PersistentCall
 	{
 		public Object m_Target;
 		public string m_TargetAssemblyTypeName;
 		public string m_MethodName;
+		public PersistentListenerMode m_Mode;
+		public ArgumentCache m_Arguments;
 
 		public void Run(params object[] args)
 		{
-			object target = m_Target;
-			var go = m_Target is Component c ? c.gameObject : m_Target as GameObject;
-			if (!string.IsNullOrEmpty(m_TargetAssemblyTypeName) && go != null)
-				target = go.GetComponent(m_TargetAssemblyTypeName.Split(',')[0].Trim());
+			object target = Named(m_Target, m_TargetAssemblyTypeName);
 			if (target == null || (target is Object o && o == null)) return;
+			var given = m_Arguments ?? new ArgumentCache();
+			switch (m_Mode)
+			{
+				case PersistentListenerMode.Void: args = new object[0]; break;
+				case PersistentListenerMode.Object: args = new[] { Named(given.m_ObjectArgument, given.m_ObjectArgumentAssemblyTypeName) }; break;
+				case PersistentListenerMode.Int: args = new object[] { given.m_IntArgument }; break;
+				case PersistentListenerMode.Float: args = new object[] { given.m_FloatArgument }; break;
+				case PersistentListenerMode.String: args = new object[] { given.m_StringArgument }; break;
+				case PersistentListenerMode.Bool: args = new object[] { given.m_BoolArgument }; break;
+			}
 			var types = Array.ConvertAll(args, a => a?.GetType() ?? typeof(object));
 			var method = target.GetType().GetMethod(m_MethodName, BindingFlags.Instance | BindingFlags.Public, null, types, null);
 			if (method != null) { method.Invoke(target, args); return; }
 			method = target.GetType().GetMethod(m_MethodName, BindingFlags.Instance | BindingFlags.Public, null, Type.EmptyTypes, null);
 			if (method != null) method.Invoke(target, null);
+		}
+
+		static object Named(Object obj, string typeName)
+		{
+			var go = obj is Component c ? c.gameObject : obj as GameObject;
+			return !string.IsNullOrEmpty(typeName) && go != null ? go.GetComponent(typeName.Split(',')[0].Trim()) : obj;
 		}
 	}
 

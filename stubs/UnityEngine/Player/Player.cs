@@ -143,21 +143,6 @@ namespace UnityEngine
 				Frames(1);
 				return null;
 			}
-			// Else a shown text (a hero's name on a list's button): the click goes to the first object up from it that takes one.
-			foreach (var go in ScreenRoots().Concat(Roots().Reverse()).Distinct().SelectMany(TopFirst))
-			{
-				var text = go.GetComponent<UI.Text>()?.text ?? go.GetComponent<TMPro.TMP_Text>()?.text;
-				if (text != name) continue;
-				for (var t = go.transform; t != null; t = t.parent)
-				{
-					var handlers = t.GetComponents<MonoBehaviour>().Where(c => c.isActiveAndEnabled).OfType<IPointerClickHandler>().ToList();
-					if (handlers.Count == 0) continue;
-					var data = new PointerEventData(EventSystem.current) { position = new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f) };
-					foreach (var h in handlers) h.OnPointerClick(data);
-					Frames(1);
-					return null;
-				}
-			}
 			Frames(1);
 			return "nothing to tap named " + name;
 		}
