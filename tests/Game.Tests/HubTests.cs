@@ -75,5 +75,107 @@ namespace Game.Tests
 					screens[1].Split('\n').Where(l => l.Contains("heroText: ")).Select(l => l.Split(": ")[1].Trim()));
 			}
 		}
+
+		[Fact]
+		public void StoryModeShowsTheOpenChaptersAndOpensOneOnItsMissions()
+		{
+			using (var run = new GameRun())
+			{
+				var screens = Screens(run, Commands(FirstPopUps, "tap storyButton", "wait 1", "screen", "tap LexChapter", "tap JokerChapter", "wait 2", "screen"));
+				Assert.Contains("title: Story Mode", screens[0]);
+				Assert.Contains("> JokerChapter", screens[0]);  // only the first chapter is open to a new player
+				Assert.DoesNotContain("> LexChapter", screens[0]);
+				Assert.Equal("MissionSelectionScreen", Views(screens[1]).Last(v => v != "MainScreen" && v != "MainBackground"));
+				Assert.Contains("villainName: The Joker", screens[1]);
+				Assert.Contains("chapterName: Chaos in Gotham", screens[1]);
+			}
+		}
+
+		[Fact]
+		public void MissionSelectionShowsTheCardsLockedOnesLockedAndPlaysTheOpenOne()
+		{
+			using (var run = new GameRun())
+			{
+				var screens = Screens(run, Commands(FirstPopUps, "tap storyButton", "wait 1", "tap JokerChapter", "wait 2", "key Mouse0", "screen",
+					"tap Token Sweep", "tap playButton", "wait 2", "screen", "tap backButton", "wait 1", "screen"));
+				var cards = screens[0].Substring(screens[0].IndexOf("title: Rooftop Chase"));
+				Assert.Matches("title: Rooftop Chase(.|\n)*> playButton(.|\n)*title: Token Sweep(.|\n)*lockedText: Locked", cards);
+				Assert.Equal(1, cards.Split("> playButton").Length - 1);  // the locked card has none
+				Assert.Contains("[TeamSelectionScreen]", screens[1]);
+				Assert.Contains("[MissionSelectionScreen]", screens[2]);
+				Assert.DoesNotContain("[TeamSelectionScreen]", screens[2]);
+			}
+		}
+
+		[Fact]
+		public void AChaptersCinematicPlaysOnceASessionAndAPressSkipsIt()
+		{
+			using (var run = new GameRun())
+			{
+				var screens = Screens(run, Commands(FirstPopUps, "tap storyButton", "wait 1", "tap JokerChapter", "wait 2", "screen", "key Mouse0", "screen",
+					"tap backButton", "wait 3", "tap closeButton", "wait 1", "tap storyButton", "wait 1", "tap JokerChapter", "wait 2", "screen"));
+				Assert.Equal("ChapterCinematic_Joker(Clone)", Views(screens[0])[0]);
+				Assert.Contains("caption: The Joker has broken out of Arkham!", screens[0]);
+				Assert.DoesNotContain("ChapterCinematic", screens[1]);
+				Assert.Contains("[MissionSelectionScreen]", screens[2]);
+				Assert.DoesNotContain("ChapterCinematic", screens[2]);
+			}
+		}
+
+		[Fact]
+		public void TeamSelectionTakesThreeUnlockedHeroesAndTheTeamIsShown()
+		{
+			using (var run = new GameRun())
+			{
+				var screens = Screens(run, Commands(FirstPopUps, ToTeamScreen, "tap hitbox", "wait 2", "screen", "tap hitbox", "tap hitbox", "tap hitbox", "screen",
+					"tap Swamp Thing", "tap selectedHero3", "screen", "tap Swamp Thing", "tap Flash", "tap confirmButton", "wait 2",
+					"tap customizeHeroButton", "wait 2", "screen"));
+				Assert.Contains("[HeroSelectionScreen]", screens[0]);
+				Assert.Matches("heroName: Flash\\s*\\n\\s*lockedText: Locked", screens[0]);
+				Assert.DoesNotContain("> confirmButton", screens[0]);
+				Assert.Contains("> confirmButton", screens[1]);  // the tutorial picked three
+				Assert.DoesNotContain("> confirmButton", screens[2]);  // a fourth was not taken; one taken out
+				Assert.Equal(new[] { "Batman", "Wonder Woman", "Swamp Thing" },
+					screens[3].Split('\n').Where(l => l.Contains("heroText: ")).Select(l => l.Split(": ")[1].Trim()));
+			}
+		}
+
+		[Fact]
+		public void HeroCustomizationShowsLocksAndKeepsTheEquippedCostume()
+		{
+			using (var run = new GameRun())
+			{
+				var screens = Screens(run, Commands(FirstPopUps, "tap heroesButton", "wait 2", "screen", "tap Flash", "screen",
+					"tap Batman", "tap costumeTab", "tap Batman Armored", "screen", "tap Swamp Thing", "tap Swamp Thing Armored", "tap backButton", "wait 2"));
+				Assert.Matches("name: Batarang\\s*\\n\\s*equippedText: Equipped", screens[0]);
+				Assert.Contains("txtLocked: You need to reach level 2 to unlock this ability", screens[0]);
+				Assert.Contains("unlockText: Collect 5 more emblems to unlock", screens[1]);
+				Assert.Matches("name: Classic Batman\\s*\\n\\s*equippedText: Equipped(.|\\n)*name: Batman Armored\\s*\\n\\s*lockedContainer", screens[2]);
+				var next = Screens(run, Commands("wait 3", "tap closeButton", "wait 1", "tap heroesButton", "wait 2", "tap Swamp Thing", "tap costumeTab", "screen"));
+				Assert.Matches("name: Swamp Thing Armored\\s*\\n\\s*equippedText: Equipped", next[0]);
+			}
+		}
+
+		[Fact]
+		public void TheHubsTabsHeaderAndBackKeyLeadWhereTheySay()
+		{
+			using (var run = new GameRun())
+			{
+				var screens = Screens(run, Commands(FirstPopUps, "key Escape", "wait 1", "screen", "tap cancelButton",
+					"call MainMenuPanel.ChangeStateFromClick 2", "wait 1", "screen", "call MainMenuPanel.ChangeStateFromClick 3", "wait 3", "screen",
+					"call MainMenuPanel.ChangeStateFromClick 2", "wait 3", "tap closeButton", "wait 1", "tap storyButton", "screen", "tap backButton", "screen",
+					"tap settingsButton", "wait 2", "screen", "key Escape", "wait 1", "tap closeButton", "wait 1", "key Escape", "wait 1", "tap confirmButton", "screen"));
+				Assert.Equal("GenericAlertScreen", Views(screens[0])[0]);
+				Assert.Contains("displayedTitle: Leaving the game", screens[0]);
+				Assert.Equal(new[] { "MainScreen", "ChapterSelectionScreen", "MainBackground" }, Views(screens[1]));  // the open tab again: nothing
+				Assert.Equal(new[] { "MainScreen", "BiosScreen", "MainBackground" }, Views(screens[2]));
+				Assert.Contains("title: Bios", screens[2]);
+				Assert.Contains("title: Story Mode", screens[3]);
+				Assert.Contains("title: Main Menu", screens[4]);
+				Assert.DoesNotContain("> backButton", screens[4]);
+				Assert.Equal("SettingScreen", Views(screens[5])[1]);
+				Assert.Equal(6, screens.Length);  // confirming the quit ended the game
+			}
+		}
 	}
 }

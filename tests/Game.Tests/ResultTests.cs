@@ -81,7 +81,7 @@ namespace Game.Tests
 					"tap JokerChapter", "wait 3", "tap playButton", "wait 3", "tap startButton", "wait 10",
 					"key F", "wait 8", "tap changeTeamButton", "wait 5", "screen", "tap startButton", "wait 10",
 					"key F", "wait 8", "tap retryButton", "wait 5", "screen", "tap startButton", "wait 10",
-					"key E", "wait 5", "tap skipButton", "wait 5" }, OpenBlindBag, new[] {
+					"key E", "wait 5", "tap skipButton", "wait 5", "tap skipButton" }, OpenBlindBag, new[] {
 					"tap tapButton", "wait 10", "screen", "tap playButton", "wait 5", "screen",
 					"tap playButton", "wait 3", "tap startButton", "wait 10", "key E", "wait 5", "tap skipButton", "wait 5" }, OpenBlindBag, new[] {
 					"tap skipButton", "wait 1", "screen", "tap claimButton", "wait 1", "tap claimButton", "wait 3",
@@ -90,6 +90,8 @@ namespace Game.Tests
 				InOrder(screen,
 					"missionCompleteText: Mission failed", "> retryButton", "> changeTeamButton", "> quitButton",
 					"[ChapterSelectionScreen]", "[TeamSelectionScreen]", "[TeamSelectionScreen]",
+					// No skipping the count while the mission's blind bag is still to open.
+					"nothing to tap named skipButton",
 					// A win after failed attempts: the mission's bonus and the blind bag's tokens, no first-try bonus.
 					"missionCompleteText: Completed", "missionCompletedTxt: + 50", "firstTryBonusTxt: + 0", "textCurrentXP: 80", "> playButton",
 					"[MissionSelectionScreen]", "completeText: Completed",
@@ -107,9 +109,10 @@ namespace Game.Tests
 			{
 				var screen = run.Play(Then(FirstMission, new[] { "key E", "wait 5", "tap skipButton", "wait 5" }, OpenBlindBag, new[] {
 					"tap tapButton", "wait 8", "screen", "tap claimButton", "wait 1", "screen", "tap claimButton", "wait 1", "tap claimButton", "quit" }));
-				// The first try's 75 tokens and the mission's blind bag cross level 2: its ability is shown, claimed, then closed;
-				// a third tap finds nothing left to claim.
-				InOrder(screen, "[LevelUpScreen]", "levelText: 2", "rewardText: ", "> claimButton", "[LevelUpScreen]", "nothing to tap named claimButton");
+				// The first try's 75 tokens and the mission's blind bag cross level 2: the count stops at the level's threshold
+				// while its ability is shown, claimed, then closed; a third tap finds nothing left to claim.
+				InOrder(screen, "[LevelUpScreen]", "levelText: 2", "rewardText: ", "> claimButton", "textCurrentXP: 100", "textNextLevelXP: 100",
+					"[LevelUpScreen]", "nothing to tap named claimButton");
 
 				var again = run.Play("wait 3", "screen", "quit");
 				Assert.Contains("levelTxt: 2", again);
@@ -141,8 +144,10 @@ namespace Game.Tests
 		{
 			using (var run = new GameRun())
 			{
-				var screen = run.Play(Then(Hub, new[] { "tap superHeroEventButton", "wait 1", "screen", "tap closeBtn", "wait 1", "screen", "quit" }));
-				InOrder(screen, "[SuperHeroEventRewardScreen]", "costumeName: Wonder Woman", "status: ", "5", "tokenCount: 0/5", "> closeBtn");
+				var screen = run.Play(Then(Hub, new[] { "tap superHeroEventButton", "wait 1", "screen", "tap equipButton", "tap closeBtn", "wait 1", "screen", "quit" }));
+				// The costume cannot be equipped before its emblems are in.
+				InOrder(screen, "[SuperHeroEventRewardScreen]", "costumeName: Wonder Woman", "status: ", "5", "tokenCount: 0/5", "> closeBtn",
+					"nothing to tap named equipButton");
 				Assert.DoesNotContain("[SuperHeroEventRewardScreen]", screen.Substring(screen.IndexOf("> closeBtn")));
 			}
 		}

@@ -18,7 +18,7 @@ namespace Game.Tests
 
 		// The game started in this process on a fresh save and a mission begun as team preparation begins it: the
 		// heroes' intro skipped, the objective seen and the countdown over, so the runner runs.
-		static Mission StartRun(GameRun run, int chapter, int mission, bool tutorialDone = true)
+		static Mission StartRun(GameRun run, int chapter, int mission, bool tutorialDone = true, params BoostersType[] boosters)
 		{
 			Player.Restart();
 			Application.persistentDataPath = run.DataPath;
@@ -30,6 +30,8 @@ namespace Game.Tests
 			var info = Manager<UserManager>.Instance.GetChapterAtIndex(chapter);
 			GameManager.Instance.CurrentChapter = info;
 			GameManager.Instance.CurrentMission = info.Chapter.Missions[mission];
+			foreach (var booster in boosters)
+				GameManager.Instance.AddBooster(booster);
 			GameManager.Instance.LoadGame();
 			Player.Frames(3 * Second);
 			GameManager.Instance.SkipHeroIntro();
@@ -198,6 +200,156 @@ namespace Game.Tests
 				Player.Frames(Second);
 				Assert.False(runner.IsRunning);
 				Assert.NotNull(UIManager.GetInstance<MissionOverScreen>());
+				Player.Restart();
+			}
+		}
+	
+		[Fact]
+		public void AWipedTeamIsRevivedOnceAndTheRunGoesOn()
+		{
+			using (var run = new GameRun())
+			{
+				var mission = StartRun(run, 0, 1);
+				Manager<BoosterInventoryManager>.Instance.AddBooster(BoostersType.REVIVES, 1);
+				var runner = Runner.Instance;
+				// Three hits, each once the last one's respawn immunity is over: the whole team is down.
+				for (int i = 0; i < 3; i++)
+				{
+					runner.Hit(null, BlockingType.Slam);
+					Player.Frames(2 * Second);
+				}
+				RunUntil(() => UIManager.GetInstance<ReviveScreen>() != null, 5);
+				Assert.False(GameManager.Instance.IsTeamAlive);
+				Assert.False(runner.IsRunning);
+
+				Player.Execute("tap reviveButton", System.IO.TextWriter.Null);
+				Player.Frames(4 * Second);
+				Assert.Null(UIManager.GetInstance<ReviveScreen>());
+				Assert.True(GameManager.Instance.IsTeamAlive && runner.IsRunning);
+				Assert.Equal(0, Manager<BoosterInventoryManager>.Instance.GetTotalBoosterType(BoostersType.REVIVES));
+				float distance = mission.DistanceTraveled;
+				Player.Frames(Second);
+				Assert.True(mission.DistanceTraveled > distance);
+
+				// The next wipe offers no second revive: the mission is over.
+				RunUntil(() => !GameManager.Instance.IsTeamAlive || mission.CurrentAttemptFinished);
+				RunUntil(() => UIManager.GetInstance<MissionOverScreen>() != null, 10);
+				Assert.Null(UIManager.GetInstance<ReviveScreen>());
+				Assert.NotNull(UIManager.GetInstance<MissionOverScreen>());
+				Player.Restart();
+			}
+		}
+	
+		[Fact]
+		public void PowerCellsFillThePowerThatRunsToItsEndWhileTheAbilityWaitsForItsCooldown()
+		{
+			using (var run = new GameRun())
+			{
+				StartRun(run, 0, 1);
+				GameManager.Instance.UseGodMode = true;
+				var runner = Runner.Instance;
+				var hud = UIManager.GetInstance<IngameHudScreen>();
+				var hero = runner.CurrentHero;
+				var power = hero.CurrentPower;
+
+				// Not full yet: the HUD refuses.
+				hud.UsePower();
+				Assert.False(power.IsInUse);
+
+				RunUntil(() => GameManager.Instance.CurrentPower >= GameManager.Instance.MaxPower);
+				Assert.True(power.Cooldown.IsReady);
+				int charge = Manager<UserManager>.Instance.LeagueFuryCharge;
+				hud.UsePower();
+				Player.Frames(2);
+				Assert.True(power.IsInUse && runner.IsFreeModeOn);
+				Assert.Equal(0, GameManager.Instance.CurrentPower);
+				Assert.Equal(charge + 1, Manager<UserManager>.Instance.LeagueFuryCharge);
+				// No ability while a power runs.
+				runner.RunnerController.UseAbility();
+				Player.Frames(2);
+				Assert.False(runner.IsUsingAbility);
+
+				RunUntil(() => !power.IsInUse, 10);
+				Assert.InRange(power.Duration.maxValue, 4f, 6f);
+				Assert.False(runner.IsFreeModeOn);
+				Assert.Same(hero, runner.CurrentHero);
+
+				runner.RunnerController.UseAbility();
+				Player.Frames(2);
+				var ability = hero.CurrentAbility;
+				Assert.False(ability.Cooldown.IsReady);
+				RunUntil(() => !ability.IsInUse, 5);
+				// On its cooldown the ability refuses; ready again, it goes.
+				runner.RunnerController.UseAbility();
+				Player.Frames(2);
+				Assert.False(ability.IsInUse);
+				RunUntil(() => ability.Cooldown.IsReady, 10);
+				runner.RunnerController.UseAbility();
+				Player.Frames(2);
+				Assert.True(ability.IsInUse || !ability.Cooldown.IsReady);
+				Player.Restart();
+			}
+		}
+
+		[Fact]
+		public void TheHeroButtonSwapsHeroesAndAFallenHeroIsReplacedByTheNextAlive()
+		{
+			using (var run = new GameRun())
+			{
+				StartRun(run, 0, 1);
+				var runner = Runner.Instance;
+				var team = GameManager.Instance.Team;
+				var hud = UIManager.GetInstance<IngameHudScreen>();
+				Assert.Same(team[0], runner.CurrentHero);
+
+				hud.transform.Find("leftHeroButton").GetComponent<HeroButton>().OnButtonPressed();
+				Player.Frames(2);
+				Assert.Same(team[1], runner.CurrentHero);
+				Assert.Same(team[0], hud.transform.Find("leftHeroButton").GetComponent<HeroButton>().DisplayedHero);
+
+				runner.Hit(null, BlockingType.Slam);
+				Player.Frames(2);
+				Assert.False(team[1].IsAlive);
+				Assert.Same(team[0], runner.CurrentHero);
+				Assert.True(GameManager.Instance.IsTeamAlive && runner.CurrentHero.IsAlive);
+				Player.Restart();
+			}
+		}
+	
+		[Fact]
+		public void TheShieldDoubleJumpAndLeagueFuryBoostersAreInEffect()
+		{
+			using (var run = new GameRun())
+			{
+				StartRun(run, 0, 1, true, BoostersType.SHIELD, BoostersType.DOUBLE_JUMP, BoostersType.LEAGUE_FURY);
+				var runner = Runner.Instance;
+				var hero = runner.CurrentHero;
+				var hud = UIManager.GetInstance<IngameHudScreen>();
+				Assert.Equal(1, Manager<BoosterInventoryManager>.Instance.GetTotalBoosterType(BoostersType.SHIELD));
+
+				// The shield takes the first hit.
+				Assert.True(runner.HaveShield);
+				runner.Hit(null, BlockingType.Slam);
+				Assert.False(runner.HaveShield);
+				Assert.True(hero.IsAlive);
+				Assert.Same(hero, runner.CurrentHero);
+
+				// A second jump from the air goes higher.
+				runner.JumpWithCurve();
+				Player.Frames(Second / 5);
+				runner.JumpWithCurve();
+				Player.Frames(Second / 3);
+				Assert.True(runner.HeightOffset > runner.JumpHeight);
+
+				// The fury, charged by its booster, runs from its button and ends.
+				var fury = hero.leagueFuryPower;
+				Player.Frames(Second);
+				Player.Execute("tap leagueFuryButton", System.IO.TextWriter.Null);
+				Player.Frames(2);
+				Assert.True(fury.IsInUse && runner.IsInvincible);
+				Assert.Equal(0, Manager<UserManager>.Instance.LeagueFuryCharge);
+				RunUntil(() => !fury.IsInUse, 10);
+				Assert.False(runner.IsInvincible);
 				Player.Restart();
 			}
 		}

@@ -44,7 +44,13 @@ namespace Framework.UI {
 			Destroy(gameObject);
 		}
 
+		/// <summary>
+		/// A view destroyed by its own doing (its animator's closing state) is taken off the screen too.
+		/// </summary>
 		public virtual void OnDestroy() {
+			if (UIManager.Instance != null) {
+				UIManager.ForceClose(this);
+			}
 		}
 	}
 }
