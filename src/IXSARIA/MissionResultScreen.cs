@@ -1039,7 +1039,7 @@ namespace IXSARIA
             int lastLevel = Manager<UserManager>.Instance.CurrentLevel;
             int nextLevelXp = !Manager<UserManager>.Instance.MaxedUp ? Manager<UserManager>.Instance.XpLevels[lastLevel].XpRequired : Manager<UserManager>.Instance.XpLevels[lastLevel - 1].XpRequired;
 
-            if (Manager<UserManager>.Instance.WillLevelUp(xpLeftToGive))
+            if (Manager<UserManager>.Instance.WillLevelUp(Manager<UserManager>.Instance.Xp + xpLeftToGive))
             {
                 xpToReach = nextLevelXp;
                 willLevelUp = true;

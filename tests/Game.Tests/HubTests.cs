@@ -12,7 +12,7 @@ namespace Game.Tests
 		static readonly string[] FirstPopUps = { "wait 3", "type yearOfBirth 1990", "tap confirmButton", "wait 1", "tap closeButton", "wait 1",
 			"tap nextButton", "tap nextButton", "tap nextButton", "wait 1", "tap closeButton", "wait 1" };
 
-		// From the hub to the first chapter's team screen, through its cinematic and the tutorial's picks.
+		// From the hub to the first chapter's team screen: its cinematic skipped with a press, the tutorial's mission picked.
 		static readonly string[] ToTeamScreen = { "tap storyButton", "wait 1", "tap JokerChapter", "wait 2", "key Mouse0", "tap hitbox", "wait 2" };
 
 		// Plays the commands and gives what each `screen` printed.
@@ -175,6 +175,97 @@ namespace Game.Tests
 				Assert.DoesNotContain("> backButton", screens[4]);
 				Assert.Equal("SettingScreen", Views(screens[5])[1]);
 				Assert.Equal(6, screens.Length);  // confirming the quit ended the game
+			}
+		}
+
+		[Fact]
+		public void TeamPreparationTogglesBoostersSendsAnEmptyOneToTheStoreAndStarts()
+		{
+			using (var run = new GameRun())
+			{
+				var screens = Screens(run, Commands(FirstPopUps, ToTeamScreen, "tap shieldBooster", "wait 2", "screen", "tap tapToContinue", "tap shieldBooster",
+					"screen", "tap doubleJumpBooster", "wait 1", "screen", "tap backButton", "tap furyBooster", "wait 2", "tap tapToContinue", "tap startButton", "wait 3", "screen"));
+				Assert.Contains("desc: The shield protects you from one hit.", screens[0]);  // its first selection explains it
+				Assert.Matches("> shieldBooster\\s*\\n\\s*state: On\\s*\\n\\s*total: 2", screens[0]);
+				Assert.Matches("> shieldBooster\\s*\\n\\s*state: Off", screens[1]);
+				Assert.Matches("> doubleJumpBooster\\s*\\n\\s*state: Off\\s*\\n\\s*total: \\+", screens[1]);
+				Assert.Equal("StoreScreen", Views(screens[2])[0]);  // none left: the store opens
+				Assert.DoesNotContain("[TeamSelectionScreen]", screens[3]);
+				Assert.Contains("HudScreen]", screens[3]);
+			}
+		}
+
+		[Fact]
+		public void TheEndlessPanelCyclesItsMissionsAndStartsOneToTeamSelection()
+		{
+			using (var run = new GameRun())
+			{
+				var screens = Screens(run, Commands(FirstPopUps, "tap endlessButton", "wait 1", "screen", "tap JokerChapter", "tap nextMission", "screen",
+					"tap previousMission", "tap previousMission", "screen", "tap startEndless", "wait 3", "screen"));
+				Assert.Contains("title: Endless Mode", screens[0]);
+				Assert.Contains("titleText: Token Rush", screens[0]);
+				Assert.Contains("highscoreText: 0", screens[0]);
+				Assert.Equal(4, screens[0].Split("medal: Not won").Length - 1);
+				Assert.Contains("titleText: Long Run", screens[1]);  // the story's chapters are not on this panel
+				Assert.Contains("titleText: Sky Hoops", screens[2]);  // before the first is the last
+				Assert.Contains("[TeamSelectionScreen]", screens[3]);
+				Assert.DoesNotContain("[ChapterSelectionScreen]", screens[3]);
+			}
+		}
+
+		// A returning player's save: each chapter (in the order of the data) completed, open or locked, the missions of an
+		// open one locked but the first, the tutorials seen, the mission points toward the next chapter.
+		static void SaveProfile(GameRun run, int points, params string[] chapters)
+		{
+			var files = System.IO.Directory.GetFiles(System.IO.Path.Combine(UnityEngine.Resources.Root, "Chapters"), "Chapter0*.json").OrderBy(f => f);
+			var saved = files.Zip(chapters, (f, state) => (info: System.Text.Json.Nodes.JsonNode.Parse(System.IO.File.ReadAllText(f))["components"][0], state))
+				.Select(c => new { ID = (string)c.info["ID"], IsComplete = c.state == "completed", IsLocked = c.state == "locked",
+					missions = c.info["missions"].AsArray().Select((m, i) => new { ID = (string)m["ID"], Attemps = c.state == "completed" ? 1 : 0,
+						IsCompleted = c.state == "completed", IsLocked = c.state == "locked" || (c.state == "open" && i > 0) }) });
+			System.IO.File.WriteAllText(System.IO.Path.Combine(run.DataPath, "Profile_Default.json"), System.Text.Json.JsonSerializer.Serialize(new
+				{ userMissions = saved, MissionPoints = points, AgeGatePassed = true, isFirstTeamSelection = false, justiceOnboardingShown = true,
+				  isHubTutoShowed = true, isEquipFuryTutoShowed = true }));
+		}
+
+		[Fact]
+		public void AWinThatOpensTheNextChapterShowsItsNewspaperAndNoOpenChapterGivesAGeneratedOne()
+		{
+			using (var run = new GameRun())
+			{
+				// Two chapters open, 4 points of the 6 that open a third: a win gives 2.
+				SaveProfile(run, 4, "completed", "open", "open", "locked");
+				var screens = Screens(run, "wait 3", "tap closeButton", "wait 1", "tap closeButton", "wait 1", "tap storyButton", "wait 1", "screen",
+					"tap JokerChapter", "wait 8", "tap playButton", "wait 3", "tap startButton", "wait 10", "key E", "wait 8", "tap skipButton", "wait 5",
+					"tap skipButton", "wait 5", "tap playButton", "wait 5", "tap backButton", "wait 5", "screen");
+				Assert.Equal(2, screens[0].Split("Chapter\n").Length - 1);
+				Assert.Contains("NewspaperScreen", Views(screens[1]));
+				Assert.Contains("title: Harley Quinn is on the loose!", screens[1]);
+				Assert.Equal(3, screens[1].Split("Chapter\n").Length - 1);
+			}
+			using (var run = new GameRun())
+			{
+				SaveProfile(run, 0, "completed", "completed", "completed", "completed");
+				var screens = Screens(run, "wait 3", "tap closeButton", "wait 1", "tap storyButton", "wait 1", "screen", "tap DarkseidChapter", "wait 3", "screen");
+				Assert.Single(screens[0].Split('\n'), l => l.EndsWith("Chapter") && l.Contains("> "));
+				Assert.Contains("chapterName: Crime Wave", screens[1]);
+				Assert.Matches("title: Mission 1(.|\\n)*> playButton(.|\\n)*title: Mission 6", screens[1]);
+			}
+		}
+
+		[Fact]
+		public void ABoosterTakenIntoARunIsUsedUpAndTheCountsAreKept()
+		{
+			using (var run = new GameRun())
+			{
+				var screens = Screens(run, Commands(FirstPopUps, ToTeamScreen, "tap shieldBooster", "wait 2", "tap tapToContinue", "tap startButton", "wait 10",
+					"key F", "wait 8", "tap changeTeamButton", "wait 5", "screen"));
+				var next = Screens(run, Commands("wait 3", "tap closeButton", "wait 1", ToTeamScreen, "screen"));
+				foreach (var screen in new[] { screens[0], next[0] })
+				{
+					Assert.Matches("> shieldBooster\\s*\\n\\s*state: Off\\s*\\n\\s*total: 1", screen);  // one of two used by the failed run
+					Assert.Matches("> furyBooster\\s*\\n\\s*state: Off\\s*\\n\\s*total: 2", screen);
+					Assert.Matches("> doubleJumpBooster\\s*\\n\\s*state: Off\\s*\\n\\s*total: \\+", screen);
+				}
 			}
 		}
 	}

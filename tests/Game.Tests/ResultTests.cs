@@ -40,21 +40,21 @@ namespace Game.Tests
 			Preference.Load("Default");
 		}
 
-		// A new user: the age gate, the daily gift, the justice meter's onboarding, then the first story mission started.
 		static string[] Then(params string[][] parts) => System.Linq.Enumerable.ToArray(System.Linq.Enumerable.SelectMany(parts, x => x));
 
+		// A new user: the age gate, the daily gift, the justice meter's onboarding.
 		static readonly string[] Hub =
 		{
 			"wait 3", "type yearOfBirth 1990", "tap confirmButton", "wait 2", "tap closeButton", "wait 1",
 			"tap nextButton", "wait 1", "tap nextButton", "wait 1", "tap nextButton", "wait 1", "tap closeButton", "wait 1",
 		};
 
+		// Then the first story mission, started with the team the game gives.
 		static readonly string[] FirstMission = Then(Hub, new[] {
 			"tap storyButton", "wait 1", "tap JokerChapter", "wait 3", "tap hitbox", "wait 3", "tap startButton", "wait 10" });
 
 		static readonly string[] OpenBlindBag =
 			{ "tap tapButton", "wait 1", "tap tapButton", "wait 1", "tap tapButton", "wait 1", "tap tapButton", "wait 1" };
-
 
 		// Each text found after the one before it.
 		static void InOrder(string screen, params string[] texts)
@@ -83,7 +83,8 @@ namespace Game.Tests
 					"key F", "wait 8", "tap retryButton", "wait 5", "screen", "tap startButton", "wait 10",
 					"key E", "wait 5", "tap skipButton", "wait 5", "tap skipButton" }, OpenBlindBag, new[] {
 					"tap tapButton", "wait 10", "screen", "tap playButton", "wait 5", "screen",
-					"tap playButton", "wait 3", "tap startButton", "wait 10", "key E", "wait 5", "tap skipButton", "wait 5" }, OpenBlindBag, new[] {
+					// The league fury's tutorial: the booster first, then the start.
+					"tap playButton", "wait 3", "tap hitbox", "wait 2", "tap hitbox", "wait 10", "key E", "wait 5", "tap skipButton", "wait 5" }, OpenBlindBag, new[] {
 					"tap skipButton", "wait 1", "screen", "tap claimButton", "wait 1", "tap claimButton", "wait 3",
 					"tap playButton", "wait 5", "screen", "quit" }));
 
@@ -149,6 +150,30 @@ namespace Game.Tests
 				InOrder(screen, "[SuperHeroEventRewardScreen]", "costumeName: Wonder Woman", "status: ", "5", "tokenCount: 0/5", "> closeBtn",
 					"nothing to tap named equipButton");
 				Assert.DoesNotContain("[SuperHeroEventRewardScreen]", screen.Substring(screen.IndexOf("> closeBtn")));
+			}
+		}
+
+		[Fact]
+		public void AfterAnEndlessRunTheBoardShowsThePlayerNamedInEditNickName()
+		{
+			using (var run = new GameRun())
+			{
+				// The story's first chapter (each count skipped) opens the endless mode.
+				var screen = run.Play(Then(FirstMission, new[] { "key E", "wait 5", "tap skipButton", "wait 5", "tap tapButton", "wait 1" }, OpenBlindBag, new[] {
+					"tap skipButton", "wait 1", "tap claimButton", "wait 1", "tap claimButton", "wait 1", "tap playButton", "wait 5",
+					"tap playButton", "wait 3", "tap hitbox", "wait 2", "tap hitbox", "wait 10", "key E", "wait 5", "tap skipButton", "wait 5" }, OpenBlindBag, new[] {
+					"tap skipButton", "wait 1", "tap playButton", "wait 5",
+					"tap startEndless", "wait 5", "tap startButton", "wait 10", "key F", "wait 10",
+					"tap btnLeaderboard", "wait 2", "screen", "tap closeBtn",
+					"call EditNickName.SetFirstName 2", "call EditNickName.SetSecondName 4", "tap confirmButton", "wait 1", "screen",
+					"tap closeButton", "wait 1", "tap quitButton", "wait 5", "screen", "quit" }));
+
+				// A first name must be confirmed: the editor has no close button then.
+				InOrder(screen, "[EditNickName]", "> confirmButton", "[LeaderboardScreen]", "leaderboardInfo: Top 20 players", "currentTiers: No tier",
+					"missionCompleteText: Run over!", "> btnLeaderboard", "nothing to tap named closeBtn",
+					"[LeaderboardScreen]", "userName: BraveArrow", "[ChapterSelectionScreen]", "highscoreText: 0");
+				var name = Profile(run).GetProperty("leaderboardUserName");
+				Assert.Equal((2, 4), (name.GetProperty("firstNameId").GetInt32(), name.GetProperty("lastNameId").GetInt32()));
 			}
 		}
 

@@ -16,8 +16,9 @@ namespace Game.Tests
 	{
 		const int Second = Player.FramesPerSecond;
 
-		// The game started in this process on a fresh save and a mission begun as team preparation begins it: the
-		// heroes' intro skipped, the objective seen and the countdown over, so the runner runs.
+		// The game started in this process on a fresh save and a mission begun from team preparation (with the
+		// boosters picked there): the heroes' intro skipped, the objective seen and the countdown over, so the runner
+		// runs.
 		static Mission StartRun(GameRun run, int chapter, int mission, bool tutorialDone = true, params BoostersType[] boosters)
 		{
 			Player.Restart();
@@ -26,13 +27,18 @@ namespace Game.Tests
 			// The hub settled: its chapter screen has let go of the last run's content.
 			RunUntil(() => UIManager.GetInstance<ChapterSelectionScreen>() != null);
 			Player.Frames(Second);
+			// A user past the first mission: the run tutorial done, the whole team on the team screen.
 			Manager<FtueManager>.Instance.SetRunTutoCompleted(ERunTutoType.Common, tutorialDone);
+			Manager<FtueManager>.Instance.IsFirstTeamSelection = !tutorialDone;
 			var info = Manager<UserManager>.Instance.GetChapterAtIndex(chapter);
 			GameManager.Instance.CurrentChapter = info;
 			GameManager.Instance.CurrentMission = info.Chapter.Missions[mission];
+			LoadingScreen.TransitionTo(typeof(TeamSelectionScreen), ViewLayers.Main, null, false);
+			RunUntil(() => UIManager.GetInstance<TeamSelectionScreen>() != null, 10);
+			Player.Frames(Second);
 			foreach (var booster in boosters)
 				GameManager.Instance.AddBooster(booster);
-			GameManager.Instance.LoadGame();
+			UIManager.GetInstance<TeamSelectionScreen>().StartGame();
 			Player.Frames(3 * Second);
 			GameManager.Instance.SkipHeroIntro();
 			Player.Frames(3 * Second);
@@ -47,10 +53,13 @@ namespace Game.Tests
 				Player.Frames(1);
 		}
 
-		// A new user from the hub to the first mission's run: team preparation, the load, the intro skipped with a
-		// touch, then the objective seen (its tap-to-continue) and the countdown.
+		// A new user from the hub to the first mission's run: team preparation with its hand tutorial (the team picked
+		// hero by hero, then play), the load, the intro skipped with a touch, then the objective seen (its
+		// tap-to-continue) and the countdown.
 		static readonly string[] ToFirstMission = {
-			"wait 3", "tap storyButton", "wait 1", "tap JokerChapter", "wait 3", "tap playButton", "wait 3", "tap startButton", "wait 5",
+			"wait 3", "tap storyButton", "wait 1", "tap JokerChapter", "wait 3", "tap playButton", "wait 3",
+			"tap hitbox", "wait 2", "call HeroSelectionScreen.OnIdle", "wait 1", "tap hitbox", "wait 1", "tap hitbox", "wait 1", "tap hitbox",
+			"wait 1", "tap hitbox", "wait 3", "tap hitbox", "wait 5",
 			"key Mouse0", "wait 3", "call IngameHudScreen.OnObjectiveViewed" };
 
 		// The first mission's run tutorial, each prompt answered with its move, then the mission's end and result.
@@ -58,10 +67,12 @@ namespace Game.Tests
 			"wait 12", "screen", "swipe right", "wait 4", "screen", "key UpArrow", "wait 4", "screen", "swipe down", "wait 4", "screen",
 			"key Space", "wait 3", "screen", "call IngameHudScreen.UsePower", "wait 20", "screen", "tap skipButton", "wait 3", "screen" }).ToArray();
 
-		// The second mission (unlocked by the first) up to its countdown's end, its challenges recap skipped.
+		// The second mission (unlocked by the first) up to its countdown's end: team preparation's hand tutorial
+		// equips the league fury then plays, and the challenges recap is skipped.
 		static readonly string[] ToSecondMission = {
 			"wait 3", "tap storyButton", "wait 1", "tap JokerChapter", "wait 3", "tap nextMissionButton", "wait 1", "tap playButton", "wait 3",
-			"tap startButton", "wait 5", "key Mouse0", "wait 3", "call IngameHudScreen.OnObjectiveViewed", "wait 1", "tap skipButton", "wait 6" };
+			"tap hitbox", "wait 1", "tap hitbox", "wait 5", "key Mouse0", "wait 3", "call IngameHudScreen.OnObjectiveViewed", "wait 1",
+			"tap skipButton", "wait 6" };
 
 		static void InOrder(string screen, params string[] parts)
 		{
@@ -112,6 +123,22 @@ namespace Game.Tests
 					"tap startButton", "wait 5", "key Mouse0", "wait 3", "call IngameHudScreen.OnObjectiveViewed", "wait 1", "tap skipButton", "wait 6",
 					"call IngameHudScreen.PauseGameClick", "wait 1", "tap quitButton", "wait 3", "screen" }).ToArray());
 				InOrder(screen, "[TeamSelectionScreen]", "> startButton", "[ChapterSelectionScreen]", "> JokerChapter");
+			}
+		}
+
+		[Fact]
+		public void TheLeagueFuryEquippedAtTeamPreparationGoesOffOnceFromTheHud()
+		{
+			using (var run = new GameRun())
+			{
+				run.Play(FirstMission);
+				var screen = run.Play(ToSecondMission.Concat(new[] {
+					"tap leagueFuryButton", "tap leagueFuryButton", "wait 1", "screen", "wait 8", "call HeroButton.OnButtonPressed",
+					"tap leagueFuryButton", "wait 1", "screen" }).ToArray());
+				// The second press comes while the fury runs, the third once its charge is spent: both refused.
+				InOrder(screen, "nothing to tap named leagueFuryButton", "[IngameHudScreen]", "coinsCollected:",
+					"nothing to tap named leagueFuryButton", "[IngameHudScreen]", "coinsCollected:");
+				Assert.Equal(2, screen.Split("nothing to tap named leagueFuryButton").Length - 1);
 			}
 		}
 
@@ -350,6 +377,35 @@ namespace Game.Tests
 				Assert.Equal(0, Manager<UserManager>.Instance.LeagueFuryCharge);
 				RunUntil(() => !fury.IsInUse, 10);
 				Assert.False(runner.IsInvincible);
+				Player.Restart();
+			}
+		}
+	
+		[Fact]
+		public void LoboChasesTheRunnerWithItsSwipesMirrored()
+		{
+			using (var run = new GameRun())
+			{
+				StartRun(run, 3, 0);
+				GameManager.Instance.UseGodMode = true;
+				var runner = Runner.Instance;
+				RunUntil(() => Lobo.IsFighting);
+				Assert.True(Lobo.Instance.IsActive);
+				Assert.True(RunnerSwipesController.Instance.FlipHorizontal);
+				Assert.True(runner.transform.position.z > Lobo.Instance.transform.position.z);
+				int lane = runner.Coord.X;
+
+				Player.Execute("swipe left", System.IO.TextWriter.Null);
+				Player.Frames(2);
+				Assert.Equal(lane + 1, runner.Coord.X);
+				// The arrow keys are not mirrored.
+				Player.Execute("key LeftArrow", System.IO.TextWriter.Null);
+				Player.Frames(2);
+				Assert.Equal(lane, runner.Coord.X);
+
+				RunUntil(() => !Lobo.IsFighting, 20);
+				Player.Frames(3 * Second);
+				Assert.False(RunnerSwipesController.Instance.FlipHorizontal);
 				Player.Restart();
 			}
 		}
