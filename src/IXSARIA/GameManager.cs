@@ -737,7 +737,21 @@ namespace IXSARIA
             if (CurrentMission != null)
             {
                 CurrentMission.DistanceTraveled += value;
+
+                // A boss mission's track ends at the boss: its fight starts there.
+                if (CurrentBoss != null && !CurrentBoss.BossFightStarted && CurrentMission.DistanceTraveled >= CurrentMission.DistanceToTravel)
+                {
+                    StartBossFight();
+                }
             }
+        }
+
+        private void StartBossFight()
+        {
+            CurrentBoss.BossFightStarted = true;
+            Runner.Instance.StopRunning();
+            UIManager.GetInstance<IngameHudScreen>().HideForBoss();
+            RunnerGameManager.AllObjects.Add(Instantiate(BossFightInstance));
         }
 
         /// <summary>

@@ -409,5 +409,37 @@ namespace Game.Tests
 				Player.Restart();
 			}
 		}
+	
+		[Fact]
+		public void TheBossRunsAheadUntilItsFightWhoseTargetsScore()
+		{
+			using (var run = new GameRun())
+			{
+				var mission = StartRun(run, 1, 2);
+				GameManager.Instance.UseGodMode = true;
+				var runner = Runner.Instance;
+				var boss = GameManager.Instance.CurrentBoss;
+				Assert.Equal(Mission.MissionType.Boss, mission.Mission_Type);
+				Player.Frames(Second);
+				Assert.True(boss.Missile.transform.position.z > runner.transform.position.z);
+				Assert.True(boss.Missile.speed.Value > 20f);
+
+				RunUntil(() => boss.BossFightStarted);
+				Assert.InRange(mission.DistanceTraveled, mission.DistanceToTravel, mission.DistanceToTravel + 1);
+				Player.Frames(2);
+				Assert.False(runner.IsRunning);
+				Assert.True(BossFight.isFighting);
+				Assert.Same(BossFight.Instance.BossRoot, boss.transform.parent);
+
+				RunUntil(() => Object.FindObjectsOfType<QuickTimeEventButton>().Any(b => !b.isBad), 10);
+				var bar = UIManager.GetInstance<IngameHudScreen>().BossProgressBar;
+				Assert.True(BossQuickTimeEvent.InQTE);
+				Assert.Equal(0f, bar.PointsCollected.Target);
+				var target = Object.FindObjectsOfType<QuickTimeEventButton>().First(b => !b.isBad);
+				target.OnPointerDown(null);
+				Assert.True(bar.PointsCollected.Target > 0f);
+				Player.Restart();
+			}
+		}
 	}
 }
