@@ -58,7 +58,7 @@ namespace Game.Tests
 		// tap-to-continue) and the countdown.
 		static readonly string[] ToFirstMission = {
 			"wait 3", "tap storyButton", "wait 1", "tap JokerChapter", "wait 3", "tap playButton", "wait 3",
-			"tap hitbox", "wait 2", "call HeroSelectionScreen.OnIdle", "wait 1", "tap hitbox", "wait 1", "tap hitbox", "wait 1", "tap hitbox",
+			"tap hitbox", "wait 2", "tap hitbox", "wait 1", "tap hitbox", "wait 1", "tap hitbox",
 			"wait 1", "tap hitbox", "wait 3", "tap hitbox", "wait 5",
 			"key Mouse0", "wait 3", "call IngameHudScreen.OnObjectiveViewed" };
 
