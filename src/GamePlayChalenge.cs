@@ -245,8 +245,8 @@ public class GamePlayChalenge : Chalenge
     /// <summary>
     /// Restores a saved count into the counter of each enabled challenge kind. The objective starts
     /// at 1, which is what the section and justice meter challenges use because they have no count
-    /// field. When several kinds are enabled, the objective comes from the last enabled block in
-    /// this order.
+    /// field; a watch-video challenge takes its videoToWatch. When several kinds are enabled, the
+    /// objective comes from the last enabled block in this order.
     /// </summary>
     public void SetProgress(int progress) {
 
@@ -335,6 +335,10 @@ public class GamePlayChalenge : Chalenge
         if (UseDailyGiftChallenge) {
             NumDailyGiftWon = progress;
             objective = NumDailyGiftToWin;
+        }
+
+        if (useSectionChallenge && watchVideo) {
+            objective = videoToWatch;
         }
 
         
@@ -748,8 +752,8 @@ public class GamePlayChalenge : Chalenge
     }
 
     /// <summary>
-    /// Entering the video section completes the challenge at once, and watchVideo is not checked
-    /// here.
+    /// Entering the video section completes the challenge at once, unless it is one of watching
+    /// videos: those count the videos played (OnVideoWatch).
     /// </summary>
     void OnVideoSectionEntered() {
     
@@ -759,7 +763,7 @@ public class GamePlayChalenge : Chalenge
         if (!useSectionChallenge)
             return;
 
-        if (sectionToVisit != SECTION_TYPE.VIDEOS)
+        if (sectionToVisit != SECTION_TYPE.VIDEOS || watchVideo)
             return;
 
         progress = 1;

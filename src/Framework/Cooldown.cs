@@ -5,7 +5,7 @@ namespace Framework
 {
 	/// <summary>
 	/// A gauge that fills up to maxValue (seconds, when filled with frame times). It is ready once
-	/// full: OnReady is raised at that moment, and Use empties it for the next round.
+	/// full: each fill then raises OnReady, until Use empties it for the next round.
 	/// </summary>
 	[Serializable]
 	public class Cooldown
@@ -31,14 +31,11 @@ namespace Framework
 		}
 
 		/// <summary>
-		/// Adds to the gauge; a gauge already full stays as it is.
+		/// Adds to the gauge, up to full; a full gauge stays ready, so whoever waits on OnReady and
+		/// does not Use it is called again at the next fill.
 		/// </summary>
 		public void Fill(float amount)
 		{
-			if (IsReady)
-			{
-				return;
-			}
 			value = Mathf.Min(value + amount, maxValue);
 			if (IsReady && OnReady != null)
 			{

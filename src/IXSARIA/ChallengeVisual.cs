@@ -45,14 +45,15 @@ namespace IXSARIA
             UpdateValue(current, max);
             yield return null;
 
-            // The bar moves half the objective per second. For an objective of 10 that is 5 units
-            // a second, a full bar in 2 seconds.
+            // The bar moves half the objective per second of real time (the end-of-run recap shows
+            // with the game's time stopped). For an objective of 10 that is 5 units a second, a
+            // full bar in 2 seconds.
             float delta = animSpeed * max;
 
             // If progress did not rise above the old value, the bar stays at the old value.
             while (current < target)
             {
-                current += (delta * Time.deltaTime);
+                current += (delta * Time.unscaledDeltaTime);
                   
                 // Clamped so the last frame lands exactly on the target.
                 current = current > target ? target : current;

@@ -213,6 +213,15 @@ namespace IXSARIA
             Save();
         }
 
+        /// <summary>
+        /// Called at the end of the chapter selection screen's lost-prize animation.
+        /// </summary>
+        public void GateLostAnimDone()
+        {
+            if (OnGateLostAnimDone != null)
+                OnGateLostAnimDone();
+        }
+
         #region Cheats
         /// <summary>
         /// Raises justice as much as a won mission does.

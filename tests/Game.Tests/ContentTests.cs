@@ -131,16 +131,21 @@ namespace Game.Tests
 			}
 		}
 
+		// Past the first run's tutorial, watching two videos is an active challenge: entering the section is not enough.
 		[Fact]
-		public void VideosListTheFeedsVideosWithTheVideoApisTitlesAndOnePlays()
+		public void VideosListTheFeedsVideosWithTheVideoApisTitlesAndEachPlayedCountsForTheChallenge()
 		{
 			using (var server = new ContentServerRun())
 			using (var run = new GameRun())
 			{
-				var output = run.Play(server.Settings, Hub, "call MainMenuPanel.ChangeStateFromClick 0", "wait 3", "screen",
-					"tap Video1", "wait 2");
-				Screens.Order(output, "[VideoSelection]", "Video0: Launch trailer", "Video1: How to slide under the barriers", "Video2: Season two teaser");
-				Assert.Contains("Handheld.PlayFullScreenMovie https://www.youtube.com/watch?v=tip-0002&vq=hd720", run.Log);
+				run.Play(DailyTests.FirstRun);
+				var output = run.Play(server.Settings, Hub, "tap closeButton", "wait 1", "call MainMenuPanel.ChangeStateFromClick 0", "wait 3",
+					"screen", "tap Video1", "wait 3", "screen", "tap Video2", "wait 3", "screen");
+				Screens.Order(output, "[VideoSelection]", "Video0: Launch trailer", "Video1: How to slide under the barriers", "Video2: Season two teaser",
+					"[VideoSelection]", "[MainScreen]", "ChallengeText: Watch 2 videos", "[VideoSelection]");
+				Assert.Equal(1, Screens.Count(output, "ChallengeText: Watch 2 videos"));
+				Screens.Order(run.Log, "Handheld.PlayFullScreenMovie https://www.youtube.com/watch?v=tip-0002&vq=hd720",
+					"challenge.completed {challenge_name=WatchVideos_Name}", "Handheld.PlayFullScreenMovie https://www.youtube.com/watch?v=tsr-0003&vq=hd720");
 			}
 		}
 

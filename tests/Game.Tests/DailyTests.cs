@@ -62,7 +62,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheJusticeQuestStartsWarnsNearItsGateAndEndsWithTheGatesRewardAndANewQuest()
+		public void TheJusticeQuestStartsWarnsNearItsGateLosesItAndEndsWithTheNextGatesRewardAndANewQuest()
 		{
 			using (var run = new GameRun())
 			{
@@ -70,15 +70,15 @@ namespace Game.Tests
 					"call PopUpJusticeMeterTutorialScreen.Next", "call PopUpJusticeMeterTutorialScreen.Next", "call PopUpJusticeMeterTutorialScreen.Next",
 					"wait 1", "screen", "call PopUpJusticeMeterQuestStartedScreen.Close", "wait 3",
 					"call ChapterSelectionScreen.OnIncreaseCrimeClicked", "wait 3", "screen", "call PopUpJusticeMeterWarningScreen.Close",
-					"call MainScreen.OnCheat", "type Input 0", "wait 1", "screen",
+					"call ChapterSelectionScreen.OnIncreaseCrimeClicked", "wait 3", "screen", "call MainScreen.OnCheat", "type Input 0", "wait 1", "screen",
 					"call PopUpJusticeMeterQuestCompletedScreen.Claim", "wait 1", "screen"));
-				Assert.Contains("[PopUpJusticeMeterQuestStartedScreen]", screen);
-				Assert.Contains("prizeTxt: Grand prize:\n  rewardTxt: 3x gold justice bags", screen);
-				Assert.Contains("justiceTimerHeader: 6 days left", screen);
-				Assert.Contains("[PopUpJusticeMeterWarningScreen]", screen);
-				Assert.Contains("[PopUpJusticeMeterQuestCompletedScreen]\n  prizeDescTxt: Grand prize!", screen);
-				Assert.Contains("justice_quest.end {quest=week_1, reward=bb_large}", run.Log);
-				Assert.Contains("remainingBagsText", screen);
+				Screens.Order(screen, "[PopUpJusticeMeterQuestStartedScreen]", "prizeTxt: Grand prize:\n  rewardTxt: 3x gold justice bags",
+					"justiceTimerHeader: 6 days left", "[PopUpJusticeMeterWarningScreen]", "justiceRewardQty: 3",
+					// Below the gold gate: once its lost-prize animation is over the meter shows the silver gate, not near yet.
+					"justiceRewardQty: 2",
+					"[PopUpJusticeMeterQuestCompletedScreen]\n  prizeDescTxt: Second prize!\n  rewardTxt: 2x silver justice bags", "remainingBagsText");
+				Assert.Equal(1, Screens.Count(screen, "[PopUpJusticeMeterWarningScreen]"));
+				Assert.Contains("justice_quest.end {quest=week_1, reward=bb_medium}", run.Log);
 				Assert.Contains("justice_quest.start {quest=week_2}", run.Log);
 				// The gate's notification: scheduled in 5 hours, cancelled when the warning shows, and again at the quest's end.
 				Assert.Contains("SendLocalNotification(The crime meter is critical!, 17999, 100, False)", run.Log);
@@ -86,51 +86,40 @@ namespace Game.Tests
 			}
 		}
 
-		// The run tutorial's end token is what starts the challenges; it is set here as that token does.
+		// A new user's first start played through the first mission's run tutorial: the age gate, the daily gift and the
+		// justice onboarding closed, the hands of mission and team selection followed, each prompt of the run answered with
+		// its move; then its blind bag opened and the level's reward claimed.
+		internal static readonly string[] FirstRun = {
+			"wait 3", "type yearOfBirth 1990", "tap confirmButton", "wait 2", "tap closeButton", "wait 1",
+			"tap nextButton", "wait 1", "tap nextButton", "wait 1", "tap nextButton", "wait 1", "tap closeButton", "wait 1",
+			"tap storyButton", "wait 1", "tap JokerChapter", "wait 2", "key Mouse0", "tap hitbox", "wait 3", "tap hitbox", "wait 2",
+			"tap hitbox", "wait 1", "tap hitbox", "wait 1", "tap hitbox", "wait 1", "tap hitbox", "wait 1", "tap hitbox", "wait 3",
+			"key Mouse0", "wait 3", "call IngameHudScreen.OnObjectiveViewed", "wait 12", "swipe right", "wait 4", "key UpArrow", "wait 4",
+			"swipe down", "wait 4", "key Space", "wait 3", "call IngameHudScreen.UsePower", "wait 20", "tap skipButton", "wait 3",
+			"tap tapButton", "wait 1", "tap tapButton", "wait 1", "tap tapButton", "wait 1", "tap tapButton", "wait 1",
+			"tap tapButton", "wait 8", "tap claimButton", "wait 1", "tap claimButton", "wait 3" };
+
 		[Fact]
-		public void AVisitedSectionCompletesItsChallengeWhichGivesABlindBagAndMakesRoomForTheNextOne()
+		public void TheRunTutorialStartsTwoChallengesAndARunCompletesItsDistanceOneForABlindBagAndTheNext()
 		{
-			Player.Restart();
 			using (var run = new GameRun())
 			{
-				Application.persistentDataPath = run.DataPath;
-				var screen = new System.IO.StringWriter();
-				try
-				{
-					Program.Boot();
-					foreach (string command in Then("call DailyGiftScreen.OnClose", "wait 1")) Player.Execute(command, screen);
-					var challenges = Framework.Manager<ChallengeManager>.Instance;
-					Assert.Empty(challenges.CurrentActiveChallenges);
-
-					Framework.Manager<FtueManager>.Instance.SetRunTutoCompleted(ERunTutoType.Common);
-					Player.Restart();
-					Program.Boot();
-					Player.Execute("wait 3", screen);
-					challenges = Framework.Manager<ChallengeManager>.Instance;
-					Assert.Equal(new[] { "RunDistance", "VisitBios" }, challenges.CurrentActiveChallenges.ConvertAll(c => c.name));
-					Player.Execute("tap challengesButton", screen);
-					Player.Execute("wait 2", screen);
-					Player.Execute("screen", screen);
-					Assert.Contains("[ChallengesScreen]\n  description: Run 500 m\n  progressText: 0/500\n  description: Read the heroes' bios\n  progressText: 0/1\n", screen.ToString());
-
-					int bags = Framework.Manager<UserManager>.Instance.BlindBagCount;
-					Player.Execute("call MainMenuPanel.ChangeStateFromClick 3", screen);
-					Player.Execute("wait 2", screen);
-					Player.Execute("screen", screen);
-					Assert.Contains("ChallengeText: Read the heroes' bios", screen.ToString());
-					Assert.Equal(new[] { "RunDistance", "Jumps" }, challenges.CurrentActiveChallenges.ConvertAll(c => c.name));
-					Assert.Equal(bags + 1, Framework.Manager<UserManager>.Instance.BlindBagCount);
-
-					// The next start finds the same two, with the finished one not handed out again.
-					Player.Restart();
-					Program.Boot();
-					Player.Frames(3);
-					Assert.Equal(new[] { "RunDistance", "Jumps" }, Framework.Manager<ChallengeManager>.Instance.CurrentActiveChallenges.ConvertAll(c => c.name));
-				}
-				finally
-				{
-					Player.Restart();
-				}
+				run.Play(FirstRun);
+				// The next start, past the tryout and the daily gift: the second mission, its challenges recapped before the run; the
+				// runner falls past 300 m, the revive and the mission's end skipped to the recap, then the hub with its blind bag.
+				string screen = run.Play("wait 3", "tap closeButton", "wait 1", "tap closeButton", "wait 1", "tap storyButton", "wait 1", "tap JokerChapter", "wait 3",
+					"tap nextMissionButton", "wait 1", "tap playButton", "wait 3", "tap hitbox", "wait 1", "tap hitbox", "wait 5", "key Mouse0",
+					"wait 3", "call IngameHudScreen.OnObjectiveViewed", "wait 1", "screen", "tap skipButton", "wait 14", "screen",
+					"wait 10", "tap skipButton", "wait 3", "tap skipButton", "wait 3", "screen", "tap skipButton", "wait 8",
+					"tap quitButton", "wait 5", "screen", "tap tapButton", "wait 1", "tap tapButton", "wait 1", "tap tapButton", "wait 1",
+					"tap closeButton", "wait 1", "tap challengesButton", "wait 2", "screen");
+				Screens.Order(screen,
+					"[ChallengesRecapScreen]\n  title: Challenges\n  description: Run 300 m\n  progressText: 0/300\n  description: Watch 2 videos\n  progressText: 0/2\n",
+					"[IngameHudScreen]", "ChallengeText: Run 300 m",
+					"[ChallengesRecapScreen]\n  title: Challenges progress\n  description: Run 300 m\n  progressText: 300/300\n  description: Watch 2 videos\n  progressText: 0/2\n",
+					"[BlindBag]",
+					"[ChallengesScreen]\n  description: Watch 2 videos\n  progressText: 0/2\n  description: Jump 20 times\n  progressText: 0/20\n");
+				Assert.Equal(1, Screens.Count(run.Log, "challenge.completed {challenge_name=RunDistance_Name}"));
 			}
 		}
 

@@ -214,8 +214,8 @@ namespace Game.Tests
 		}
 
 		// A returning player's save: each chapter (in the order of the data) completed, open or locked, the missions of an
-		// open one locked but the first, the tutorials seen, the mission points toward the next chapter.
-		static void SaveProfile(GameRun run, int points, params string[] chapters)
+		// open one locked but the first, the tutorials seen.
+		static void SaveProfile(GameRun run, params string[] chapters)
 		{
 			var files = System.IO.Directory.GetFiles(System.IO.Path.Combine(UnityEngine.Resources.Root, "Chapters"), "Chapter0*.json").OrderBy(f => f);
 			var saved = files.Zip(chapters, (f, state) => (info: System.Text.Json.Nodes.JsonNode.Parse(System.IO.File.ReadAllText(f))["components"][0], state))
@@ -223,28 +223,16 @@ namespace Game.Tests
 					missions = c.info["missions"].AsArray().Select((m, i) => new { ID = (string)m["ID"], Attemps = c.state == "completed" ? 1 : 0,
 						IsCompleted = c.state == "completed", IsLocked = c.state == "locked" || (c.state == "open" && i > 0) }) });
 			System.IO.File.WriteAllText(System.IO.Path.Combine(run.DataPath, "Profile_Default.json"), System.Text.Json.JsonSerializer.Serialize(new
-				{ userMissions = saved, MissionPoints = points, AgeGatePassed = true, isFirstTeamSelection = false, justiceOnboardingShown = true,
+				{ userMissions = saved, AgeGatePassed = true, isFirstTeamSelection = false, justiceOnboardingShown = true,
 				  isHubTutoShowed = true, isEquipFuryTutoShowed = true }));
 		}
 
 		[Fact]
-		public void AWinThatOpensTheNextChapterShowsItsNewspaperAndNoOpenChapterGivesAGeneratedOne()
+		public void WithNoChapterLeftToOpenTheStoryGivesAGeneratedOne()
 		{
 			using (var run = new GameRun())
 			{
-				// Two chapters open, 4 points of the 6 that open a third: a win gives 2.
-				SaveProfile(run, 4, "completed", "open", "open", "locked");
-				var screens = Screens(run, "wait 3", "tap closeButton", "wait 1", "tap closeButton", "wait 1", "tap storyButton", "wait 1", "screen",
-					"tap JokerChapter", "wait 8", "tap playButton", "wait 3", "tap startButton", "wait 10", "key E", "wait 8", "tap skipButton", "wait 5",
-					"tap skipButton", "wait 5", "tap playButton", "wait 5", "tap backButton", "wait 5", "screen");
-				Assert.Equal(2, screens[0].Split("Chapter\n").Length - 1);
-				Assert.Contains("NewspaperScreen", Views(screens[1]));
-				Assert.Contains("title: Harley Quinn is on the loose!", screens[1]);
-				Assert.Equal(3, screens[1].Split("Chapter\n").Length - 1);
-			}
-			using (var run = new GameRun())
-			{
-				SaveProfile(run, 0, "completed", "completed", "completed", "completed");
+				SaveProfile(run, "completed", "completed", "completed", "completed");
 				var screens = Screens(run, "wait 3", "tap closeButton", "wait 1", "tap storyButton", "wait 1", "screen", "tap DarkseidChapter", "wait 3", "screen");
 				Assert.Single(screens[0].Split('\n'), l => l.EndsWith("Chapter") && l.Contains("> "));
 				Assert.Contains("chapterName: Crime Wave", screens[1]);
@@ -266,6 +254,59 @@ namespace Game.Tests
 					Assert.Matches("> furyBooster\\s*\\n\\s*state: Off\\s*\\n\\s*total: 2", screen);
 					Assert.Matches("> doubleJumpBooster\\s*\\n\\s*state: Off\\s*\\n\\s*total: \\+", screen);
 				}
+			}
+		}
+
+		// A program started afresh in this process: the billing plugin's static callbacks keep no listener of a program
+		// run in it before (whose store would answer too).
+		static void ForgetBillingListeners()
+		{
+			foreach (var field in typeof(Prime31.GoogleIABManager).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic))
+				if (typeof(System.Delegate).IsAssignableFrom(field.FieldType)) field.SetValue(null, null);
+		}
+
+		// The store's top item, 10 Justice Packs, paid through the billing stand-in's test switch (set in this process,
+		// with the game run in it): each pack is a blind bag holding a shield or a double jump, opened into the inventory.
+		// The program started again on the same save shows the counts.
+		[Fact]
+		public void BoostersFromTheBlindBagsOfPaidPacksFillTheInventoryAndAreKeptAfterARestart()
+		{
+			using (var run = new GameRun())
+			{
+				var roots = UnityEngine.Player.ScreenRoots;
+				UnityEngine.Player.Restart();
+				UnityEngine.Application.persistentDataPath = run.DataPath;
+				UnityEngine.Debug.Output = System.IO.TextWriter.Null;
+				ForgetBillingListeners();
+				int shields, jumps;
+				try
+				{
+					IXSARIA.Program.Boot();
+					var shown = new System.IO.StringWriter();
+					foreach (var command in Commands(FirstPopUps, "tap shopButton", "wait 1", "tap StoreItem(Clone)", "tap buyButton", "wait 1", "screen"))
+						UnityEngine.Player.Execute(command, shown);
+					var words = "zero one two three four five six seven eight nine".Split(' ');
+					var gate = shown.ToString().Split('\n').Last(l => l.Contains("sequenceText:")).Split(':')[1].Split(' ', System.StringSplitOptions.RemoveEmptyEntries);
+					Prime31.GoogleIAB.TestPayNextPurchase = true;
+					foreach (var command in gate.Select(w => "call ParentalGateScreen.OnNumberSelected " + System.Array.IndexOf(words, w)).Append("tap confirmButton").Append("wait 1"))
+						UnityEngine.Player.Execute(command, shown);
+					for (int i = 0; i < 200 && Framework.UI.UIManager.GetInstance<IXSARIA.BlindBag>() != null; i++)
+						UnityEngine.Player.Execute("tap tapButton", System.IO.TextWriter.Null);
+					var boosters = Framework.Manager<IXSARIA.BoosterInventoryManager>.Instance;
+					(shields, jumps) = (boosters.GetTotalBoosterType(IXSARIA.BoostersType.SHIELD), boosters.GetTotalBoosterType(IXSARIA.BoostersType.DOUBLE_JUMP));
+				}
+				finally
+				{
+					Prime31.GoogleIAB.TestPayNextPurchase = false;
+					UnityEngine.Player.Restart();
+					ForgetBillingListeners();
+					UnityEngine.Player.ScreenRoots = roots;
+					UnityEngine.Debug.Output = System.Console.Error;
+				}
+				Assert.Equal(2 + 10, shields + jumps);  // the two shields a new player has, and one booster a bag
+				var next = Screens(run, Commands("wait 3", "tap closeButton", "wait 1", ToTeamScreen, "screen"));
+				Assert.Matches("> shieldBooster\\s*\\n\\s*state: Off\\s*\\n\\s*total: " + shields + "\\n", next[0]);
+				Assert.Matches("> doubleJumpBooster\\s*\\n\\s*state: Off\\s*\\n\\s*total: " + jumps + "\\n", next[0]);
 			}
 		}
 	}

@@ -56,6 +56,19 @@ namespace Game.Tests
 		static readonly string[] OpenBlindBag =
 			{ "tap tapButton", "wait 1", "tap tapButton", "wait 1", "tap tapButton", "wait 1", "tap tapButton", "wait 1" };
 
+		// Or the first mission played through its tutorials: the hands of mission and team selection followed, the intro
+		// skipped, each prompt of the run answered with its move; then its blind bag opened and the level's reward claimed.
+		static readonly string[] Tutorial = Then(Hub, new[] {
+			"tap storyButton", "wait 1", "tap JokerChapter", "wait 2", "key Mouse0", "tap hitbox", "wait 3", "tap hitbox", "wait 2",
+			"tap hitbox", "wait 1", "tap hitbox", "wait 1", "tap hitbox", "wait 1", "tap hitbox", "wait 1", "tap hitbox", "wait 3",
+			"key Mouse0", "wait 3", "call IngameHudScreen.OnObjectiveViewed", "wait 12", "swipe right", "wait 4", "key UpArrow", "wait 4",
+			"swipe down", "wait 4", "key Space", "wait 3", "call IngameHudScreen.UsePower", "wait 20", "tap skipButton", "wait 3" }, OpenBlindBag,
+			new[] { "tap tapButton", "wait 8", "tap claimButton", "wait 1", "tap claimButton", "wait 3", "quit" });
+
+		// On the next start, past the tryout and the daily gift, the second mission (the fury's tutorial) up to its run.
+		static readonly string[] SecondMission = { "wait 3", "tap closeButton", "wait 1", "tap closeButton", "wait 1", "tap storyButton", "wait 1",
+			"tap JokerChapter", "wait 3", "tap nextMissionButton", "wait 1", "tap playButton", "wait 3", "tap hitbox", "wait 1", "tap hitbox", "wait 5" };
+
 		// Each text found after the one before it.
 		static void InOrder(string screen, params string[] texts)
 		{
@@ -67,6 +80,10 @@ namespace Game.Tests
 				at = found + text.Length;
 			}
 		}
+
+		// The story chapters shown open on the hub's last screen.
+		static int OpenChapters(string screen) =>
+			System.Text.RegularExpressions.Regex.Matches(screen.Substring(screen.LastIndexOf("[ChapterSelectionScreen]")), @"> \w+Chapter\n").Count;
 
 		static JsonElement Profile(GameRun run) =>
 			JsonDocument.Parse(File.ReadAllText(Path.Combine(run.DataPath, "Profile_Default.json"))).RootElement;
@@ -268,24 +285,57 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ATryoutRunsForADayFromNoonThenExpires()
+		public void OnceTheTutorialIsDoneADailyTryoutIsOfferedEquippedWithAHeroSwapPlayedAndReplacedAfterItsDay()
 		{
 			using (var run = new GameRun())
 			{
-				Fresh(run);
-				Heroes("Batman", "Flash");
-				Make<UserManager>();
-				var tryout = new Tryout();
-				tryout.GenerateNewTryout();
+				run.Play(Tutorial);
+				var screen = run.Play(Then(new[] { "wait 3", "screen", "tap btnTryout", "tap btnTryout", "wait 1", "screen", "tap hero2", "tap unlockedButton",
+					"wait 1" }, SecondMission, new[] { "quit" }));
+				// The event's tryout (Firestorm's, in the team) is worn at once; the daily one is Swamp Thing's, who takes a slot.
+				InOrder(screen, "[DailyTryoutScreen]", "title: Magnet", "countdown: ", "> btnTryout", "title: Fireball", "> btnTryout",
+					"[SwapHeroTryOutScreen]", "title: Swamp Thing is not in your team.", "heroTextOff: Wonder Woman", "[DailyTryoutScreen]", "title: Fireball", "> closeButton");
+				Assert.Contains("team_member_2=Swamp Thing", run.Log);
 
-				Assert.True(tryout.Unlockable.IsLocked);
-				var start = tryout.unlockablePP.startTime;
+				// A day later both have expired: the event's is replaced by another, offered on its card with the hero's costumes.
+				var path = Path.Combine(run.DataPath, "Profile_Default.json");
+				var profile = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(path));
+				foreach (var key in new[] { "freeTryout", "freeTryoutSuperHero" })
+					profile[key]["startTime"] = profile[key]["startTime"].GetValue<System.DateTime>().AddDays(-1);
+				File.WriteAllText(path, profile.ToJsonString());
+				screen = run.Play("wait 3", "screen", "tap closeButton", "wait 1", "tap closeButton", "wait 1", "tap heroesButton", "wait 2", "tap hitbox",
+					"wait 1", "tap hitbox", "wait 2", "tap heroesButton", "wait 2", "tap Wonder Woman", "tap costumeTab", "wait 1", "tap tryoutButton", "wait 1", "screen", "quit");
+				InOrder(screen, "[DailyTryoutScreen]", "title: Wonder Woman Armored", "> btnTryout", "[HeroCustomizationScreen]",
+					"name: Wonder Woman Armored", "equippedText: Equipped", "countdown: ");
+				Assert.DoesNotContain("Fireball", screen);
+				var start = Profile(run).GetProperty("freeTryoutSuperHero").GetProperty("startTime").GetDateTime();
 				Assert.Equal(new System.TimeSpan(12, 0, 0), start.TimeOfDay);
 				Assert.InRange(System.DateTime.Now, start, start.AddDays(1));
-				Assert.False(tryout.IsExpired);
-				tryout.unlockablePP.startTime = start.AddDays(-1);
-				Assert.True(tryout.IsExpired);
-				Player.Restart();
+			}
+		}
+
+		[Fact]
+		public void AfterTheTutorialMissionPointsOpenTheNextChapterWithItsNewspaper()
+		{
+			using (var run = new GameRun())
+			{
+				run.Play(Tutorial);
+				// The tutorial's second mission won: its chapter is over and the next two open.
+				var screen = run.Play(Then(SecondMission, new[] { "key Mouse0", "wait 3", "call IngameHudScreen.OnObjectiveViewed", "wait 1", "tap skipButton",
+					"wait 6", "key E", "wait 5", "tap skipButton", "wait 5", "tap skipButton", "wait 5" }, OpenBlindBag, new[] {
+					"tap tapButton", "wait 8", "tap playButton", "wait 5", "screen", "quit" }));
+				Assert.Equal(2, OpenChapters(screen));
+				Assert.Equal(2, Profile(run).GetProperty("MissionPoints").GetInt32());
+
+				// Two open chapters take 6 points: two more wins (2 each) open the third, with its newspaper.
+				screen = run.Play("wait 3", "tap closeButton", "wait 1", "tap closeButton", "wait 1", "tap storyButton", "wait 1", "tap LexChapter", "wait 3",
+					"key Mouse0", "wait 1", "tap playButton", "wait 3", "tap hitbox", "wait 2", "tap hitbox", "wait 1", "tap hitbox", "wait 2",
+					"tap startButton", "wait 10", "key E", "wait 5", "tap skipButton", "wait 3", "tap skipButton", "wait 5", "tap claimButton", "wait 1",
+					"tap claimButton", "wait 1", "tap skipButton", "wait 3", "tap playButton", "wait 5", "tap playButton", "wait 3", "tap startButton",
+					"wait 10", "key E", "wait 5", "tap skipButton", "wait 3", "tap skipButton", "wait 8", "tap playButton", "wait 5", "tap backButton", "wait 5", "screen", "quit");
+				InOrder(screen, "[NewspaperScreen]", "title: Harley Quinn is on the loose!", "[ChapterSelectionScreen]");
+				Assert.Equal(3, OpenChapters(screen));
+				Assert.Equal(0, Profile(run).GetProperty("MissionPoints").GetInt32());
 			}
 		}
 

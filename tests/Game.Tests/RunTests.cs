@@ -411,7 +411,7 @@ namespace Game.Tests
 		}
 	
 		[Fact]
-		public void TheBossRunsAheadUntilItsFightWhoseTargetsScore()
+		public void TheBossRunsAheadUntilItsFightAtTheMissionsDistance()
 		{
 			using (var run = new GameRun())
 			{
@@ -430,15 +430,41 @@ namespace Game.Tests
 				Assert.False(runner.IsRunning);
 				Assert.True(BossFight.isFighting);
 				Assert.Same(BossFight.Instance.BossRoot, boss.transform.parent);
-
-				RunUntil(() => Object.FindObjectsOfType<QuickTimeEventButton>().Any(b => !b.isBad), 10);
-				var bar = UIManager.GetInstance<IngameHudScreen>().BossProgressBar;
-				Assert.True(BossQuickTimeEvent.InQTE);
-				Assert.Equal(0f, bar.PointsCollected.Target);
-				var target = Object.FindObjectsOfType<QuickTimeEventButton>().First(b => !b.isBad);
-				target.OnPointerDown(null);
-				Assert.True(bar.PointsCollected.Target > 0f);
 				Player.Restart();
+			}
+		}
+
+		// A new user to the first boss: each mission before it won with the cheat key E, through its result, blind bag and
+		// level's reward; the second chapter opened is Darkseid's, its boss mission third. Then the run to the boss.
+		const string ToBossMission = "wait 3|type yearOfBirth 1990|tap confirmButton|wait 2|tap closeButton|wait 1|tap nextButton|wait 1|" +
+			"tap nextButton|wait 1|tap nextButton|wait 1|tap closeButton|wait 1|tap storyButton|wait 1|tap JokerChapter|wait 3|tap hitbox|wait 3|" +
+			"tap startButton|wait 10|key E|wait 5|tap skipButton|wait 5|tap hitbox|wait 1|tap tapButton|wait 1|tap tapButton|wait 1|tap tapButton|wait 1|" +
+			"tap tapButton|wait 1|tap tapButton|wait 2|tap skipButton|wait 2|tap claimButton|wait 1|tap claimButton|wait 2|tap playButton|wait 3|" +
+			"tap nextMissionButton|wait 1|tap playButton|wait 3|tap hitbox|wait 1|tap hitbox|wait 10|key E|wait 5|tap skipButton|wait 5|tap tapButton|" +
+			"wait 1|tap tapButton|wait 1|tap tapButton|wait 1|tap skipButton|wait 1|tap playButton|wait 5|tap closeButton|wait 1|tap LexChapter|wait 3|" +
+			"tap playButton|wait 3|tap startButton|wait 10|key E|wait 5|tap skipButton|wait 5|tap claimButton|wait 1|tap claimButton|wait 2|" +
+			"tap skipButton|wait 2|tap playButton|wait 3|tap nextMissionButton|wait 1|tap playButton|wait 3|tap startButton|wait 10|key E|wait 5|" +
+			"tap skipButton|wait 5|tap skipButton|wait 2|tap playButton|wait 3|tap playButton|wait 3|tap startButton|wait 5|key Mouse0|wait 3|" +
+			"call IngameHudScreen.OnObjectiveViewed";
+
+		[Fact]
+		public void TheBossFightLostOnMissedTargetsLetsTheBossFleeAndWonOnHitOnesCapturesItThenTheResult()
+		{
+			using (var run = new GameRun())
+			{
+				// Each target tapped as it shows: a good one adds to the round's points, a bad one takes them away.
+				var taps = Enumerable.Repeat(new[] { "wait 0.5", "tap Target(Clone)" }, 52).SelectMany(t => t);
+				var screen = run.Play(ToBossMission.Split('|').Concat(new[] {
+					"wait 36", "screen", "wait 20", "screen", "tap closeButton", "wait 3", "tap bgButton", "wait 3", "tap skipButton", "wait 3", "screen",
+					"tap retryButton", "wait 3", "tap startButton", "wait 5", "key Mouse0", "wait 3", "call IngameHudScreen.OnObjectiveViewed", "wait 36" })
+					.Concat(taps).Concat(new[] { "wait 3", "screen", "tap skipButton", "wait 3", "screen", "tap closeButton", "wait 3", "screen" }).ToArray());
+				InOrder(screen, "[BossFight(Clone)]", "> Target(Clone)",
+					// No target tapped: three rounds lost, a hero down at each, the fight lost with the last.
+					"[NewspaperScreen]", "title: Darkseid got away!", "[MissionResultScreen]", "missionCompleteText: Mission failed", "> retryButton",
+					"[MissionOverScreen]", "title: Mission completed", "[NewspaperScreen]", "title: Darkseid is behind bars!",
+					"[MissionResultScreen]", "missionCompleteText: Completed");
+				// The boss's life at each round's end: whole through the lost fight, a third less after each won round.
+				InOrder(run.Log, "\n400\n400\n400\n", "\n400\n", "\n266.668\n", "\n133.336\n");
 			}
 		}
 	}

@@ -6,9 +6,11 @@
 // Where a controller's data names its states (the graph Unity keeps in the controller asset), the animator follows
 // it: entering a state calls its StateMachineBehaviours' OnStateEnter, each frame it plays calls their OnStateUpdate,
 // a frame later (or once its "length" in seconds has played) it has run to its end and goes on to its "next" state
-// (OnStateExit, then the next one's OnStateEnter), and a trigger takes the transition that the state or "anyState"
-// names for it. A state's "active" shows or hides the animator's children
-// as its clip would.
+// (OnStateExit, then the next one's OnStateEnter). As in Unity, a trigger is only set by SetTrigger: at the animator's
+// next frame it takes the transition that the state's "conditions" (in order, the first whose trigger is set and whose
+// bools all hold), its "transitions" or "anyState" name for it, and is used up; a set trigger that leads nowhere stays
+// set. A condition without a trigger is taken once the state has run to its end, before its "next". A state's
+// "active" shows or hides the animator's children as its clip would.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -37,8 +39,19 @@ namespace UnityEngine
 		public StateMachineBehaviour[] behaviours;
 		public string next;								// where the state goes once it has run to its end
 		public Dictionary<string, string> transitions;	// trigger -> state
+		public AnimatorControllerCondition[] conditions;	// transitions that hang on bool parameters, tried in order
 		public Dictionary<string, bool> active;			// child path -> shown, as the state's clip sets it
 		public float length;							// seconds its clip plays before it has run to its end (0: the next frame)
+	}
+
+	// A transition of a state that hangs on its parameters: to "to", when "trigger" is set (none: once the state has run
+	// to its end) and each bool named in "if" has the value given.
+	[System.Serializable]
+	public class AnimatorControllerCondition
+	{
+		public string trigger;
+		public string to;
+		public Dictionary<string, bool> @if;
 	}
 
 	public class Animator : Behaviour
@@ -88,13 +101,6 @@ namespace UnityEngine
 		public void SetTrigger(string name) => SetTrigger(Hash(name));
 		public void SetTrigger(int id)
 		{
-			if (HasGraph)
-			{
-				var name = NameOf(id);
-				var current = controller.Find(state);
-				if (current?.transitions != null && current.transitions.TryGetValue(name, out var to)) { Enter(to); return; }
-				if (controller.anyState != null && controller.anyState.TryGetValue(name, out to)) { Enter(to); return; }
-			}
 			triggers.Add(id);
 			open = true;
 		}
@@ -151,7 +157,8 @@ namespace UnityEngine
 			return copies;
 		}
 
-		// Once a frame: the entry is taken, and the current state runs to its end and goes on to its next.
+		// Once a frame: the entry is taken, a set trigger takes its transition, or the current state runs to its end and
+		// goes on by a condition that holds or to its next.
 		void Tick()
 		{
 			if (!HasGraph || !Running) return;
@@ -161,15 +168,53 @@ namespace UnityEngine
 				if (state == null && controller.entry != null) Enter(controller.entry);
 				return;
 			}
-			if (ended) return;
 			var current = controller.Find(state);
-			if (current == null) { ended = true; return; }
-			foreach (var b in Behaviours(current)) b.OnStateUpdate(this, GetCurrentAnimatorStateInfo(0), 0);
-			if (!Same(state, current.name)) return;	// a behaviour moved it on
-			played += Time.deltaTime;
-			if (played < current.length) return;
-			ended = true;
-			if (!string.IsNullOrEmpty(current.next)) Enter(current.next);
+			var to = Triggered(current);
+			if (to != null) { Enter(to); return; }
+			if (current == null) return;
+			if (!ended)
+			{
+				foreach (var b in Behaviours(current)) b.OnStateUpdate(this, GetCurrentAnimatorStateInfo(0), 0);
+				if (!Same(state, current.name)) return;	// a behaviour moved it on
+				played += Time.deltaTime;
+				if (played < current.length) return;
+				ended = true;
+			}
+			to = AtEnd(current);
+			if (!string.IsNullOrEmpty(to)) Enter(to);
+		}
+
+		// Where a set trigger leads from this state (its conditions, then its transitions) or from any state; the
+		// trigger is used up.
+		string Triggered(AnimatorControllerState current)
+		{
+			if (triggers.Count == 0) return null;
+			if (current?.conditions != null)
+				foreach (var c in current.conditions)
+					if (!string.IsNullOrEmpty(c.trigger) && Holds(c) && triggers.Remove(Hash(c.trigger))) return c.to;
+			foreach (var map in new[] { current?.transitions, controller.anyState })
+				if (map != null)
+					foreach (var pair in map)
+						if (triggers.Remove(Hash(pair.Key))) return pair.Value;
+			return null;
+		}
+
+		// Where the state goes once it has run to its end: its first condition without a trigger that holds, else its next.
+		string AtEnd(AnimatorControllerState current)
+		{
+			if (current.conditions != null)
+				foreach (var c in current.conditions)
+					if (string.IsNullOrEmpty(c.trigger) && Holds(c)) return c.to;
+			return current.next;
+		}
+
+		// Each bool the condition names has the value it gives.
+		bool Holds(AnimatorControllerCondition c)
+		{
+			if (c.@if != null)
+				foreach (var pair in c.@if)
+					if (GetBool(pair.Key) != pair.Value) return false;
+			return true;
 		}
 
 		// Asked whether it is in a state: yes if it is; or, while what comes next is open and the animator runs,
