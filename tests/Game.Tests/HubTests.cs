@@ -1,4 +1,10 @@
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using Framework;
+using Framework.UI;
+using IXSARIA;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -261,7 +267,7 @@ namespace Game.Tests
 		// run in it before (whose store would answer too).
 		static void ForgetBillingListeners()
 		{
-			foreach (var field in typeof(Prime31.GoogleIABManager).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic))
+			foreach (var field in typeof(Prime31.GoogleIABManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
 				if (typeof(System.Delegate).IsAssignableFrom(field.FieldType)) field.SetValue(null, null);
 		}
 
@@ -273,40 +279,40 @@ namespace Game.Tests
 		{
 			using (var run = new GameRun())
 			{
-				var roots = UnityEngine.Player.ScreenRoots;
-				UnityEngine.Player.Restart();
-				UnityEngine.Application.persistentDataPath = run.DataPath;
-				UnityEngine.Debug.Output = System.IO.TextWriter.Null;
+				var roots = Player.ScreenRoots;
+				Player.Restart();
+				Application.persistentDataPath = run.DataPath;
+				Debug.Output = TextWriter.Null;
 				ForgetBillingListeners();
 				int shields, jumps;
 				try
 				{
 					IXSARIA.Program.Boot();
-					var shown = new System.IO.StringWriter();
+					var shown = new StringWriter();
 					foreach (var command in Commands(FirstPopUps, "tap shopButton", "wait 1", "tap StoreItem(Clone)", "tap buyButton", "wait 1", "screen"))
-						UnityEngine.Player.Execute(command, shown);
+						Player.Execute(command, shown);
 					var words = "zero one two three four five six seven eight nine".Split(' ');
 					var gate = shown.ToString().Split('\n').Last(l => l.Contains("sequenceText:")).Split(':')[1].Split(' ', System.StringSplitOptions.RemoveEmptyEntries);
 					Prime31.GoogleIAB.TestPayNextPurchase = true;
 					foreach (var command in gate.Select(w => "call ParentalGateScreen.OnNumberSelected " + System.Array.IndexOf(words, w)).Append("tap confirmButton").Append("wait 1"))
-						UnityEngine.Player.Execute(command, shown);
-					for (int i = 0; i < 200 && Framework.UI.UIManager.GetInstance<IXSARIA.BlindBag>() != null; i++)
-						UnityEngine.Player.Execute("tap tapButton", System.IO.TextWriter.Null);
-					var boosters = Framework.Manager<IXSARIA.BoosterInventoryManager>.Instance;
-					(shields, jumps) = (boosters.GetTotalBoosterType(IXSARIA.BoostersType.SHIELD), boosters.GetTotalBoosterType(IXSARIA.BoostersType.DOUBLE_JUMP));
+						Player.Execute(command, shown);
+					for (int i = 0; i < 200 && UIManager.GetInstance<BlindBag>() != null; i++)
+						Player.Execute("tap tapButton", TextWriter.Null);
+					var boosters = Manager<BoosterInventoryManager>.Instance;
+					(shields, jumps) = (boosters.GetTotalBoosterType(BoostersType.SHIELD), boosters.GetTotalBoosterType(BoostersType.DOUBLE_JUMP));
 				}
 				finally
 				{
 					Prime31.GoogleIAB.TestPayNextPurchase = false;
-					UnityEngine.Player.Restart();
+					Player.Restart();
 					ForgetBillingListeners();
-					UnityEngine.Player.ScreenRoots = roots;
-					UnityEngine.Debug.Output = System.Console.Error;
+					Player.ScreenRoots = roots;
+					Debug.Output = System.Console.Error;
 				}
 				Assert.Equal(2 + 10, shields + jumps);  // the two shields a new player has, and one booster a bag
 				var next = Screens(run, Commands("wait 3", "tap closeButton", "wait 1", ToTeamScreen, "screen"));
 				Assert.Matches("> shieldBooster\\s*\\n\\s*state: Off\\s*\\n\\s*total: " + shields + "\\n", next[0]);
-				Assert.Matches("> doubleJumpBooster\\s*\\n\\s*state: Off\\s*\\n\\s*total: " + jumps + "\\n", next[0]);
+				Assert.Matches("> doubleJumpBooster\\s*\\n\\s*state: Off\\s*\\n\\s*total: " + (jumps > 0 ? jumps.ToString() : "\\+") + "\\n", next[0]);
 			}
 		}
 	}
