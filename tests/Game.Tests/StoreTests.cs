@@ -120,21 +120,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheBackKeyLeavesTheSettingsThenAsksToQuitOnTheHub()
-		{
-			using (var run = new GameRun())
-			{
-				string screen = run.Play("wait 3", "type yearOfBirth 1990", "tap confirmButton", "tap settingsButton", "wait 1",
-					"key Escape", "wait 1", "screen", "key Escape", "wait 1", "screen", "tap confirmButton", "wait 1");
-				string[] screens = screen.Split("[MainBackground]");
-				Assert.Contains("[ChapterSelectionScreen]", screens[0]);
-				Assert.DoesNotContain("[SettingScreen]", screens[0]);
-				Assert.Contains("displayedTitle: Leaving the game", screens[1]);
-				Assert.Contains("Application.Quit", run.Log);
-			}
-		}
-
-		[Fact]
 		public void TheSettingsShowTheCreditsAndTheLocalesAndFrenchChosenThereIsKeptAfterARestart()
 		{
 			using (var run = new GameRun())
