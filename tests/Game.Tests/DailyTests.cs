@@ -105,13 +105,14 @@ namespace Game.Tests
 			using (var run = new GameRun())
 			{
 				run.Play(FirstRun);
-				// The next start, past the tryout and the daily gift: the second mission, its challenges recapped before the run; the
-				// runner falls past 300 m, the revive and the mission's end skipped to the recap, then the hub with its blind bag.
+				// The next start, past the tryout and the daily gift: the second mission (the chapter's boss, picked with the hand),
+				// its challenges recapped before the run; the runner falls past 300 m, the revive and the mission's end skipped to the
+				// recap, the boss's newspaper and the event's emblem closed, then the hub with its blind bag.
 				string screen = run.Play("wait 3", "tap closeButton", "wait 1", "tap closeButton", "wait 1", "tap storyButton", "wait 1", "tap JokerChapter", "wait 3",
-					"tap nextMissionButton", "wait 1", "tap playButton", "wait 3", "tap hitbox", "wait 1", "tap hitbox", "wait 5", "key Mouse0",
+					"tap hitbox", "wait 3", "tap hitbox", "wait 1", "tap hitbox", "wait 5", "key Mouse0",
 					"wait 3", "call IngameHudScreen.OnObjectiveViewed", "wait 1", "screen", "tap skipButton", "wait 14", "screen",
-					"wait 10", "tap skipButton", "wait 3", "tap skipButton", "wait 3", "screen", "tap skipButton", "wait 8",
-					"tap quitButton", "wait 5", "screen", "tap tapButton", "wait 1", "tap tapButton", "wait 1", "tap tapButton", "wait 1",
+					"wait 10", "tap skipButton", "wait 3", "tap skipButton", "wait 3", "screen", "tap skipButton", "wait 3", "tap closeButton", "wait 3",
+					"tap bgButton", "wait 8", "tap quitButton", "wait 5", "screen", "tap tapButton", "wait 1", "tap tapButton", "wait 1", "tap tapButton", "wait 1",
 					"tap closeButton", "wait 1", "tap challengesButton", "wait 2", "screen");
 				Screens.Order(screen,
 					"[ChallengesRecapScreen]\n  title: Challenges\n  description: Run 300 m\n  progressText: 0/300\n  description: Watch 2 videos\n  progressText: 0/2\n",
@@ -120,6 +121,9 @@ namespace Game.Tests
 					"[BlindBag]",
 					"[ChallengesScreen]\n  description: Watch 2 videos\n  progressText: 0/2\n  description: Jump 20 times\n  progressText: 0/20\n");
 				Assert.Equal(1, Screens.Count(run.Log, "challenge.completed {challenge_name=RunDistance_Name}"));
+				// Mission selection's hand found its card: no error, and no tutorial overlay left over the screens after it.
+				Assert.DoesNotContain("Exception", run.Log);
+				Assert.DoesNotContain("[FtueScreen]", screen);
 			}
 		}
 

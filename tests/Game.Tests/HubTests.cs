@@ -103,10 +103,10 @@ namespace Game.Tests
 			using (var run = new GameRun())
 			{
 				var screens = Screens(run, Commands(FirstPopUps, "tap storyButton", "wait 1", "tap JokerChapter", "wait 2", "key Mouse0", "screen",
-					"tap Token Sweep", "tap playButton", "wait 2", "screen", "tap backButton", "wait 1", "screen"));
+					"tap Showdown", "tap playButton", "wait 2", "screen", "tap backButton", "wait 1", "screen"));
 				var cards = screens[0].Substring(screens[0].IndexOf("title: Rooftop Chase"));
-				Assert.Matches("title: Rooftop Chase(.|\n)*> playButton(.|\n)*title: Token Sweep(.|\n)*lockedText: Locked", cards);
-				Assert.Equal(1, cards.Split("> playButton").Length - 1);  // the locked card has none
+				Assert.Matches("title: Rooftop Chase(.|\n)*> playButton(.|\n)*title: Showdown", cards);
+				Assert.Equal(1, cards.Split("> playButton").Length - 1);  // the locked boss card has none
 				Assert.Contains("[TeamSelectionScreen]", screens[1]);
 				Assert.Contains("[MissionSelectionScreen]", screens[2]);
 				Assert.DoesNotContain("[TeamSelectionScreen]", screens[2]);

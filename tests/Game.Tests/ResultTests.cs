@@ -65,9 +65,10 @@ namespace Game.Tests
 			"swipe down", "wait 4", "key Space", "wait 3", "call IngameHudScreen.UsePower", "wait 20", "tap skipButton", "wait 3" }, OpenBlindBag,
 			new[] { "tap tapButton", "wait 8", "tap claimButton", "wait 1", "tap claimButton", "wait 3", "quit" });
 
-		// On the next start, past the tryout and the daily gift, the second mission (the fury's tutorial) up to its run.
+		// On the next start, past the tryout and the daily gift, the second mission (the chapter's boss, then the fury's tutorial)
+		// picked with the hand, up to its run.
 		static readonly string[] SecondMission = { "wait 3", "tap closeButton", "wait 1", "tap closeButton", "wait 1", "tap storyButton", "wait 1",
-			"tap JokerChapter", "wait 3", "tap nextMissionButton", "wait 1", "tap playButton", "wait 3", "tap hitbox", "wait 1", "tap hitbox", "wait 5" };
+			"tap JokerChapter", "wait 3", "tap hitbox", "wait 3", "tap hitbox", "wait 1", "tap hitbox", "wait 5" };
 
 		// Each text found after the one before it.
 		static void InOrder(string screen, params string[] texts)
@@ -100,8 +101,9 @@ namespace Game.Tests
 					"key F", "wait 8", "tap retryButton", "wait 5", "screen", "tap startButton", "wait 10",
 					"key E", "wait 5", "tap skipButton", "wait 5", "tap skipButton" }, OpenBlindBag, new[] {
 					"tap tapButton", "wait 10", "screen", "tap playButton", "wait 5", "screen",
-					// The league fury's tutorial: the booster first, then the start.
-					"tap playButton", "wait 3", "tap hitbox", "wait 2", "tap hitbox", "wait 10", "key E", "wait 5", "tap skipButton", "wait 5" }, OpenBlindBag, new[] {
+					// The hand on the chapter's boss, the league fury's tutorial (the booster first, then the start), the boss's newspaper.
+					"tap hitbox", "wait 3", "tap hitbox", "wait 2", "tap hitbox", "wait 10", "key E", "wait 5", "tap skipButton", "wait 5",
+					"tap closeButton", "wait 5" }, OpenBlindBag, new[] {
 					"tap skipButton", "wait 1", "screen", "tap claimButton", "wait 1", "tap claimButton", "wait 3",
 					"tap playButton", "wait 5", "screen", "quit" }));
 
@@ -178,7 +180,8 @@ namespace Game.Tests
 				// The story's first chapter (each count skipped) opens the endless mode.
 				var screen = run.Play(Then(FirstMission, new[] { "key E", "wait 5", "tap skipButton", "wait 5", "tap tapButton", "wait 1" }, OpenBlindBag, new[] {
 					"tap skipButton", "wait 1", "tap claimButton", "wait 1", "tap claimButton", "wait 1", "tap playButton", "wait 5",
-					"tap playButton", "wait 3", "tap hitbox", "wait 2", "tap hitbox", "wait 10", "key E", "wait 5", "tap skipButton", "wait 5" }, OpenBlindBag, new[] {
+					"tap hitbox", "wait 3", "tap hitbox", "wait 2", "tap hitbox", "wait 10", "key E", "wait 5", "tap skipButton", "wait 5",
+					"tap closeButton", "wait 5" }, OpenBlindBag, new[] {
 					"tap skipButton", "wait 1", "tap playButton", "wait 5",
 					"tap startEndless", "wait 5", "tap startButton", "wait 10", "key F", "wait 10",
 					"tap btnLeaderboard", "wait 2", "screen", "tap closeBtn",
@@ -320,9 +323,9 @@ namespace Game.Tests
 			using (var run = new GameRun())
 			{
 				run.Play(Tutorial);
-				// The tutorial's second mission won: its chapter is over and the next two open.
+				// The tutorial's second mission, the chapter's boss, won (its newspaper closed): its chapter is over and the next two open.
 				var screen = run.Play(Then(SecondMission, new[] { "key Mouse0", "wait 3", "call IngameHudScreen.OnObjectiveViewed", "wait 1", "tap skipButton",
-					"wait 6", "key E", "wait 5", "tap skipButton", "wait 5", "tap skipButton", "wait 5" }, OpenBlindBag, new[] {
+					"wait 6", "key E", "wait 5", "tap skipButton", "wait 5", "tap skipButton", "wait 5", "tap closeButton", "wait 5" }, OpenBlindBag, new[] {
 					"tap tapButton", "wait 8", "tap playButton", "wait 5", "screen", "quit" }));
 				Assert.Equal(2, OpenChapters(screen));
 				Assert.Equal(2, Profile(run).GetProperty("MissionPoints").GetInt32());

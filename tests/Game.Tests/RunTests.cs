@@ -67,10 +67,10 @@ namespace Game.Tests
 			"wait 12", "screen", "swipe right", "wait 4", "screen", "key UpArrow", "wait 4", "screen", "swipe down", "wait 4", "screen",
 			"key Space", "wait 3", "screen", "call IngameHudScreen.UsePower", "wait 20", "screen", "tap skipButton", "wait 3", "screen" }).ToArray();
 
-		// The second mission (unlocked by the first) up to its countdown's end: team preparation's hand tutorial
-		// equips the league fury then plays, and the challenges recap is skipped.
+		// The second mission (unlocked by the first, the chapter's boss) up to its countdown's end: mission selection's hand
+		// picks it, team preparation's hand tutorial equips the league fury then plays, and the challenges recap is skipped.
 		static readonly string[] ToSecondMission = {
-			"wait 3", "tap storyButton", "wait 1", "tap JokerChapter", "wait 3", "tap nextMissionButton", "wait 1", "tap playButton", "wait 3",
+			"wait 3", "tap storyButton", "wait 1", "tap JokerChapter", "wait 3", "tap hitbox", "wait 3",
 			"tap hitbox", "wait 1", "tap hitbox", "wait 5", "key Mouse0", "wait 3", "call IngameHudScreen.OnObjectiveViewed", "wait 1",
 			"tap skipButton", "wait 6" };
 
@@ -110,9 +110,10 @@ namespace Game.Tests
 				run.Play(FirstMission);
 				var screen = run.Play(ToSecondMission.Concat(new[] {
 					"call IngameHudScreen.PauseGameClick", "wait 1", "screen", "tap resumeButton", "wait 1", "screen", "wait 24", "screen",
-					"tap skipButton", "wait 3", "screen", "tap skipButton", "wait 3", "tap skipButton", "wait 3", "screen" }).ToArray());
+					"tap skipButton", "wait 3", "screen", "tap skipButton", "wait 3", "tap skipButton", "wait 3", "tap closeButton", "wait 3",
+					"tap bgButton", "wait 3", "screen" }).ToArray());
 				InOrder(screen,
-					"[PauseScreen]", "missionDescription: Collect the tokens on the way.", "> resumeButton", "> retryButton", "> quitButton",
+					"[PauseScreen]", "missionDescription: Beat the boss!", "> resumeButton", "> retryButton", "> quitButton",
 					"[IngameHudScreen]", "countdownText: 3",
 					"[ReviveScreen]", "revivesOwned: 0", "> skipButton",
 					"[MissionOverScreen]", "> skipButton",
@@ -434,13 +435,14 @@ namespace Game.Tests
 			}
 		}
 
-		// A new user to the first boss: each mission before it won with the cheat key E, through its result, blind bag and
-		// level's reward; the second chapter opened is Darkseid's, its boss mission third. Then the run to the boss.
+		// A new user to the second chapter's boss: each mission before it won with the cheat key E (the first chapter's boss
+		// too, its newspaper closed), through its result, blind bag and level's reward; the second chapter opened is
+		// Darkseid's, its boss mission third. Then the run to the boss.
 		const string ToBossMission = "wait 3|type yearOfBirth 1990|tap confirmButton|wait 2|tap closeButton|wait 1|tap nextButton|wait 1|" +
 			"tap nextButton|wait 1|tap nextButton|wait 1|tap closeButton|wait 1|tap storyButton|wait 1|tap JokerChapter|wait 3|tap hitbox|wait 3|" +
 			"tap startButton|wait 10|key E|wait 5|tap skipButton|wait 5|tap hitbox|wait 1|tap tapButton|wait 1|tap tapButton|wait 1|tap tapButton|wait 1|" +
 			"tap tapButton|wait 1|tap tapButton|wait 2|tap skipButton|wait 2|tap claimButton|wait 1|tap claimButton|wait 2|tap playButton|wait 3|" +
-			"tap nextMissionButton|wait 1|tap playButton|wait 3|tap hitbox|wait 1|tap hitbox|wait 10|key E|wait 5|tap skipButton|wait 5|tap tapButton|" +
+			"tap hitbox|wait 3|tap hitbox|wait 1|tap hitbox|wait 10|key E|wait 5|tap skipButton|wait 5|tap closeButton|wait 5|tap tapButton|" +
 			"wait 1|tap tapButton|wait 1|tap tapButton|wait 1|tap skipButton|wait 1|tap playButton|wait 5|tap closeButton|wait 1|tap LexChapter|wait 3|" +
 			"tap playButton|wait 3|tap startButton|wait 10|key E|wait 5|tap skipButton|wait 5|tap claimButton|wait 1|tap claimButton|wait 2|" +
 			"tap skipButton|wait 2|tap playButton|wait 3|tap nextMissionButton|wait 1|tap playButton|wait 3|tap startButton|wait 10|key E|wait 5|" +
