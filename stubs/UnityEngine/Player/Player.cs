@@ -28,10 +28,11 @@ namespace UnityEngine
 
 		static IEnumerable<GameObject> AllRoots() => Roots().Reverse();
 
-		// Starts afresh: every object gone, time at zero, nothing loaded or pressed.
+		// Starts afresh: every object gone, time at zero, the random numbers from their start, nothing loaded or pressed.
 		public static void Restart()
 		{
 			PlayerLoop.Reset();
+			Random.InitState(Random.DefaultSeed);
 			ScreenRoots = AllRoots;
 			Resources.Clear();
 			Input.Clear();
