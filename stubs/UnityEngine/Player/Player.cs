@@ -167,8 +167,7 @@ namespace UnityEngine
 		}
 
 		static IEnumerable<System.Type> ComponentTypes(string name) =>
-			AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
-				.Where(t => (t.Name == name || t.FullName == name) && typeof(Component).IsAssignableFrom(t));
+			Resources.AllTypes().Where(t => (t.Name == name || t.FullName == name) && typeof(Component).IsAssignableFrom(t));
 
 		static object Argument(string text, System.Type type)
 		{

@@ -209,15 +209,12 @@ namespace UnityEngine
 				var t = asm.GetType(name, false);
 				if (t != null) return t;
 			}
-			foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type[] types;
-				try { types = asm.GetTypes(); } catch (ReflectionTypeLoadException ex) { types = ex.Types.Where(t => t != null).ToArray(); }
-				var t = types.FirstOrDefault(x => x.Name == name);
-				if (t != null) return t;
-			}
-			return null;
+			return AllTypes().FirstOrDefault(x => x.Name == name);
 		}
+
+		// Every type of the loaded assemblies.
+		internal static IEnumerable<Type> AllTypes() =>
+			AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } });
 
 		const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
