@@ -148,7 +148,7 @@ namespace Game.Tests
 		{
 			using (var run = new GameRun())
 			{
-				StartRun(run, 2, 1);
+				StartRun(run, 1, 0);
 				var runner = Runner.Instance;
 				Assert.True(runner.IsRunning);
 				var module = runner.CurrentModule;
@@ -183,7 +183,7 @@ namespace Game.Tests
 		{
 			using (var run = new GameRun())
 			{
-				var mission = StartRun(run, 2, 1);
+				var mission = StartRun(run, 1, 0);
 				var runner = Runner.Instance;
 				var hud = UIManager.GetInstance<IngameHudScreen>();
 				var token = Object.FindObjectsOfType<Token>().Where(t => !t.IsBigToken && t.transform.position.z > runner.transform.position.z + 20)
@@ -237,7 +237,7 @@ namespace Game.Tests
 		{
 			using (var run = new GameRun())
 			{
-				var mission = StartRun(run, 2, 1);
+				var mission = StartRun(run, 1, 0);
 				Manager<BoosterInventoryManager>.Instance.AddBooster(BoostersType.REVIVES, 1);
 				var runner = Runner.Instance;
 				// Three hits, each once the last one's respawn immunity is over: the whole team is down.
@@ -273,7 +273,7 @@ namespace Game.Tests
 		{
 			using (var run = new GameRun())
 			{
-				StartRun(run, 2, 1);
+				StartRun(run, 1, 0);
 				GameManager.Instance.UseGodMode = true;
 				var runner = Runner.Instance;
 				var hud = UIManager.GetInstance<IngameHudScreen>();
@@ -324,7 +324,7 @@ namespace Game.Tests
 		{
 			using (var run = new GameRun())
 			{
-				StartRun(run, 2, 1);
+				StartRun(run, 1, 0);
 				var runner = Runner.Instance;
 				var team = GameManager.Instance.Team;
 				var hud = UIManager.GetInstance<IngameHudScreen>();
@@ -349,7 +349,7 @@ namespace Game.Tests
 		{
 			using (var run = new GameRun())
 			{
-				StartRun(run, 2, 1, true, BoostersType.SHIELD, BoostersType.DOUBLE_JUMP, BoostersType.LEAGUE_FURY);
+				StartRun(run, 1, 0, true, BoostersType.SHIELD, BoostersType.DOUBLE_JUMP, BoostersType.LEAGUE_FURY);
 				var runner = Runner.Instance;
 				var hero = runner.CurrentHero;
 				var hud = UIManager.GetInstance<IngameHudScreen>();
@@ -416,7 +416,7 @@ namespace Game.Tests
 		{
 			using (var run = new GameRun())
 			{
-				var mission = StartRun(run, 1, 2);
+				var mission = StartRun(run, 1, 3);
 				GameManager.Instance.UseGodMode = true;
 				var runner = Runner.Instance;
 				var boss = GameManager.Instance.CurrentBoss;
