@@ -106,8 +106,10 @@ namespace UnityEngine
 			yield return go;
 		}
 
-		static IEnumerable<GameObject> Named(string name) =>
-			ScreenRoots().Concat(Roots().Reverse()).Distinct().SelectMany(TopFirst).Where(go => go.name == name);
+		// Every active object, the screen's first, the one on top first.
+		static IEnumerable<GameObject> Shown() => ScreenRoots().Concat(Roots().Reverse()).Distinct().SelectMany(TopFirst);
+
+		static IEnumerable<GameObject> Named(string name) => Shown().Where(go => go.name == name);
 
 		static string Tap(string name)
 		{
@@ -126,7 +128,7 @@ namespace UnityEngine
 			}
 			// Else what is shown as NAME, a text or a link in a text: the tap lands on it, and the click goes to the first
 			// object up from the text that takes one.
-			foreach (var text in ScreenRoots().Concat(Roots().Reverse()).Distinct().SelectMany(TopFirst).Select(go => go.GetComponent<TMPro.TMP_Text>()))
+			foreach (var text in Shown().Select(go => go.GetComponent<TMPro.TMP_Text>()))
 			{
 				if (text == null || !text.isActiveAndEnabled) continue;
 				int link = Array.FindIndex(text.textInfo.linkInfo, l => l.GetLinkText() == name);
