@@ -15,22 +15,9 @@ namespace Framework
 	public class InspectAttribute : Attribute
 	{
 		public int Priority;
-		public readonly string Condition;
-		public readonly bool ConditionResult = true;
 
-		public InspectAttribute()
+		public InspectAttribute(string condition = null, bool conditionResult = true)
 		{
-		}
-
-		public InspectAttribute(string condition)
-		{
-			Condition = condition;
-		}
-
-		public InspectAttribute(string condition, bool conditionResult)
-		{
-			Condition = condition;
-			ConditionResult = conditionResult;
 		}
 	}
 
@@ -58,11 +45,8 @@ namespace Framework
 	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
 	public class CollectionAttribute : Attribute
 	{
-		public readonly Type EnumType;
-
 		public CollectionAttribute(Type enumType)
 		{
-			EnumType = enumType;
 		}
 	}
 
@@ -72,13 +56,8 @@ namespace Framework
 	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
 	public class RangeValueAttribute : Attribute
 	{
-		public readonly float Min;
-		public readonly float Max;
-
 		public RangeValueAttribute(float min, float max)
 		{
-			Min = min;
-			Max = max;
 		}
 	}
 

@@ -5,6 +5,5 @@ namespace IXSARIA
     /// </summary>
     public interface IUsable
     {
-        void Use();
     }
 }

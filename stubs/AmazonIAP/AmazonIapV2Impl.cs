@@ -1,7 +1,6 @@
 // Stands in for Amazon's In-App Purchasing v2 Unity plugin (com.amazon.device.iap.cpt.AmazonIapV2Impl): product data and purchases, answered to the listeners on a later frame. No payment is ever taken.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using UnityEngine;
 
 namespace com.amazon.device.iap.cpt
@@ -25,18 +24,11 @@ namespace com.amazon.device.iap.cpt
 		/// </summary>
 		public static bool TestPayNextPurchase;
 
-		// The stand-in's own catalog: SKU, title, description, price in US dollars.
-		static readonly string[][] catalog =
-		{
-			new[] { "revives_5", "5 Revives", "Five revives to keep running.", "0.99" },
-			new[] { "revives_15", "15 Revives", "Fifteen revives to keep running.", "2.99" },
-			new[] { "justice_packs_3", "3 Justice Packs", "Three blind bags of rewards.", "1.99" },
-			new[] { "justice_packs_10", "10 Justice Packs", "Ten blind bags of rewards.", "4.99" },
-		};
+		// The stand-in's own catalog.
+		static readonly string[] catalog = { "revives_5", "revives_15", "justice_packs_3", "justice_packs_10" };
 
 		readonly List<Action<GetProductDataResponse>> productDataListeners = new List<Action<GetProductDataResponse>>();
 		readonly List<Action<PurchaseResponse>> purchaseListeners = new List<Action<PurchaseResponse>>();
-		int receiptCount;
 
 		public void AddGetProductDataResponseListener(Action<GetProductDataResponse> listener) { productDataListeners.Add(listener); }
 		public void RemoveGetProductDataResponseListener(Action<GetProductDataResponse> listener) { productDataListeners.Remove(listener); }
@@ -48,16 +40,8 @@ namespace com.amazon.device.iap.cpt
 			GetProductDataResponse response = new GetProductDataResponse { Status = "SUCCESSFUL", ProductDataMap = new Dictionary<string, ProductData>() };
 			foreach (string sku in input.Skus ?? new List<string>())
 			{
-				string[] entry = Find(sku);
-				if (entry == null)
-					continue; // Amazon lists unknown SKUs apart, not in the map
-				response.ProductDataMap[sku] = new ProductData
-				{
-					Sku = entry[0],
-					Title = entry[1],
-					Description = entry[2],
-					Price = decimal.Parse(entry[3], CultureInfo.InvariantCulture).ToString("C", CultureInfo.CurrentCulture),
-				};
+				if (Array.IndexOf(catalog, sku) >= 0) // Amazon lists unknown SKUs apart, not in the map
+					response.ProductDataMap[sku] = new ProductData();
 			}
 			Debug.Log("AmazonIap: GetProductData " + response.ProductDataMap.Count + " products found");
 			AmazonIapCallbacks.Post(() =>
@@ -72,7 +56,7 @@ namespace com.amazon.device.iap.cpt
 			bool pay = TestPayNextPurchase;
 			TestPayNextPurchase = false;
 			PurchaseResponse response = new PurchaseResponse();
-			if (Find(input.Sku) == null)
+			if (Array.IndexOf(catalog, input.Sku) < 0)
 			{
 				response.Status = "INVALID_SKU";
 			}
@@ -82,9 +66,8 @@ namespace com.amazon.device.iap.cpt
 			}
 			else
 			{
-				receiptCount++;
 				response.Status = "SUCCESSFUL";
-				response.PurchaseReceipt = new PurchaseReceipt { ReceiptId = "STANDIN-RECEIPT-" + receiptCount.ToString("D4", CultureInfo.InvariantCulture), Sku = input.Sku };
+				response.PurchaseReceipt = new PurchaseReceipt();
 			}
 			Debug.Log("AmazonIap: Purchase " + input.Sku + ": " + response.Status);
 			AmazonIapCallbacks.Post(() =>
@@ -97,14 +80,6 @@ namespace com.amazon.device.iap.cpt
 		public void NotifyFulfillment(NotifyFulfillmentInput input)
 		{
 			Debug.Log("AmazonIap: NotifyFulfillment " + input.ReceiptId + ": " + input.FulfillmentResult);
-		}
-
-		static string[] Find(string sku)
-		{
-			foreach (string[] entry in catalog)
-				if (entry[0] == sku)
-					return entry;
-			return null;
 		}
 	}
 

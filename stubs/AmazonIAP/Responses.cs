@@ -9,13 +9,7 @@ namespace com.amazon.device.iap.cpt
 		public Dictionary<string, ProductData> ProductDataMap;
 	}
 
-	public class ProductData
-	{
-		public string Sku;
-		public string Title;
-		public string Description;
-		public string Price;
-	}
+	public class ProductData { }
 
 	public class PurchaseResponse
 	{
@@ -23,9 +17,5 @@ namespace com.amazon.device.iap.cpt
 		public PurchaseReceipt PurchaseReceipt;
 	}
 
-	public class PurchaseReceipt
-	{
-		public string ReceiptId;
-		public string Sku;
-	}
+	public class PurchaseReceipt { }
 }

@@ -6,20 +6,14 @@ using UnityEngine;
 
 public class WebViewObject : MonoBehaviour
 {
-	Action<string> onJS;
 	Action<string> onError;
 	Action<string> onLoaded;
 	string userAgent;
 	Task<string> loading;
 	string loadingUrl;
 
-	bool visible;
-	int marginLeft, marginTop, marginRight, marginBottom;
-	string pageText;
-
 	public void Init(Action<string> cb = null, Action<string> err = null, Action<string> ld = null, string ua = "", bool enableWKWebView = false)
 	{
-		onJS = cb;
 		onError = err;
 		onLoaded = ld;
 		userAgent = ua;
@@ -27,15 +21,10 @@ public class WebViewObject : MonoBehaviour
 
 	public void SetMargins(int left, int top, int right, int bottom)
 	{
-		marginLeft = left;
-		marginTop = top;
-		marginRight = right;
-		marginBottom = bottom;
 	}
 
 	public void SetVisibility(bool v)
 	{
-		visible = v;
 	}
 
 	// The page is fetched in the background; the callback comes in a later Update, on the game's thread.
@@ -69,7 +58,6 @@ public class WebViewObject : MonoBehaviour
 		loading = null;
 		if (done.IsCompletedSuccessfully)
 		{
-			pageText = done.Result;
 			if (onLoaded != null)
 				onLoaded(url);
 		}

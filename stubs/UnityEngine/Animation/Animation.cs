@@ -7,12 +7,7 @@ namespace UnityEngine
 	{
 		public AnimationClip clip { get; set; }
 
-		// A clip played has already run to its end, so nothing is ever still playing.
-		public bool isPlaying => false;
-		public bool IsPlaying(string name) => false;
-
 		public bool Play() => clip != null;
 		public bool Play(string animation) => true;
-		public void Stop() { }
 	}
 }

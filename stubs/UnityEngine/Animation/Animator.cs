@@ -58,8 +58,6 @@ namespace UnityEngine
 	{
 		RuntimeAnimatorController controller;
 		readonly Dictionary<int, bool> bools = new Dictionary<int, bool>();
-		readonly Dictionary<int, int> ints = new Dictionary<int, int>();
-		readonly Dictionary<int, float> floats = new Dictionary<int, float>();
 		readonly HashSet<int> triggers = new HashSet<int>();
 		readonly Dictionary<int, string> names = new Dictionary<int, string>();	// the names hashed so far, for Play(hash)
 
@@ -95,8 +93,6 @@ namespace UnityEngine
 		public static int StringToHash(string name) => Crc32(name ?? "");
 
 		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => Enter(stateName);
-		public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) => Enter(NameOf(stateNameHash));
-		public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity) => Enter(stateName);
 
 		public void SetTrigger(string name) => SetTrigger(Hash(name));
 		public void SetTrigger(int id)
@@ -108,19 +104,9 @@ namespace UnityEngine
 		public void ResetTrigger(int id) => triggers.Remove(id);
 
 		public void SetBool(string name, bool value) => bools[Hash(name)] = value;
-		public void SetBool(int id, bool value) => bools[id] = value;
-		public bool GetBool(string name) => GetBool(Hash(name));
-		public bool GetBool(int id) => bools.TryGetValue(id, out var v) ? v : triggers.Contains(id);
-		public void SetInteger(string name, int value) => ints[Hash(name)] = value;
-		public void SetInteger(int id, int value) => ints[id] = value;
-		public int GetInteger(string name) => GetInteger(Hash(name));
-		public int GetInteger(int id) => ints.TryGetValue(id, out var v) ? v : 0;
-		public void SetFloat(string name, float value) => floats[Hash(name)] = value;
-		public void SetFloat(int id, float value) => floats[id] = value;
-		public float GetFloat(string name) => GetFloat(Hash(name));
-		public float GetFloat(int id) => floats.TryGetValue(id, out var v) ? v : 0f;
+		bool GetBool(string name) => bools.TryGetValue(Hash(name), out var v) ? v : triggers.Contains(Hash(name));
 
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(this, state, stateTag, Running ? 1f : 0f);
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(this, state, stateTag);
 
 		bool Running => speed != 0f && isActiveAndEnabled;
 
@@ -246,8 +232,6 @@ namespace UnityEngine
 			return h;
 		}
 
-		string NameOf(int hash) => names.TryGetValue(hash, out var n) ? n : hash.ToString();
-
 		static uint[] table;
 
 		static int Crc32(string s)
@@ -276,20 +260,16 @@ namespace UnityEngine
 		readonly string name;
 		readonly string stateTag;
 
-		internal AnimatorStateInfo(Animator animator, string name, string stateTag, float normalizedTime)
+		internal AnimatorStateInfo(Animator animator, string name, string stateTag)
 		{
 			this.animator = animator;
 			this.name = name;
 			this.stateTag = stateTag;
-			this.normalizedTime = normalizedTime;
 		}
 
 		public bool IsName(string name) => Animator.Same(this.name, name) || (animator != null && animator.Reaches(name, false));
 		public bool IsTag(string tag) => (stateTag != null && stateTag == tag) || (animator != null && animator.Reaches(tag, true));
 		public int shortNameHash => name == null ? 0 : Animator.StringToHash(name);
-		public int fullPathHash => name == null ? 0 : Animator.StringToHash("Base Layer." + name);
-		// A played state runs to its end at once: 1 once the animator runs, 0 while it is frozen.
-		public float normalizedTime { get; }
 	}
 
 	public abstract class StateMachineBehaviour : ScriptableObject

@@ -9,17 +9,6 @@ namespace UnityEngine
 		public bool enabled = true;
 		public bool isTrigger;
 
-		// The volume in world space as an axis-aligned box.
-		public Bounds bounds
-		{
-			get
-			{
-				var b = new Bounds();
-				if (GetBox(out var min, out var max)) b.SetMinMax(min, max);
-				return b;
-			}
-		}
-
 		internal virtual bool GetBox(out Vector3 min, out Vector3 max) { min = max = Vector3.zero; return false; }
 
 		// A sphere volume (center, radius) when the collider is one.

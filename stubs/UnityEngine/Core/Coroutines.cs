@@ -1,4 +1,4 @@
-// Stands in for the Unity engine's coroutine and Invoke scheduler (engine internals, not Unity API).
+// Stands in for the Unity engine's coroutine scheduler (engine internals, not Unity API).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -21,7 +21,7 @@ namespace UnityEngine
 				Console.Error.WriteLine("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			var co = new Coroutine { m_Owner = owner, m_Root = routine, m_MethodName = methodName };
+			var co = new Coroutine { m_Owner = owner, m_MethodName = methodName };
 			co.m_Stack.Push(routine);
 			s_All.Add(co);
 			Step(co);
@@ -138,55 +138,5 @@ namespace UnityEngine
 			s_All.Clear();
 			s_Seq = 0;
 		}
-	}
-
-	internal static class Invokes
-	{
-		sealed class Entry
-		{
-			public MonoBehaviour Target;
-			public string Method;
-			public double Due;
-			public float Rate;
-		}
-
-		static readonly List<Entry> s_Entries = new List<Entry>();
-
-		internal static void Add(MonoBehaviour target, string method, float time, float rate)
-		{
-			s_Entries.Add(new Entry { Target = target, Method = method, Due = Time.s_Time + time, Rate = rate });
-		}
-
-		internal static void Cancel(MonoBehaviour target, string method)
-		{
-			s_Entries.RemoveAll(e => ReferenceEquals(e.Target, target) && (method == null || e.Method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour target, string method)
-		{
-			return s_Entries.Exists(e => ReferenceEquals(e.Target, target) && (method == null || e.Method == method));
-		}
-
-		// Calls what is due (after Update, with the coroutines); repeating ones are set for their next time.
-		internal static void Run()
-		{
-			foreach (var e in s_Entries.ToArray())
-			{
-				if (!s_Entries.Contains(e)) continue;
-				if (Object.IsNull(e.Target)) { s_Entries.Remove(e); continue; }
-				if (Time.s_Time + 1e-6 < e.Due) continue;
-				if (e.Rate > 0f) e.Due += e.Rate;
-				else s_Entries.Remove(e);
-				var m = Messages.FindMethod(e.Target.GetType(), e.Method, 0);
-				if (m == null)
-				{
-					Console.Error.WriteLine("Trying to Invoke method: " + e.Target.GetType().Name + "." + e.Method + " couldn't be called.");
-					continue;
-				}
-				Messages.Call(e.Target, m, null);
-			}
-		}
-
-		internal static void Clear() { s_Entries.Clear(); }
 	}
 }

@@ -25,8 +25,6 @@ namespace UnityEngine
 
 		internal static GameObject[] Roots() { return s_Objects.FindAll(o => !o.m_Destroyed && o.m_Transform.m_Parent is null).ToArray(); }
 
-		internal static int RootIndex(GameObject go) { return Array.IndexOf(Roots(), go); }
-
 		// Drops what was destroyed (once a frame).
 		internal static void Compact()
 		{
@@ -189,11 +187,7 @@ namespace UnityEngine
 				foreach (var c in o.m_Components)
 				{
 					c.m_Destroyed = true;
-					if (c is MonoBehaviour mb)
-					{
-						Coroutines.StopAll(mb);
-						Invokes.Cancel(mb, null);
-					}
+					if (c is MonoBehaviour mb) Coroutines.StopAll(mb);
 				}
 				o.m_Destroyed = true;
 			}
@@ -206,7 +200,6 @@ namespace UnityEngine
 				Disable(mb);
 				if (mb.m_Awoken) Messages.Send(mb, "OnDestroy");
 				Coroutines.StopAll(mb);
-				Invokes.Cancel(mb, null);
 			}
 			c.m_GameObject.m_Components.Remove(c);
 			c.m_Destroyed = true;

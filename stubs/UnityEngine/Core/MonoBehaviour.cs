@@ -1,4 +1,4 @@
-// Stands in for the Unity engine's UnityEngine.MonoBehaviour: coroutines and Invoke.
+// Stands in for the Unity engine's UnityEngine.MonoBehaviour: coroutines.
 using System;
 using System.Collections;
 using System.Reflection;
@@ -33,17 +33,8 @@ namespace UnityEngine
 			return Coroutines.Start(this, routine, methodName);
 		}
 
-		public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, c => c.m_Root == routine); }
 		public void StopCoroutine(Coroutine routine) { if (routine != null) Coroutines.Stop(this, c => c == routine); }
 		public void StopCoroutine(string methodName) { Coroutines.Stop(this, c => c.m_MethodName == methodName); }
 		public void StopAllCoroutines() { Coroutines.Stop(this, c => true); }
-
-		// Calls the named method of this script after `time` seconds of game time.
-		public void Invoke(string methodName, float time) { Invokes.Add(this, methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Invokes.Add(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { Invokes.Cancel(this, null); }
-		public void CancelInvoke(string methodName) { Invokes.Cancel(this, methodName); }
-		public bool IsInvoking() { return Invokes.IsInvoking(this, null); }
-		public bool IsInvoking(string methodName) { return Invokes.IsInvoking(this, methodName); }
 	}
 }

@@ -25,7 +25,7 @@ namespace UnityEngine
 			s_Destroys.Add(new PendingDestroy { Target = obj, Due = Time.s_Time + t });
 		}
 
-		// One frame: time, Start, FixedUpdate, Update, coroutines and Invokes, LateUpdate, trigger contacts,
+		// One frame: time, Start, FixedUpdate, Update, coroutines, LateUpdate, trigger contacts,
 		// destroys, scene loads, end-of-frame coroutines.
 		public static void RunFrame()
 		{
@@ -46,7 +46,6 @@ namespace UnityEngine
 			Lifecycle.RunStarts();
 			Send("Update");
 			Coroutines.Run(Coroutines.Phase.AfterUpdate);
-			Invokes.Run();
 			Send("LateUpdate");
 
 			Contacts.Run();
@@ -82,7 +81,7 @@ namespace UnityEngine
 				if (!mb.m_Destroyed && mb.m_GameObject.activeInHierarchy) Messages.Send(mb, message, args);
 		}
 
-		// Destroys every object and clears the engine's state (scene, time, coroutines, Invokes), so a game can start afresh.
+		// Destroys every object and clears the engine's state (scene, time, coroutines), so a game can start afresh.
 		public static void Reset()
 		{
 			foreach (var go in Registry.Roots())
@@ -93,7 +92,6 @@ namespace UnityEngine
 			s_Destroys.Clear();
 			s_FixedTime = 0;
 			Coroutines.Clear();
-			Invokes.Clear();
 			Lifecycle.Clear();
 			Contacts.Clear();
 			Registry.Clear();

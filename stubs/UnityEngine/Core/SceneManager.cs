@@ -4,69 +4,36 @@ using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single = 0, Additive = 1 }
-
-	public struct Scene
-	{
-		internal Scene(string name, int buildIndex) { this.name = name; this.buildIndex = buildIndex; }
-		public string name { get; }
-		public int buildIndex { get; }
-	}
-
 	public static class SceneManager
 	{
-		static Scene s_Active = new Scene("", 0);
-		static readonly List<(AsyncOperation op, Scene scene, LoadSceneMode mode)> s_Pending = new List<(AsyncOperation, Scene, LoadSceneMode)>();
-
-		public static Scene GetActiveScene() { return s_Active; }
+		static readonly List<AsyncOperation> s_Pending = new List<AsyncOperation>();
 
 		// The load happens at the end of the current frame.
-		public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-		public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
-		public static void LoadScene(string sceneName, LoadSceneMode mode) { Queue(new Scene(sceneName, -1), mode, true); }
-		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { Queue(new Scene("", sceneBuildIndex), mode, true); }
+		public static void LoadScene(int sceneBuildIndex) { Queue(-1); }
 
-		// Done at the end of the next frame (held at progress 0.9 while allowSceneActivation is false).
-		public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single); }
-		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return Queue(new Scene(sceneName, -1), mode, false); }
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { return Queue(new Scene("", sceneBuildIndex), mode, false); }
+		// Done at the end of the next frame.
+		public static AsyncOperation LoadSceneAsync(string sceneName) { return Queue(Time.s_FrameCount); }
 
-		static AsyncOperation Queue(Scene scene, LoadSceneMode mode, bool now)
+		static AsyncOperation Queue(int startFrame)
 		{
-			var op = new AsyncOperation { m_StartFrame = now ? -1 : Time.s_FrameCount };
-			s_Pending.Add((op, scene, mode));
+			var op = new AsyncOperation { m_StartFrame = startFrame };
+			s_Pending.Add(op);
 			return op;
 		}
 
 		internal static void EndOfFrame()
 		{
-			foreach (var p in s_Pending.ToArray())
+			foreach (var op in s_Pending.ToArray())
 			{
-				if (p.op.m_StartFrame >= Time.s_FrameCount) continue;
-				if (!p.op.allowSceneActivation) { p.op.m_Progress = 0.9f; continue; }
-				s_Pending.Remove(p);
-				Load(p.scene, p.mode);
-				p.op.m_Progress = 1f;
-				p.op.m_IsDone = true;
-			}
-		}
-
-		static void Load(Scene scene, LoadSceneMode mode)
-		{
-			if (mode == LoadSceneMode.Single)
-			{
+				if (op.m_StartFrame >= Time.s_FrameCount) continue;
+				s_Pending.Remove(op);
 				foreach (var go in Registry.Roots())
 					if (!go.m_DontDestroyOnLoad) Lifecycle.DestroyNow(go);
-				s_Active = scene;
-				Time.s_LevelLoadTime = Time.s_Time;
+				op.m_Progress = 1f;
+				op.m_IsDone = true;
 			}
 		}
 
-		internal static void Clear()
-		{
-			s_Pending.Clear();
-			s_Active = new Scene("", 0);
-		}
+		internal static void Clear() { s_Pending.Clear(); }
 	}
 }

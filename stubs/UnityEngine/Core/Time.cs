@@ -5,7 +5,7 @@ namespace UnityEngine
 	{
 		internal const double FrameSeconds = 1.0 / 30.0;
 
-		internal static double s_Time, s_UnscaledTime, s_LevelLoadTime;
+		internal static double s_Time, s_UnscaledTime;
 		internal static float s_DeltaTime, s_UnscaledDeltaTime;
 		internal static int s_FrameCount;
 		internal static bool s_InFixedUpdate;
@@ -14,10 +14,6 @@ namespace UnityEngine
 
 		public static float deltaTime { get { return s_InFixedUpdate ? s_FixedDeltaTime : s_DeltaTime; } }
 		public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
-		public static float time { get { return (float)s_Time; } }
-		public static float unscaledTime { get { return (float)s_UnscaledTime; } }
-		public static float realtimeSinceStartup { get { return (float)s_UnscaledTime; } }
-		public static float timeSinceLevelLoad { get { return (float)(s_Time - s_LevelLoadTime); } }
 		public static int frameCount { get { return s_FrameCount; } }
 
 		public static float timeScale
@@ -43,7 +39,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			s_Time = s_UnscaledTime = s_LevelLoadTime = 0;
+			s_Time = s_UnscaledTime = 0;
 			s_DeltaTime = s_UnscaledDeltaTime = 0f;
 			s_FrameCount = 0;
 			s_InFixedUpdate = false;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Events: UnityEvent (with 0 to 4 arguments), UnityEventBase, the UnityAction delegates and PersistentListenerMode.
+// Stand-in for UnityEngine.Events: UnityEvent (with 0 or 1 argument), UnityEventBase, the UnityAction delegates and PersistentListenerMode.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -7,9 +7,6 @@ namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
-	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-	public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
 	public enum PersistentListenerMode { EventDefined = 0, Void = 1, Object = 2, Int = 3, Float = 4, String = 5, Bool = 6 }
 
@@ -86,12 +83,6 @@ namespace UnityEngine.Events
 			if (call != null) Calls.Add(call);
 		}
 
-		protected void Remove(Delegate call)
-		{
-			int i = Calls.IndexOf(call);
-			if (i >= 0) Calls.RemoveAt(i);
-		}
-
 		// A listener added or removed during Invoke counts from the next Invoke on.
 		protected Delegate[] Snapshot() => Calls.ToArray();
 
@@ -108,7 +99,6 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) => Add(call);
-		public void RemoveListener(UnityAction call) => Remove(call);
 		public void Invoke()
 		{
 			var snapshot = Snapshot();
@@ -121,51 +111,11 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) => Add(call);
-		public void RemoveListener(UnityAction<T0> call) => Remove(call);
 		public void Invoke(T0 arg0)
 		{
 			var snapshot = Snapshot();
 			InvokePersistent(arg0);
 			foreach (UnityAction<T0> call in snapshot) call(arg0);
-		}
-	}
-
-	[Serializable]
-	public class UnityEvent<T0, T1> : UnityEventBase
-	{
-		public void AddListener(UnityAction<T0, T1> call) => Add(call);
-		public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
-		public void Invoke(T0 arg0, T1 arg1)
-		{
-			var snapshot = Snapshot();
-			InvokePersistent(arg0, arg1);
-			foreach (UnityAction<T0, T1> call in snapshot) call(arg0, arg1);
-		}
-	}
-
-	[Serializable]
-	public class UnityEvent<T0, T1, T2> : UnityEventBase
-	{
-		public void AddListener(UnityAction<T0, T1, T2> call) => Add(call);
-		public void RemoveListener(UnityAction<T0, T1, T2> call) => Remove(call);
-		public void Invoke(T0 arg0, T1 arg1, T2 arg2)
-		{
-			var snapshot = Snapshot();
-			InvokePersistent(arg0, arg1, arg2);
-			foreach (UnityAction<T0, T1, T2> call in snapshot) call(arg0, arg1, arg2);
-		}
-	}
-
-	[Serializable]
-	public class UnityEvent<T0, T1, T2, T3> : UnityEventBase
-	{
-		public void AddListener(UnityAction<T0, T1, T2, T3> call) => Add(call);
-		public void RemoveListener(UnityAction<T0, T1, T2, T3> call) => Remove(call);
-		public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3)
-		{
-			var snapshot = Snapshot();
-			InvokePersistent(arg0, arg1, arg2, arg3);
-			foreach (UnityAction<T0, T1, T2, T3> call in snapshot) call(arg0, arg1, arg2, arg3);
 		}
 	}
 }

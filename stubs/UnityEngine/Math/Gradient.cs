@@ -24,24 +24,6 @@ namespace UnityEngine
 		GradientColorKey[] m_ColorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
 		GradientAlphaKey[] m_AlphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
 
-		public GradientColorKey[] colorKeys
-		{
-			get { return (GradientColorKey[])m_ColorKeys.Clone(); }
-			set { m_ColorKeys = Sorted(value); }
-		}
-
-		public GradientAlphaKey[] alphaKeys
-		{
-			get { return (GradientAlphaKey[])m_AlphaKeys.Clone(); }
-			set { m_AlphaKeys = Sorted(value); }
-		}
-
-		public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-		{
-			this.colorKeys = colorKeys;
-			this.alphaKeys = alphaKeys;
-		}
-
 		public Color Evaluate(float time)
 		{
 			Color c = EvaluateColor(time);
@@ -79,20 +61,6 @@ namespace UnityEngine
 				}
 			}
 			return m_AlphaKeys[m_AlphaKeys.Length - 1].alpha;
-		}
-
-		static GradientColorKey[] Sorted(GradientColorKey[] keys)
-		{
-			GradientColorKey[] copy = keys == null ? new GradientColorKey[0] : (GradientColorKey[])keys.Clone();
-			System.Array.Sort(copy, (a, b) => a.time.CompareTo(b.time));
-			return copy;
-		}
-
-		static GradientAlphaKey[] Sorted(GradientAlphaKey[] keys)
-		{
-			GradientAlphaKey[] copy = keys == null ? new GradientAlphaKey[0] : (GradientAlphaKey[])keys.Clone();
-			System.Array.Sort(copy, (a, b) => a.time.CompareTo(b.time));
-			return copy;
 		}
 	}
 }

@@ -28,7 +28,6 @@ namespace UnityEngine
 		}
 		// In MB.
 		public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
-		public static string deviceUniqueIdentifier => FirstLine("/etc/machine-id") ?? Environment.MachineName;
 
 		static string FirstLine(string path)
 		{
@@ -42,7 +41,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
+	public enum ScreenOrientation { Portrait = 1, LandscapeLeft = 3, LandscapeRight = 4 }
 
 	// A 1080 x 1920 phone held upright; turned to a landscape orientation, width and height swap.
 	public static class Screen
@@ -53,11 +52,10 @@ namespace UnityEngine
 		static bool Landscape => orientation == ScreenOrientation.LandscapeLeft || orientation == ScreenOrientation.LandscapeRight;
 		public static int width => Landscape ? Long : Short;
 		public static int height => Landscape ? Short : Long;
-		public static float dpi => 440f;
 	}
 
-	public enum FullScreenMovieControlMode { Full = 0, Minimal = 1, CancelOnInput = 2, Hidden = 3 }
-	public enum FullScreenMovieScalingMode { None = 0, AspectFit = 1, AspectFill = 2, Fill = 3 }
+	public enum FullScreenMovieControlMode { Full = 0 }
+	public enum FullScreenMovieScalingMode { AspectFit = 1 }
 
 	public static class Handheld
 	{
@@ -80,11 +78,7 @@ namespace UnityEngine
 			Debug.Log(GetType().Name + " " + className + Args(args));
 		}
 
-		public void Call(string methodName, params object[] args) => Log("Call", methodName, args);
-		public T Call<T>(string methodName, params object[] args) { Log("Call", methodName, args); return default; }
 		public void CallStatic(string methodName, params object[] args) => Log("CallStatic", methodName, args);
-		public T CallStatic<T>(string methodName, params object[] args) { Log("CallStatic", methodName, args); return default; }
-		public T GetStatic<T>(string fieldName) { Log("GetStatic", fieldName, new object[0]); return default; }
 
 		public void Dispose() { }
 

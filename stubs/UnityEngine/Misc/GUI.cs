@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine's immediate-mode GUI, Gizmos and TextAnchor: OnGUI and OnDrawGizmos are never called here, and nothing is drawn.
 namespace UnityEngine
 {
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { UpperLeft, MiddleCenter }
 
 	public static class GUI
 	{

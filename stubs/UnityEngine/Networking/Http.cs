@@ -1,4 +1,4 @@
-// Stand-in for the engine's web transport behind WWW and UnityWebRequest (engine internals): real HTTP with HttpClient,
+// Stand-in for the engine's web transport behind WWW (engine internals): real HTTP with HttpClient,
 // and UnityEngine.Networking.HostMap, which sends the game's named hosts to stand-in servers on this machine.
 using System;
 using System.Collections.Generic;

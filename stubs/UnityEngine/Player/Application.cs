@@ -4,7 +4,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
 	public static class Application
 	{
@@ -13,7 +13,6 @@ namespace UnityEngine
 		public static bool isPlaying => true;
 		public static bool isEditor => false;
 		public static bool isQuitting { get; private set; }
-		public static string version => "1.0";
 
 		// The device's network: GAME_OFFLINE=1 starts it offline; a test may set it.
 		public static NetworkReachability internetReachability { get; set; } =
@@ -35,11 +34,8 @@ namespace UnityEngine
 
 		public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 
-		public static string lastOpenedUrl { get; private set; }
-
 		public static void OpenURL(string url)
 		{
-			lastOpenedUrl = url;
 			Debug.Log("Application.OpenURL: " + url);
 		}
 
@@ -57,18 +53,10 @@ namespace UnityEngine
 		public static TextWriter Output = Console.Error;
 
 		public static void Log(object message) => Output.WriteLine(message);
-		public static void Log(object message, Object context) => Output.WriteLine(message);
 		public static void LogWarning(object message) => Output.WriteLine("Warning: " + message);
-		public static void LogWarning(object message, Object context) => LogWarning(message);
 		public static void LogError(object message) => Output.WriteLine("Error: " + message);
-		public static void LogError(object message, Object context) => LogError(message);
 		public static void LogException(Exception exception) => Output.WriteLine("Exception: " + exception);
-		public static void LogFormat(string format, params object[] args) => Output.WriteLine(string.Format(format, args));
 		public static void DrawRay(Vector3 start, Vector3 dir) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
 	}
 }

@@ -5,24 +5,16 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None, Backspace, Tab, Clear, Return, Pause, Escape, Space, Delete,
-		Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow, DownArrow, RightArrow, LeftArrow, Insert, Home, End, PageUp, PageDown,
-		F1, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-		RightShift, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt, Menu,
-		Mouse0, Mouse1, Mouse2
+		None, Escape, Space, A, C, E, F, G, H, J, K, L, M, N, O, P, R, T, U, Z,
+		UpArrow, DownArrow, RightArrow, LeftArrow, Home, LeftControl, LeftAlt, Menu, Mouse0
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
-		public Vector2 deltaPosition;
 		public TouchPhase phase;
-		public int tapCount;
 	}
 
 	public static class Input
@@ -34,7 +26,6 @@ namespace UnityEngine
 
 		public static bool multiTouchEnabled { get; set; }
 		public static Vector3 mousePosition { get; private set; }
-		public static bool anyKey => held.Count > 0;
 		public static bool anyKeyDown => down.Count > 0;
 		public static int touchCount => frameTouches.Count;
 		public static Touch[] touches => frameTouches.ToArray();
@@ -45,7 +36,6 @@ namespace UnityEngine
 		public static bool GetKeyUp(KeyCode key) => up.Contains(key);
 		public static bool GetMouseButton(int button) => held.Contains(KeyCode.Mouse0 + button);
 		public static bool GetMouseButtonDown(int button) => down.Contains(KeyCode.Mouse0 + button);
-		public static bool GetMouseButtonUp(int button) => up.Contains(KeyCode.Mouse0 + button);
 		// No pointing device moves by itself here.
 		public static float GetAxis(string axisName) => 0f;
 
@@ -59,12 +49,11 @@ namespace UnityEngine
 
 		internal static void Lift(IEnumerable<KeyCode> keys) => up.UnionWith(keys);
 
-		internal static void SetPointer(Vector2 position, TouchPhase? phase, Vector2 delta)
+		internal static void SetPointer(Vector2 position, TouchPhase phase)
 		{
 			mousePosition = new Vector3(position.x, position.y, 0f);
 			frameTouches.Clear();
-			if (phase.HasValue)
-				frameTouches.Add(new Touch { fingerId = 0, position = position, deltaPosition = delta, phase = phase.Value, tapCount = 1 });
+			frameTouches.Add(new Touch { position = position, phase = phase });
 		}
 
 		// Nothing is pressed any more: the frame after a command.

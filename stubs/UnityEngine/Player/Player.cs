@@ -119,7 +119,7 @@ namespace UnityEngine
 					&& (c is IPointerClickHandler || c is IPointerDownHandler)
 					&& !(c is UI.Selectable s && !s.interactable)).ToList();
 				if (handlers.Count == 0) continue;
-				var data = new PointerEventData(EventSystem.current) { position = new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f) };
+				var data = new PointerEventData { position = new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f) };
 				foreach (var h in handlers.OfType<IPointerDownHandler>()) h.OnPointerDown(data);
 				foreach (var h in handlers.OfType<IPointerUpHandler>()) h.OnPointerUp(data);
 				foreach (var h in handlers.OfType<IPointerClickHandler>()) h.OnPointerClick(data);
@@ -133,7 +133,7 @@ namespace UnityEngine
 				if (text == null || !text.isActiveAndEnabled) continue;
 				int link = Array.FindIndex(text.textInfo.linkInfo, l => l.GetLinkText() == name);
 				if (link < 0 && text.text != name) continue;
-				var data = new PointerEventData(EventSystem.current)
+				var data = new PointerEventData
 					{ position = link >= 0 ? text.LinkPoint(link) : new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f) };
 				for (var t = text.transform; t != null; t = t.parent)
 				{
@@ -182,12 +182,12 @@ namespace UnityEngine
 		{
 			var list = keys.ToList();
 			var centre = new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f);
-			if (list.Contains(KeyCode.Mouse0)) Input.SetPointer(centre, TouchPhase.Began, Vector2.zero);
+			if (list.Contains(KeyCode.Mouse0)) Input.SetPointer(centre, TouchPhase.Began);
 			Input.Press(list);
 			Frames(1);
 			Input.Clear();
 			Input.Lift(list);
-			if (list.Contains(KeyCode.Mouse0)) Input.SetPointer(centre, TouchPhase.Ended, Vector2.zero);
+			if (list.Contains(KeyCode.Mouse0)) Input.SetPointer(centre, TouchPhase.Ended);
 			Frames(1);
 			Input.Clear();
 		}
@@ -207,19 +207,19 @@ namespace UnityEngine
 			var mouse = new[] { KeyCode.Mouse0 };
 			var start = new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f);
 			var step = dir * (UnityEngine.Screen.width / 3f / steps);
-			Input.SetPointer(start, TouchPhase.Began, Vector2.zero);
+			Input.SetPointer(start, TouchPhase.Began);
 			Input.Press(mouse);
 			Frames(1);
 			for (int i = 1; i <= steps; i++)
 			{
 				Input.Clear();
 				Input.Hold(mouse);
-				Input.SetPointer(start + step * i, TouchPhase.Moved, step);
+				Input.SetPointer(start + step * i, TouchPhase.Moved);
 				Frames(1);
 			}
 			Input.Clear();
 			Input.Lift(mouse);
-			Input.SetPointer(start + step * steps, TouchPhase.Ended, Vector2.zero);
+			Input.SetPointer(start + step * steps, TouchPhase.Ended);
 			Frames(1);
 			Input.Clear();
 		}

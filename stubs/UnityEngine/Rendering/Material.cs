@@ -6,20 +6,11 @@ namespace UnityEngine
 	public class Shader : Object
 	{
 		static readonly Dictionary<string, float> globalFloats = new Dictionary<string, float>();
-		static readonly Dictionary<string, int> ids = new Dictionary<string, int>();
 
 		// Shaders are built in; any name gives a shader of that name.
 		public static Shader Find(string name) => new Shader { name = name };
 
 		public static void SetGlobalFloat(string name, float value) => globalFloats[name] = value;
-		public static float GetGlobalFloat(string name) => globalFloats.TryGetValue(name, out var v) ? v : 0f;
-
-		// The same name always gives the same id.
-		public static int PropertyToID(string name)
-		{
-			if (!ids.TryGetValue(name, out var id)) ids[name] = id = ids.Count + 1;
-			return id;
-		}
 	}
 
 	public class Material : Object
@@ -46,7 +37,6 @@ namespace UnityEngine
 		public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
 
 		public void SetFloat(string name, float value) => floats[name] = value;
-		public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0f;
 		public void SetColor(string name, Color value) => colors[name] = value;
 		// Color properties start white, as the shaders declare them.
 		public Color GetColor(string name) => colors.TryGetValue(name, out var v) ? v : Color.white;

@@ -4,7 +4,6 @@ namespace UnityEngine
 	public struct CombineInstance
 	{
 		public Mesh mesh { get; set; }
-		public int subMeshIndex { get; set; }
 		public Matrix4x4 transform { get; set; }
 	}
 
@@ -24,7 +23,6 @@ namespace UnityEngine
 		public Vector3[] normals { get => (Vector3[])m_Normals.Clone(); set => m_Normals = Copy(value); }
 		public Color[] colors { get => (Color[])m_Colors.Clone(); set => m_Colors = Copy(value); }
 		public Vector4[] tangents { get => (Vector4[])m_Tangents.Clone(); set => m_Tangents = Copy(value); }
-		public int vertexCount => m_Vertices.Length;
 
 		static T[] Copy<T>(T[] a) => a == null ? new T[0] : (T[])a.Clone();
 
@@ -36,18 +34,6 @@ namespace UnityEngine
 			m_Normals = new Vector3[0];
 			m_Colors = new Color[0];
 			m_Tangents = new Vector4[0];
-		}
-
-		internal Mesh Copy()
-		{
-			var m = new Mesh { name = name };
-			m.m_Vertices = Copy(m_Vertices);
-			m.m_Triangles = Copy(m_Triangles);
-			m.m_Uv = Copy(m_Uv);
-			m.m_Normals = Copy(m_Normals);
-			m.m_Colors = Copy(m_Colors);
-			m.m_Tangents = Copy(m_Tangents);
-			return m;
 		}
 
 		// Each vertex normal is the normalized sum of the (area-weighted) normals of the triangles around it.

@@ -28,12 +28,6 @@ namespace UnityEngine
 			set => sharedMaterial = value;
 		}
 
-		public Material[] materials
-		{
-			get { OwnMaterials(); return sharedMaterials; }
-			set => sharedMaterials = value;
-		}
-
 		void OwnMaterials()
 		{
 			if (ownMaterials) return;
@@ -48,21 +42,6 @@ namespace UnityEngine
 
 	public class MeshFilter : Component
 	{
-		Mesh shared;
-		[System.NonSerialized] bool ownMesh;
-
-		public Mesh sharedMesh { get => shared; set { shared = value; ownMesh = false; } }
-
-		// As in Unity, reading mesh gives this filter its own copy of the shared mesh first.
-		public Mesh mesh
-		{
-			get
-			{
-				if (!ownMesh && shared != null) shared = shared.Copy();
-				ownMesh = true;
-				return shared;
-			}
-			set => sharedMesh = value;
-		}
+		public Mesh sharedMesh { get; set; }
 	}
 }

@@ -1,10 +1,10 @@
 // Stand-in for UnityEngine's lighting and quality settings: Light, RenderSettings, QualitySettings and their enums (values kept).
 namespace UnityEngine
 {
-	public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
-	public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }
-	public enum AnisotropicFiltering { Disable = 0, Enable = 1, ForceEnable = 2 }
-	public enum ShadowProjection { CloseFit = 0, StableFit = 1 }
+	public enum LightShadows { }
+	public enum FogMode { ExponentialSquared = 3 }
+	public enum AnisotropicFiltering { Enable = 1 }
+	public enum ShadowProjection { StableFit = 1 }
 
 	public class Light : Behaviour
 	{

@@ -38,14 +38,6 @@ namespace UnityEngine
 
 		public Color GetPixel(int x, int y) => pixels.Length == 0 ? Color.clear : pixels[Index(x, y)];
 
-		public void SetPixel(int x, int y, Color color)
-		{
-			if (pixels.Length > 0) pixels[Index(x, y)] = color;
-		}
-
-		// Pixels are not uploaded anywhere here.
-		public void Apply() { }
-
 		// Takes the size of PNG or JPEG data (its pixels are not decoded: they start clear); false if it is neither.
 		public bool LoadImage(byte[] data)
 		{
@@ -90,12 +82,5 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) =>
-			new Sprite { texture = texture, rect = rect };
 	}
-
-	public class Font : Object { }
 }

@@ -1,4 +1,4 @@
-// Stand-in for TextMesh Pro (TMPro): TMP_Text and its UI / 3D forms keep their text; <link> tags are read into textInfo.
+// Stand-in for TextMesh Pro (TMPro): TMP_Text and its UI form keep their text; <link> tags are read into textInfo.
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -13,7 +13,6 @@ namespace TMPro
 		public char[] linkID;
 		internal string text;
 
-		public string GetLinkID() => linkID == null ? "" : new string(linkID);
 		public string GetLinkText() => text ?? "";
 	}
 
@@ -28,8 +27,6 @@ namespace TMPro
 		static readonly Regex Link = new Regex("<link=\"?([^\">]*)\"?>(.*?)</link>", RegexOptions.Singleline);
 
 		[SerializeField] protected string m_text = "";
-		[SerializeField] TMP_FontAsset m_fontAsset;
-		[SerializeField] float m_fontSize = 36f;
 		[System.NonSerialized] TMP_TextInfo m_textInfo;
 
 		public virtual string text
@@ -37,8 +34,6 @@ namespace TMPro
 			get => m_text;
 			set { m_text = value ?? ""; m_textInfo = null; }
 		}
-		public TMP_FontAsset font { get => m_fontAsset; set => m_fontAsset = value; }
-		public float fontSize { get => m_fontSize; set => m_fontSize = value; }
 
 		// The links of the current text, in order, with their IDs and their shown text.
 		public TMP_TextInfo textInfo
@@ -65,8 +60,6 @@ namespace TMPro
 		// Glyphs are not drawn here, so there is no font atlas to refresh.
 		public void RefreshFontAsset() { }
 	}
-
-	public class TextMeshPro : TMP_Text { }
 
 	public static class TMP_TextUtilities
 	{
