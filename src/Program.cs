@@ -24,6 +24,8 @@ namespace IXSARIA
 				.Select(c => c.gameObject).Concat(UIManager.ShownViews.Select(v => v.gameObject));
 			var managers = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("GameManager"));
 			managers.name = "GameManager";
+			var quality = managers.GetComponent<Framework.Core.QualityManager>();
+			Debug.Log("Quality: " + quality.CurrentDevice + ", " + quality.CurrentCategory);
 			return managers;
 		}
 	}

@@ -189,8 +189,11 @@ namespace Game.Tests
 		{
 			using (var run = new GameRun())
 			{
-				var screens = Screens(run, Commands(FirstPopUps, ToTeamScreen, "tap shieldBooster", "wait 2", "screen", "tap tapToContinue", "tap shieldBooster",
-					"screen", "tap doubleJumpBooster", "wait 1", "screen", "tap backButton", "tap furyBooster", "wait 2", "tap tapToContinue", "tap startButton", "wait 3", "screen"));
+				// A player past the first chapter, its tutorials seen: the daily tryout and gift closed, the second chapter's mission.
+				SaveProfile(run, "completed", "open", "locked", "locked");
+				var screens = Screens(run, "wait 3", "tap closeButton", "wait 1", "tap closeButton", "wait 1", "tap storyButton", "wait 1", "tap DarkseidChapter",
+					"wait 3", "tap playButton", "wait 3", "tap shieldBooster", "wait 2", "screen", "tap tapToContinue", "tap shieldBooster", "screen",
+					"tap doubleJumpBooster", "wait 1", "screen", "tap backButton", "wait 1", "tap startButton", "wait 3", "screen");
 				Assert.Contains("desc: The shield protects you from one hit.", screens[0]);  // its first selection explains it
 				Assert.Matches("> shieldBooster\\s*\\n\\s*state: On\\s*\\n\\s*total: 2", screens[0]);
 				Assert.Matches("> shieldBooster\\s*\\n\\s*state: Off", screens[1]);
@@ -198,6 +201,7 @@ namespace Game.Tests
 				Assert.Equal("StoreScreen", Views(screens[2])[0]);  // none left: the store opens
 				Assert.DoesNotContain("[TeamSelectionScreen]", screens[3]);
 				Assert.Contains("HudScreen]", screens[3]);
+				Assert.DoesNotContain("Exception", run.Log);
 			}
 		}
 
