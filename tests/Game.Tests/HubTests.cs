@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -21,11 +22,16 @@ namespace Game.Tests
 		// From the hub to the first chapter's team screen: its cinematic skipped with a press, the tutorial's mission picked.
 		static readonly string[] ToTeamScreen = { "tap storyButton", "wait 1", "tap JokerChapter", "wait 2", "key Mouse0", "tap hitbox", "wait 2" };
 
-		// Plays the commands and gives what each `screen` printed.
-		static string[] Screens(GameRun run, params string[] commands)
+		// A repeatable run: the random numbers from this seed.
+		static readonly Dictionary<string, string> Seeded = new Dictionary<string, string> { ["GAME_SEED"] = "12345" };
+
+		// Plays the commands (with these settings) and gives what each `screen` printed.
+		static string[] Screens(GameRun run, params string[] commands) => Screens(run, null, commands);
+
+		static string[] Screens(GameRun run, Dictionary<string, string> settings, params string[] commands)
 		{
 			const string end = "nothing to tap named ~";
-			var output = run.Play(commands.SelectMany(c => c == "screen" ? new[] { c, "tap ~" } : new[] { c }).ToArray());
+			var output = run.Play(settings, commands.SelectMany(c => c == "screen" ? new[] { c, "tap ~" } : new[] { c }).ToArray());
 			return output.Split(end).Select(s => s.Substring(s.IndexOf('[') < 0 ? s.Length : s.IndexOf('['))).Where(s => s.Length > 0).ToArray();
 		}
 
@@ -239,7 +245,7 @@ namespace Game.Tests
 			using (var run = new GameRun())
 			{
 				SaveProfile(run, "completed", "completed", "completed", "completed");
-				var screens = Screens(run, "wait 3", "tap closeButton", "wait 1", "tap storyButton", "wait 1", "screen", "tap DarkseidChapter", "wait 3", "screen");
+				var screens = Screens(run, Seeded, "wait 3", "tap closeButton", "wait 1", "tap storyButton", "wait 1", "screen", "tap DarkseidChapter", "wait 3", "screen");
 				Assert.Single(screens[0].Split('\n'), l => l.EndsWith("Chapter") && l.Contains("> "));
 				Assert.Contains("chapterName: Crime Wave", screens[1]);
 				Assert.Matches("title: Mission 1(.|\\n)*> playButton(.|\\n)*title: Mission 6", screens[1]);

@@ -40,6 +40,9 @@ namespace Game.Tests
 			Preference.Load("Default");
 		}
 
+		// A repeatable run: the random numbers from this seed.
+		static Dictionary<string, string> Seed(int seed) => new Dictionary<string, string> { ["GAME_SEED"] = seed.ToString() };
+
 		static string[] Then(params string[][] parts) => System.Linq.Enumerable.ToArray(System.Linq.Enumerable.SelectMany(parts, x => x));
 
 		// A new user: the age gate, the daily gift, the justice meter's onboarding.
@@ -94,7 +97,7 @@ namespace Game.Tests
 		{
 			using (var run = new GameRun())
 			{
-				var screen = run.Play(Then(FirstMission, new[] {
+				var screen = run.Play(Seed(12345), Then(FirstMission, new[] {
 					"key F", "wait 8", "screen", "tap quitButton", "wait 5", "screen",
 					"tap JokerChapter", "wait 3", "tap playButton", "wait 3", "tap startButton", "wait 10",
 					"key F", "wait 8", "tap changeTeamButton", "wait 5", "screen", "tap startButton", "wait 10",
@@ -292,8 +295,8 @@ namespace Game.Tests
 		{
 			using (var run = new GameRun())
 			{
-				run.Play(Tutorial);
-				var screen = run.Play(Then(new[] { "wait 3", "screen", "tap btnTryout", "tap btnTryout", "wait 1", "screen", "tap hero2", "tap unlockedButton",
+				run.Play(Seed(12345), Tutorial);
+				var screen = run.Play(Seed(12345), Then(new[] { "wait 3", "screen", "tap btnTryout", "tap btnTryout", "wait 1", "screen", "tap hero2", "tap unlockedButton",
 					"wait 1" }, SecondMission, new[] { "quit" }));
 				// The event's tryout (Firestorm's, in the team) is worn at once; the daily one is Swamp Thing's, who takes a slot.
 				InOrder(screen, "[DailyTryoutScreen]", "title: Magnet", "countdown: ", "> btnTryout", "title: Fireball", "> btnTryout",
@@ -306,7 +309,7 @@ namespace Game.Tests
 				foreach (var key in new[] { "freeTryout", "freeTryoutSuperHero" })
 					profile[key]["startTime"] = profile[key]["startTime"].GetValue<System.DateTime>().AddDays(-1);
 				File.WriteAllText(path, profile.ToJsonString());
-				screen = run.Play("wait 3", "screen", "tap closeButton", "wait 1", "tap closeButton", "wait 1", "tap heroesButton", "wait 2", "tap hitbox",
+				screen = run.Play(Seed(12345), "wait 3", "screen", "tap closeButton", "wait 1", "tap closeButton", "wait 1", "tap heroesButton", "wait 2", "tap hitbox",
 					"wait 1", "tap hitbox", "wait 2", "tap heroesButton", "wait 2", "tap Wonder Woman", "tap costumeTab", "wait 1", "tap tryoutButton", "wait 1", "screen", "quit");
 				InOrder(screen, "[DailyTryoutScreen]", "title: Wonder Woman Armored", "> btnTryout", "[HeroCustomizationScreen]",
 					"name: Wonder Woman Armored", "equippedText: Equipped", "countdown: ");
@@ -322,16 +325,16 @@ namespace Game.Tests
 		{
 			using (var run = new GameRun())
 			{
-				run.Play(Tutorial);
+				run.Play(Seed(12345), Tutorial);
 				// The tutorial's second mission, the chapter's boss, won (its newspaper closed): its chapter is over and the next two open.
-				var screen = run.Play(Then(SecondMission, new[] { "key Mouse0", "wait 3", "call IngameHudScreen.OnObjectiveViewed", "wait 1", "tap skipButton",
+				var screen = run.Play(Seed(12345), Then(SecondMission, new[] { "key Mouse0", "wait 3", "call IngameHudScreen.OnObjectiveViewed", "wait 1", "tap skipButton",
 					"wait 6", "key E", "wait 5", "tap skipButton", "wait 5", "tap skipButton", "wait 5", "tap closeButton", "wait 5" }, OpenBlindBag, new[] {
 					"tap tapButton", "wait 8", "tap playButton", "wait 5", "screen", "quit" }));
 				Assert.Equal(2, OpenChapters(screen));
 				Assert.Equal(2, Profile(run).GetProperty("MissionPoints").GetInt32());
 
 				// Two open chapters take 6 points: two more wins (2 each) open the third, with its newspaper.
-				screen = run.Play("wait 3", "tap closeButton", "wait 1", "tap closeButton", "wait 1", "tap storyButton", "wait 1", "tap LexChapter", "wait 3",
+				screen = run.Play(Seed(12345), "wait 3", "tap closeButton", "wait 1", "tap closeButton", "wait 1", "tap storyButton", "wait 1", "tap LexChapter", "wait 3",
 					"key Mouse0", "wait 1", "tap playButton", "wait 3", "tap hitbox", "wait 2", "tap hitbox", "wait 1", "tap hitbox", "wait 2",
 					"tap startButton", "wait 10", "key E", "wait 5", "tap skipButton", "wait 3", "tap skipButton", "wait 5", "tap claimButton", "wait 1",
 					"tap claimButton", "wait 1", "tap skipButton", "wait 3", "tap playButton", "wait 5", "tap playButton", "wait 3", "tap startButton",

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Framework;
 using Framework.UI;
@@ -15,6 +16,9 @@ namespace Game.Tests
 	public class RunTests
 	{
 		const int Second = Player.FramesPerSecond;
+
+		// A repeatable run: the random numbers from this seed.
+		static readonly Dictionary<string, string> Seeded = new Dictionary<string, string> { ["GAME_SEED"] = "12345" };
 
 		// The game started in this process on a fresh save and a mission begun from team preparation (with the
 		// boosters picked there): the heroes' intro skipped, the objective seen and the countdown over, so the runner
@@ -456,7 +460,7 @@ namespace Game.Tests
 			{
 				// Each target tapped as it shows: a good one adds to the round's points, a bad one takes them away.
 				var taps = Enumerable.Repeat(new[] { "wait 0.5", "tap Target(Clone)" }, 52).SelectMany(t => t);
-				var screen = run.Play(ToBossMission.Split('|').Concat(new[] {
+				var screen = run.Play(Seeded, ToBossMission.Split('|').Concat(new[] {
 					"wait 36", "screen", "wait 20", "screen", "tap closeButton", "wait 3", "tap bgButton", "wait 3", "tap skipButton", "wait 3", "screen",
 					"tap retryButton", "wait 3", "tap startButton", "wait 5", "key Mouse0", "wait 3", "call IngameHudScreen.OnObjectiveViewed", "wait 36" })
 					.Concat(taps).Concat(new[] { "wait 3", "screen", "tap skipButton", "wait 3", "screen", "tap closeButton", "wait 3", "screen" }).ToArray());

@@ -18,6 +18,9 @@ namespace Game.Tests
 		// Past the age gate, into the store from the header, onto the buy panel of the top item (10 Justice Packs).
 		static readonly string[] ToBuyPanel = { "wait 3", "type yearOfBirth 1990", "tap confirmButton", "tap shopButton", "wait 1", "tap StoreItem(Clone)", "tap buyButton", "wait 1" };
 
+		// A repeatable run: the random numbers (the gate's) from this seed.
+		static readonly Dictionary<string, string> Seeded = new Dictionary<string, string> { ["GAME_SEED"] = "12345" };
+
 		static readonly string[] Words = { "zero", "one", "two", "three", "four", "five", "six", "seven", "eight", "nine" };
 
 		// The gate's four numbers, read from its words on the screen (shift 1 gives a wrong answer).
@@ -33,7 +36,7 @@ namespace Game.Tests
 		{
 			string gate;
 			using (var first = new GameRun())
-				gate = first.Play(ToBuyPanel.Append("screen").ToArray());
+				gate = first.Play(Seeded, ToBuyPanel.Append("screen").ToArray());
 			Assert.Contains("txtTitle: 5 Revives", gate);
 			Assert.Contains("txtPrice: $0.99", gate);
 			Assert.Contains("txtTitle: 10 Justice Packs", gate);
@@ -41,7 +44,7 @@ namespace Game.Tests
 
 			using (var run = new GameRun())
 			{
-				string screen = run.Play(ToBuyPanel.Concat(Answer(gate)).Concat(new[] { "tap confirmButton", "wait 1", "screen" }).ToArray());
+				string screen = run.Play(Seeded, ToBuyPanel.Concat(Answer(gate)).Concat(new[] { "tap confirmButton", "wait 1", "screen" }).ToArray());
 				Assert.Contains("purchase of justice_packs_10 not paid", run.Log);
 				Assert.Contains("displayedTitle: Error", screen);
 				Assert.DoesNotContain("[BlindBag]", screen);

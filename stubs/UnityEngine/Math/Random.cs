@@ -1,10 +1,11 @@
-// Stands in for Unity's UnityEngine.Random: seeded random numbers (a fixed default seed, so runs repeat).
+// Stands in for Unity's UnityEngine.Random: seeded random numbers, from the clock at each start, or from the setting
+// GAME_SEED where a run must repeat; a restart in the same process (Player.Restart) seeds DefaultSeed.
 namespace UnityEngine
 {
 	public static class Random
 	{
 		public const int DefaultSeed = 12345;
-		static System.Random s_Random = new System.Random(DefaultSeed);
+		static System.Random s_Random = new System.Random(int.TryParse(System.Environment.GetEnvironmentVariable("GAME_SEED"), out var seed) ? seed : System.Environment.TickCount);
 
 		public static void InitState(int seed) { s_Random = new System.Random(seed); }
 
