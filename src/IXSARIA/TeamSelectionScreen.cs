@@ -216,6 +216,7 @@ namespace IXSARIA
 			else {
 				ftueBlocker.SetActive(false);
 			}
+			InitializeText ();
 		}
 
 		public override void OnDestroy ()

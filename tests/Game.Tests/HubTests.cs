@@ -198,6 +198,7 @@ namespace Game.Tests
 				var screens = Screens(run, Commands(FirstPopUps, ToTeamScreen, "tap shieldBooster", "wait 2", "screen", "tap tapToContinue", "tap shieldBooster",
 					"screen", "tap doubleJumpBooster", "wait 1", "screen", "tap backButton", "tap furyBooster", "wait 2", "tap tapToContinue", "tap startButton", "wait 3", "screen"));
 				Assert.Contains("desc: The shield protects you from one hit.", screens[0]);  // its first selection explains it
+				Assert.Contains("chapterText: Chaos in Gotham\n  missionText: Rooftop Chase\n", screens[0]);
 				Assert.Matches("> shieldBooster\\s*\\n\\s*state: On\\s*\\n\\s*total: 2", screens[0]);
 				Assert.Matches("> shieldBooster\\s*\\n\\s*state: Off", screens[1]);
 				Assert.Matches("> doubleJumpBooster\\s*\\n\\s*state: Off\\s*\\n\\s*total: \\+", screens[1]);
