@@ -187,6 +187,7 @@ namespace Game.Tests
 				Assert.DoesNotContain("> backButton", screens[4]);
 				Assert.Equal("SettingScreen", Views(screens[5])[1]);
 				Assert.Equal(6, screens.Length);  // confirming the quit ended the game
+				Assert.EndsWith("Application.Quit\nSwrve user properties {level=1}\n", run.Log);  // the game told it quits
 			}
 		}
 

@@ -39,13 +39,14 @@ namespace UnityEngine
 			Application.ResetQuit();
 		}
 
-		// Runs the commands read from input until it ends, `quit` is typed or the game quits.
+		// Runs the commands read from input until it ends, `quit` is typed or the game quits; then the game is told it quits.
 		public static void Run(TextReader input, TextWriter output)
 		{
 			Frames(1);
 			string line;
 			while (!Application.isQuitting && (line = input.ReadLine()) != null)
 				if (!Execute(line, output)) break;
+			PlayerLoop.Broadcast("OnApplicationQuit");
 		}
 
 		public static void Frames(int count)
