@@ -111,6 +111,7 @@ namespace Game.Tests
 				var output = run.Play(ContentServerRun.Point(ContentServerRun.Closed()), Hub,
 					"call MainMenuPanel.ChangeStateFromClick 1", "wait 35", "screen");
 				Screens.Order(output, "[GenericAlertScreen]", "displayedMessage: Check your internet connection and try again.", "[NewsScreen]");
+				Assert.DoesNotContain("Exception", run.Log);
 			}
 		}
 

@@ -6,8 +6,8 @@ namespace Framework.Web
 {
 	/// <summary>
 	/// Sends requests to the content server and answers each caller on the main thread once its
-	/// reply, or its error, is in. A path that is not a full url is sent to the server's base
-	/// address, which the CONTENT_SERVER_URL environment variable gives.
+	/// reply is in; a failed request is only logged. A path that is not a full url is sent to the
+	/// server's base address, which the CONTENT_SERVER_URL environment variable gives.
 	/// </summary>
 	public class WebService : MonoBehaviour
 	{
@@ -49,8 +49,7 @@ namespace Framework.Web
 			{
 				Debug.LogWarning("WebService: " + call.WWW.url + ": " + call.WWW.error);
 			}
-
-			if (onDone != null)
+			else if (onDone != null)
 			{
 				onDone(call);
 			}
