@@ -107,6 +107,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheEndlessTargetTutorialPromptsTheAbilityAndEndsDoneOnceItsTargetsAreHit()
+		{
+			using (var run = new GameRun())
+			{
+				// A player past the first mission's run tutorial and the team screen's tutorials.
+				var profile = System.IO.Path.Combine(run.DataPath, "Profile_Default.json");
+				System.IO.File.WriteAllText(profile, "{\"AgeGatePassed\": true, \"justiceOnboardingShown\": true, \"isFirstTeamSelection\": false, " +
+					"\"isEquipFuryTutoShowed\": true, \"hasCompletedRunTutoCommon\": true}");
+				var screen = run.Play("wait 3", "tap closeButton", "wait 1", "tap closeButton", "wait 1", "tap endlessButton", "wait 1",
+					"tap nextMission", "tap nextMission", "screen", "tap startEndless", "wait 5", "tap startButton", "wait 5", "key Mouse0", "wait 3",
+					"call IngameHudScreen.OnObjectiveViewed", "wait 1", "tap skipButton", "wait 10", "screen", "key Space", "wait 10");
+				InOrder(screen, "titleText: Target Practice", "[FtueHudScreen]", "title: Ability");
+				Assert.Contains("\"hasCompletedRunTutoTarget\": true", System.IO.File.ReadAllText(profile));
+			}
+		}
+
+		[Fact]
 		public void APausedRunResumesAndAWipedTeamEndsTheMissionFailedOrIsRetriedOrQuit()
 		{
 			using (var run = new GameRun())
