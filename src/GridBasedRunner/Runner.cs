@@ -1150,6 +1150,7 @@ namespace GridBasedRunner
 			{
 				if (CurrentHero.UseAbility())
 				{
+					RunnerGameManager.Instance.AbilityUsed();
 					if (OnUseAbililty != null)
 					{
 						OnUseAbililty(this, CurrentHero.CurrentAbility);

@@ -537,6 +537,7 @@ namespace IXSARIA
             Runner.Instance.OnForceStopPowers += PowerDone;
 
             ActiveHero.UsePower();
+            GameManager.Instance.PowerUsed();
             GameManager.Instance.CurrentPower = 0;
             // This stops every coroutine on this view, not just ChangeCharacterWait, including a
             // pending ShowObjective or WaitForLeagueButton. Clearing changeCharacter lets the next
@@ -1018,6 +1019,7 @@ namespace IXSARIA
         {
 
             SwrveMissionEventUtil.SendSwrveEventRevive(GameManager.Instance.currentMission.isEndless);
+            GameManager.Instance.ReviveUsed();
 
             GameManager.Instance.OnTeamWiped += OnTeamWiped;
             reviveHero = true;

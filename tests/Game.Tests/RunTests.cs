@@ -103,6 +103,7 @@ namespace Game.Tests
 					"title: Hero power", "desc: The way is clear.",
 					"[MissionOverScreen]", "title: Mission completed",
 					"[MissionResultScreen]", "missionCompleteText: Completed", "progressBarText: 600 / 600");
+				Assert.Contains("revives_used=0, hero_powers_used=1, hero_abilities_used=1", run.Log);
 			}
 		}
 
@@ -276,6 +277,7 @@ namespace Game.Tests
 				Assert.Null(UIManager.GetInstance<ReviveScreen>());
 				Assert.True(GameManager.Instance.IsTeamAlive && runner.IsRunning);
 				Assert.Equal(0, Manager<BoosterInventoryManager>.Instance.GetTotalBoosterType(BoostersType.REVIVES));
+				Assert.Equal(1, GameManager.Instance.ReviveUseCount);
 				float distance = mission.DistanceTraveled;
 				Player.Frames(Second);
 				Assert.True(mission.DistanceTraveled > distance);
