@@ -509,9 +509,9 @@ namespace GridBasedRunner
 		}
 
 		/// <summary>
-		/// Picks the cheapest costume whose requirement is at or above the emblems held. For
-		/// example, with 3 emblems and costumes needing 0, 3 and 5, it returns the one needing 3.
-		/// Returns null if all requirements are below the held amount.
+		/// Picks the cheapest costume whose requirement is above the emblems held. For
+		/// example, with 3 emblems and costumes needing 0, 3 and 5, it returns the one needing 5.
+		/// Returns null if all requirements are at or below the held amount.
 		/// </summary>
 		public Costume GetNextLockedCostume()
 		{
@@ -521,7 +521,7 @@ namespace GridBasedRunner
 			for (int i = 0; i < Costumes.Count; i++)
 			{
 				Costume costume = Costumes[i];
-				if (Manager<UserManager>.Instance.GetEmblemAmount(this) <= costume.RequiredEmblems)
+				if (Manager<UserManager>.Instance.GetEmblemAmount(this) < costume.RequiredEmblems)
 				{
 					if (emblemsCost > costume.RequiredEmblems)
 					{

@@ -122,7 +122,7 @@ namespace IXSARIA
 		
 		/// <summary>
 		/// Candidates come from GetAvailableUnlockables; an ability is chosen whenever the costume
-		/// roll fails and abilities exist.
+		/// roll fails and abilities exist, a costume when no ability is left.
 		/// </summary>
 		public iUnlockable GetARandomLockediUnlockable()
 		{
@@ -132,7 +132,7 @@ namespace IXSARIA
 			var hasCostumes = iUnlockableCostumes.Count > 0;
 			var hasAbilities = iUnlockableAbilities.Count > 0;
 			//60% of ability unlock and 40% for costume unlock
-			var getCostume = hasCostumes && UnityEngine.Random.Range(0.0f, 1.0f) > 0.6f;
+			var getCostume = hasCostumes && (UnityEngine.Random.Range(0.0f, 1.0f) > 0.6f || !hasAbilities);
             if (getCostume)
 			{
 				// The int overload of Random.Range excludes its upper bound, so the index stays

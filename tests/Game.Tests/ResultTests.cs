@@ -162,6 +162,23 @@ namespace Game.Tests
 			}
 		}
 
+		// A player at level 5, every ability unlocked: the start still offers a tryout (a costume). A blind bag's 50 tokens
+		// cross level 6, whose blind bag's hero gets the emblems of its next costume.
+		[Fact]
+		public void AtLevelFiveTheStartOffersATryoutAndALevelsBlindBagUnlocksAHerosNextCostume()
+		{
+			using (var run = new GameRun())
+			{
+				File.WriteAllText(Path.Combine(run.DataPath, "Profile_Default.json"), "{\"AgeGatePassed\": true, \"justiceOnboardingShown\": true, " +
+					"\"hasCompletedRunTutoCommon\": true, \"userLevel\": 5, \"userXp\": 1390}");
+				var screen = run.Play(Seed(1), Then(new[] { "wait 3", "screen", "tap closeButton", "wait 1", "tap closeButton", "wait 1", "key Z", "wait 1" },
+					OpenBlindBag, new[] { "tap tapButton", "wait 8", "tap claimButton", "wait 3" }, OpenBlindBag, new[] { "screen", "tap tapButton", "wait 1", "quit" }));
+				InOrder(screen, "[DailyTryoutScreen]", "[BlindBag]", "rewardText: Firestorm Armored", "needMore: Unlocked!");
+				Assert.DoesNotContain("Exception", run.Log);
+				Assert.Equal(10, Profile(run).GetProperty("userEmblems").GetProperty("Firestorm").GetInt32());
+			}
+		}
+
 		[Fact]
 		public void TheSuperHeroEventShowsItsEmblemsTowardItsCostumeFromTheHub()
 		{
