@@ -374,7 +374,8 @@ namespace IXSARIA
             int emblems = Manager<UserManager>.Instance.GetEmblemAmount(hero);
 
 
-            GridBasedRunner.Costume costume = hero.GetNextLockedCostume();
+            // The costume the emblems have just reached is revealed unlocked; otherwise the next locked one.
+            GridBasedRunner.Costume costume = hero.Costumes.Find(c => c.RequiredEmblems == emblems) ?? hero.GetNextLockedCostume();
             if (costume == null)
             {
                 UnlockItem();

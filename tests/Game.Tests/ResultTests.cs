@@ -162,6 +162,20 @@ namespace Game.Tests
 			}
 		}
 
+		// Emblems that bring a hero to its costume's requirement reveal that costume unlocked.
+		[Fact]
+		public void AnEmblemThatReachesACostumeRevealsItUnlocked()
+		{
+			using (var run = new GameRun())
+			{
+				File.WriteAllText(Path.Combine(run.DataPath, "Profile_Default.json"), "{\"AgeGatePassed\": true, \"justiceOnboardingShown\": true, " +
+					"\"hasCompletedRunTutoCommon\": true, \"userEmblems\": {\"Batman\": 8, \"Firestorm\": 8, \"WonderWoman\": 13, \"Flash\": 13}}");
+				var screen = run.Play(Seed(1), Then(new[] { "wait 3", "tap closeButton", "wait 1", "tap closeButton", "wait 1", "key Z", "wait 1" },
+					OpenBlindBag, new[] { "screen", "quit" }));
+				InOrder(screen, "[BlindBag]", "rewardText: Firestorm Armored", "needMore: Unlocked!");
+			}
+		}
+
 		// A player at level 5, every ability unlocked: the start still offers a tryout (a costume). A blind bag's 50 tokens
 		// cross level 6, whose blind bag's hero gets the emblems of its next costume.
 		[Fact]
