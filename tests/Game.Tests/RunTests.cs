@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Framework;
 using Framework.UI;
@@ -15,6 +16,9 @@ namespace Game.Tests
 	public class RunTests
 	{
 		const int Second = Player.FramesPerSecond;
+
+		// A repeatable run: the random numbers from this seed.
+		static readonly Dictionary<string, string> Seeded = new Dictionary<string, string> { ["GAME_SEED"] = "12345" };
 
 		// The game started in this process on a fresh save and a mission begun from team preparation (with the
 		// boosters picked there): the heroes' intro skipped, the objective seen and the countdown over, so the runner
@@ -99,6 +103,24 @@ namespace Game.Tests
 					"title: Hero power", "desc: The way is clear.",
 					"[MissionOverScreen]", "title: Mission completed",
 					"[MissionResultScreen]", "missionCompleteText: Completed", "progressBarText: 600 / 600");
+				Assert.Contains("revives_used=0, hero_powers_used=1, hero_abilities_used=1", run.Log);
+			}
+		}
+
+		[Fact]
+		public void TheEndlessTargetTutorialPromptsTheAbilityAndEndsDoneOnceItsTargetsAreHit()
+		{
+			using (var run = new GameRun())
+			{
+				// A player past the first mission's run tutorial and the team screen's tutorials.
+				var profile = System.IO.Path.Combine(run.DataPath, "Profile_Default.json");
+				System.IO.File.WriteAllText(profile, "{\"AgeGatePassed\": true, \"justiceOnboardingShown\": true, \"isFirstTeamSelection\": false, " +
+					"\"isEquipFuryTutoShowed\": true, \"hasCompletedRunTutoCommon\": true}");
+				var screen = run.Play("wait 3", "tap closeButton", "wait 1", "tap closeButton", "wait 1", "tap endlessButton", "wait 1",
+					"tap nextMission", "tap nextMission", "screen", "tap startEndless", "wait 5", "tap startButton", "wait 5", "key Mouse0", "wait 3",
+					"call IngameHudScreen.OnObjectiveViewed", "wait 1", "tap skipButton", "wait 10", "screen", "key Space", "wait 10");
+				InOrder(screen, "titleText: Target Practice", "[FtueHudScreen]", "title: Ability");
+				Assert.Contains("\"hasCompletedRunTutoTarget\": true", System.IO.File.ReadAllText(profile));
 			}
 		}
 
@@ -255,6 +277,7 @@ namespace Game.Tests
 				Assert.Null(UIManager.GetInstance<ReviveScreen>());
 				Assert.True(GameManager.Instance.IsTeamAlive && runner.IsRunning);
 				Assert.Equal(0, Manager<BoosterInventoryManager>.Instance.GetTotalBoosterType(BoostersType.REVIVES));
+				Assert.Equal(1, GameManager.Instance.ReviveUseCount);
 				float distance = mission.DistanceTraveled;
 				Player.Frames(Second);
 				Assert.True(mission.DistanceTraveled > distance);
@@ -456,7 +479,7 @@ namespace Game.Tests
 			{
 				// Each target tapped as it shows: a good one adds to the round's points, a bad one takes them away.
 				var taps = Enumerable.Repeat(new[] { "wait 0.5", "tap Target(Clone)" }, 52).SelectMany(t => t);
-				var screen = run.Play(ToBossMission.Split('|').Concat(new[] {
+				var screen = run.Play(Seeded, ToBossMission.Split('|').Concat(new[] {
 					"wait 36", "screen", "wait 20", "screen", "tap closeButton", "wait 3", "tap bgButton", "wait 3", "tap skipButton", "wait 3", "screen",
 					"tap retryButton", "wait 3", "tap startButton", "wait 5", "key Mouse0", "wait 3", "call IngameHudScreen.OnObjectiveViewed", "wait 36" })
 					.Concat(taps).Concat(new[] { "wait 3", "screen", "tap skipButton", "wait 3", "screen", "tap closeButton", "wait 3", "screen" }).ToArray());
