@@ -198,11 +198,11 @@ namespace Game.Tests
 			{
 				// A player past the first chapter, its tutorials seen: the daily tryout and gift closed, the second chapter's mission.
 				SaveProfile(run, "completed", "open", "locked", "locked");
-				var screens = Screens(run, "wait 3", "tap closeButton", "wait 1", "tap closeButton", "wait 1", "tap storyButton", "wait 1", "tap DarkseidChapter",
+				var screens = Screens(run, Seeded, "wait 3", "tap closeButton", "wait 1", "tap closeButton", "wait 1", "tap storyButton", "wait 1", "tap DarkseidChapter",
 					"wait 3", "tap playButton", "wait 3", "tap shieldBooster", "wait 2", "screen", "tap tapToContinue", "tap shieldBooster", "screen",
 					"tap doubleJumpBooster", "wait 1", "screen", "tap backButton", "wait 1", "tap startButton", "wait 3", "screen");
 				Assert.Contains("desc: The shield protects you from one hit.", screens[0]);  // its first selection explains it
-				Assert.Contains("chapterText: Chaos in Gotham\n  missionText: Rooftop Chase\n", screens[0]);
+				Assert.Contains("chapterText: Metropolis Heist\n  missionText: Token Sweep\n", screens[0]);
 				Assert.Matches("> shieldBooster\\s*\\n\\s*state: On\\s*\\n\\s*total: 2", screens[0]);
 				Assert.Matches("> shieldBooster\\s*\\n\\s*state: Off", screens[1]);
 				Assert.Matches("> doubleJumpBooster\\s*\\n\\s*state: Off\\s*\\n\\s*total: \\+", screens[1]);
