@@ -94,7 +94,7 @@ namespace Game.Tests
 			using (var server = new ContentServerRun())
 			using (var run = new GameRun())
 			{
-				var output = run.Play(server.Settings, Hub, "call MainMenuPanel.ChangeStateFromClick 1", "wait 3", "screen",
+				var output = run.Play(server.Settings, Hub, "tap btnNews", "wait 3", "screen",
 					"tap NewsItem(Clone)", "wait 1", "screen", "tap patch notes", "wait 1");
 				Screens.Order(output, "[NewsScreen]", "title: Season two begins", "title: Weekend challenge", "title: Patch notes 1.4",
 					"[NewsDetailScreen]", "body: Version 1.4 fixes the jump timing and speeds up loading. Full <link=\"https://news.example/patch-1-4\">patch notes</link> online.");
@@ -109,7 +109,7 @@ namespace Game.Tests
 			using (var run = new GameRun())
 			{
 				var output = run.Play(ContentServerRun.Point(ContentServerRun.Closed()), Hub,
-					"call MainMenuPanel.ChangeStateFromClick 1", "wait 35", "screen");
+					"tap btnNews", "wait 35", "screen");
 				Screens.Order(output, "[GenericAlertScreen]", "displayedMessage: Check your internet connection and try again.", "[NewsScreen]");
 			}
 		}
@@ -120,8 +120,8 @@ namespace Game.Tests
 			using (var server = new ContentServerRun())
 			using (var run = new GameRun())
 			{
-				var output = run.Play(server.Settings, Hub, "call MainMenuPanel.ChangeStateFromClick 4", "wait 3", "screen",
-					"tap topComic1", "wait 1", "screen", "call ComicReader.CloseWebView", "wait 1", "screen");
+				var output = run.Play(server.Settings, Hub, "tap btnComic", "wait 3", "screen",
+					"tap topComic1", "wait 1", "screen", "tap closeButton", "wait 1", "screen");
 				Screens.Order(output, "[ComicsScreen]", "title: The Last Run", "title: Origins #2", "title: Origins #1", "title: City Lights",
 					"[ComicReader]", "[ComicsScreen]", "[ComicsScreen]");
 				Assert.Equal(1, Screens.Count(output, "[ComicReader]"));
@@ -139,7 +139,7 @@ namespace Game.Tests
 			using (var run = new GameRun())
 			{
 				run.Play(DailyTests.FirstRun);
-				var output = run.Play(server.Settings, Hub, "tap closeButton", "wait 1", "call MainMenuPanel.ChangeStateFromClick 0", "wait 3",
+				var output = run.Play(server.Settings, Hub, "tap closeButton", "wait 1", "tap btnVideos", "wait 3",
 					"screen", "tap Video1", "wait 3", "screen", "tap Video2", "wait 3", "screen");
 				Screens.Order(output, "[VideoSelection]", "Video0: Launch trailer", "Video1: How to slide under the barriers", "Video2: Season two teaser",
 					"[VideoSelection]", "[MainScreen]", "ChallengeText: Watch 2 videos", "[VideoSelection]");
@@ -154,7 +154,7 @@ namespace Game.Tests
 		{
 			using (var run = new GameRun())
 			{
-				var output = run.Play(Hub, "call MainMenuPanel.ChangeStateFromClick 3", "wait 2", "tap BioButton", "wait 1", "screen",
+				var output = run.Play(Hub, "tap btnBios", "wait 2", "tap BioButton", "wait 1", "screen",
 					"tap closeButton", "wait 1", "screen");
 				Screens.Order(output, "[BioDetailsScreen]", "heroName: Swamp Thing", "bioText: A guardian of every green thing",
 					"[BiosScreen]", "heroName: Batman", "heroName: Wonder Woman", "heroName: Flash", "heroName: Swamp Thing", "[BiosScreen]");

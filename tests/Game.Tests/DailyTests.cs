@@ -69,9 +69,9 @@ namespace Game.Tests
 				string screen = run.Play(Then("call DailyGiftScreen.OnClose", "wait 1",
 					"call PopUpJusticeMeterTutorialScreen.Next", "call PopUpJusticeMeterTutorialScreen.Next", "call PopUpJusticeMeterTutorialScreen.Next",
 					"wait 1", "screen", "call PopUpJusticeMeterQuestStartedScreen.Close", "wait 3",
-					"call ChapterSelectionScreen.OnIncreaseCrimeClicked", "wait 3", "screen", "call PopUpJusticeMeterWarningScreen.Close",
+					"call ChapterSelectionScreen.OnIncreaseCrimeClicked", "wait 3", "screen", "tap closeButton",
 					"call ChapterSelectionScreen.OnIncreaseCrimeClicked", "wait 3", "screen", "call MainScreen.OnCheat", "type Input 0", "wait 1", "screen",
-					"call PopUpJusticeMeterQuestCompletedScreen.Claim", "wait 1", "screen"));
+					"tap claimButton", "wait 1", "screen"));
 				Screens.Order(screen, "[PopUpJusticeMeterQuestStartedScreen]", "prizeTxt: Grand prize:\n  rewardTxt: 3x gold justice bags",
 					"justiceTimerHeader: 6 days left", "[PopUpJusticeMeterWarningScreen]", "justiceRewardQty: 3",
 					// Below the gold gate: once its lost-prize animation is over the meter shows the silver gate, not near yet.
@@ -94,8 +94,8 @@ namespace Game.Tests
 			"tap nextButton", "wait 1", "tap nextButton", "wait 1", "tap nextButton", "wait 1", "tap closeButton", "wait 1",
 			"tap storyButton", "wait 1", "tap JokerChapter", "wait 2", "key Mouse0", "tap hitbox", "wait 3", "tap hitbox", "wait 2",
 			"tap hitbox", "wait 1", "tap hitbox", "wait 1", "tap hitbox", "wait 1", "tap hitbox", "wait 1", "tap hitbox", "wait 3",
-			"key Mouse0", "wait 3", "call IngameHudScreen.OnObjectiveViewed", "wait 12", "swipe right", "wait 4", "key UpArrow", "wait 4",
-			"swipe down", "wait 4", "key Space", "wait 3", "call IngameHudScreen.UsePower", "wait 20", "tap skipButton", "wait 3",
+			"key Mouse0", "wait 3", "tap tapToContinueWrapper", "wait 12", "swipe right", "wait 4", "key UpArrow", "wait 4",
+			"swipe down", "wait 4", "key Space", "wait 3", "tap heroPowerButton", "wait 20", "tap skipButton", "wait 3",
 			"tap tapButton", "wait 1", "tap tapButton", "wait 1", "tap tapButton", "wait 1", "tap tapButton", "wait 1",
 			"tap tapButton", "wait 8", "tap claimButton", "wait 1", "tap claimButton", "wait 3" };
 
@@ -110,10 +110,10 @@ namespace Game.Tests
 				// recap, the boss's newspaper and the event's emblem closed, then the hub with its blind bag.
 				string screen = run.Play("wait 3", "tap closeButton", "wait 1", "tap closeButton", "wait 1", "tap storyButton", "wait 1", "tap JokerChapter", "wait 3",
 					"tap hitbox", "wait 3", "tap hitbox", "wait 1", "tap hitbox", "wait 5", "key Mouse0",
-					"wait 3", "call IngameHudScreen.OnObjectiveViewed", "wait 1", "screen", "tap skipButton", "wait 14", "screen",
+					"wait 6", "tap tapToContinueWrapper", "wait 1", "screen", "tap skipButton", "wait 14", "screen",
 					"wait 10", "tap skipButton", "wait 3", "tap skipButton", "wait 3", "screen", "tap skipButton", "wait 3", "tap closeButton", "wait 3",
 					"tap bgButton", "wait 8", "tap quitButton", "wait 5", "screen", "tap tapButton", "wait 1", "tap tapButton", "wait 1", "tap tapButton", "wait 1",
-					"tap closeButton", "wait 1", "tap challengesButton", "wait 2", "screen");
+					"tap closeButton", "wait 1", "tap challengesButton", "wait 2", "screen", "tap closeButton", "wait 1", "screen");
 				Screens.Order(screen,
 					"[ChallengesRecapScreen]\n  title: Challenges\n  description: Run 300 m\n  progressText: 0/300\n  description: Watch 2 videos\n  progressText: 0/2\n",
 					"[IngameHudScreen]", "ChallengeText: Run 300 m",
@@ -121,6 +121,7 @@ namespace Game.Tests
 					"[BlindBag]",
 					"[ChallengesScreen]\n  description: Watch 2 videos\n  progressText: 0/2\n  description: Jump 20 times\n  progressText: 0/20\n");
 				Assert.Equal(1, Screens.Count(run.Log, "challenge.completed {challenge_name=RunDistance_Name}"));
+				Assert.Equal(1, Screens.Count(screen, "[ChallengesScreen]"));
 				// Mission selection's hand found its card: no error, and no tutorial overlay left over the screens after it.
 				Assert.DoesNotContain("Exception", run.Log);
 				Assert.DoesNotContain("[FtueScreen]", screen);

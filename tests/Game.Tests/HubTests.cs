@@ -168,8 +168,8 @@ namespace Game.Tests
 			using (var run = new GameRun())
 			{
 				var screens = Screens(run, Commands(FirstPopUps, "key Escape", "wait 1", "screen", "tap cancelButton",
-					"call MainMenuPanel.ChangeStateFromClick 2", "wait 1", "screen", "call MainMenuPanel.ChangeStateFromClick 3", "wait 3", "screen",
-					"call MainMenuPanel.ChangeStateFromClick 2", "wait 3", "tap closeButton", "wait 1", "tap storyButton", "screen", "tap backButton", "screen",
+					"tap btnMissions", "wait 1", "screen", "tap btnBios", "wait 3", "screen",
+					"tap btnMissions", "wait 3", "tap closeButton", "wait 1", "tap storyButton", "screen", "tap backButton", "screen",
 					"tap settingsButton", "wait 2", "screen", "key Escape", "wait 1", "tap closeButton", "wait 1", "key Escape", "wait 1", "tap confirmButton", "screen"));
 				Assert.Equal("GenericAlertScreen", Views(screens[0])[0]);
 				Assert.Contains("displayedTitle: Leaving the game", screens[0]);
@@ -294,7 +294,7 @@ namespace Game.Tests
 					var words = "zero one two three four five six seven eight nine".Split(' ');
 					var gate = shown.ToString().Split('\n').Last(l => l.Contains("sequenceText:")).Split(':')[1].Split(' ', System.StringSplitOptions.RemoveEmptyEntries);
 					Prime31.GoogleIAB.TestPayNextPurchase = true;
-					foreach (var command in gate.Select(w => "call ParentalGateScreen.OnNumberSelected " + System.Array.IndexOf(words, w)).Append("tap confirmButton").Append("wait 1"))
+					foreach (var command in gate.Select(w => "tap " + System.Array.IndexOf(words, w)).Append("tap confirmButton").Append("wait 1"))
 						Player.Execute(command, shown);
 					for (int i = 0; i < 200 && UIManager.GetInstance<BlindBag>() != null; i++)
 						Player.Execute("tap tapButton", TextWriter.Null);

@@ -61,8 +61,8 @@ namespace Game.Tests
 		static readonly string[] Tutorial = Then(Hub, new[] {
 			"tap storyButton", "wait 1", "tap JokerChapter", "wait 2", "key Mouse0", "tap hitbox", "wait 3", "tap hitbox", "wait 2",
 			"tap hitbox", "wait 1", "tap hitbox", "wait 1", "tap hitbox", "wait 1", "tap hitbox", "wait 1", "tap hitbox", "wait 3",
-			"key Mouse0", "wait 3", "call IngameHudScreen.OnObjectiveViewed", "wait 12", "swipe right", "wait 4", "key UpArrow", "wait 4",
-			"swipe down", "wait 4", "key Space", "wait 3", "call IngameHudScreen.UsePower", "wait 20", "tap skipButton", "wait 3" }, OpenBlindBag,
+			"key Mouse0", "wait 3", "tap tapToContinueWrapper", "wait 12", "swipe right", "wait 4", "key UpArrow", "wait 4",
+			"swipe down", "wait 4", "key Space", "wait 3", "tap heroPowerButton", "wait 20", "tap skipButton", "wait 3" }, OpenBlindBag,
 			new[] { "tap tapButton", "wait 8", "tap claimButton", "wait 1", "tap claimButton", "wait 3", "quit" });
 
 		// On the next start, past the tryout and the daily gift, the second mission (the chapter's boss, then the fury's tutorial)
@@ -185,13 +185,14 @@ namespace Game.Tests
 					"tap skipButton", "wait 1", "tap playButton", "wait 5",
 					"tap startEndless", "wait 5", "tap startButton", "wait 10", "key F", "wait 10",
 					"tap btnLeaderboard", "wait 2", "screen", "tap closeBtn",
-					"call EditNickName.SetFirstName 2", "call EditNickName.SetSecondName 4", "tap confirmButton", "wait 1", "screen",
+					"tap firstNameButton", "tap firstName03", "tap secondNameButton", "tap secondName05",
+					"type numberInput 42", "type numberInput 12345", "tap confirmButton", "wait 1", "screen",
 					"tap closeButton", "wait 1", "tap quitButton", "wait 5", "screen", "quit" }));
 
-				// A first name must be confirmed: the editor has no close button then.
+				// A first name must be confirmed: the editor has no close button then; five digits are refused, two kept.
 				InOrder(screen, "[EditNickName]", "> confirmButton", "[LeaderboardScreen]", "leaderboardInfo: Top 20 players", "currentTiers: No tier",
 					"missionCompleteText: Run over!", "> btnLeaderboard", "nothing to tap named closeBtn",
-					"[LeaderboardScreen]", "userName: BraveArrow", "[ChapterSelectionScreen]", "highscoreText: 0");
+					"[LeaderboardScreen]", "userName: BraveArrow42", "[ChapterSelectionScreen]", "highscoreText: 0");
 				var name = Profile(run).GetProperty("leaderboardUserName");
 				Assert.Equal((2, 4), (name.GetProperty("firstNameId").GetInt32(), name.GetProperty("lastNameId").GetInt32()));
 			}
@@ -324,7 +325,7 @@ namespace Game.Tests
 			{
 				run.Play(Tutorial);
 				// The tutorial's second mission, the chapter's boss, won (its newspaper closed): its chapter is over and the next two open.
-				var screen = run.Play(Then(SecondMission, new[] { "key Mouse0", "wait 3", "call IngameHudScreen.OnObjectiveViewed", "wait 1", "tap skipButton",
+				var screen = run.Play(Then(SecondMission, new[] { "key Mouse0", "wait 6", "tap tapToContinueWrapper", "wait 1", "tap skipButton",
 					"wait 6", "key E", "wait 5", "tap skipButton", "wait 5", "tap skipButton", "wait 5", "tap closeButton", "wait 5" }, OpenBlindBag, new[] {
 					"tap tapButton", "wait 8", "tap playButton", "wait 5", "screen", "quit" }));
 				Assert.Equal(2, OpenChapters(screen));

@@ -60,18 +60,18 @@ namespace Game.Tests
 			"wait 3", "tap storyButton", "wait 1", "tap JokerChapter", "wait 3", "tap playButton", "wait 3",
 			"tap hitbox", "wait 2", "tap hitbox", "wait 1", "tap hitbox", "wait 1", "tap hitbox",
 			"wait 1", "tap hitbox", "wait 3", "tap hitbox", "wait 5",
-			"key Mouse0", "wait 3", "call IngameHudScreen.OnObjectiveViewed" };
+			"key Mouse0", "wait 6", "tap tapToContinueWrapper" };
 
 		// The first mission's run tutorial, each prompt answered with its move, then the mission's end and result.
 		static readonly string[] FirstMission = ToFirstMission.Concat(new[] {
 			"wait 12", "screen", "swipe right", "wait 4", "screen", "key UpArrow", "wait 4", "screen", "swipe down", "wait 4", "screen",
-			"key Space", "wait 3", "screen", "call IngameHudScreen.UsePower", "wait 20", "screen", "tap skipButton", "wait 3", "screen" }).ToArray();
+			"key Space", "wait 3", "screen", "tap heroPowerButton", "wait 20", "screen", "tap skipButton", "wait 3", "screen" }).ToArray();
 
 		// The second mission (unlocked by the first, the chapter's boss) up to its countdown's end: mission selection's hand
 		// picks it, team preparation's hand tutorial equips the league fury then plays, and the challenges recap is skipped.
 		static readonly string[] ToSecondMission = {
 			"wait 3", "tap storyButton", "wait 1", "tap JokerChapter", "wait 3", "tap hitbox", "wait 3",
-			"tap hitbox", "wait 1", "tap hitbox", "wait 5", "key Mouse0", "wait 3", "call IngameHudScreen.OnObjectiveViewed", "wait 1",
+			"tap hitbox", "wait 1", "tap hitbox", "wait 5", "key Mouse0", "wait 6", "tap tapToContinueWrapper", "wait 1",
 			"tap skipButton", "wait 6" };
 
 		static void InOrder(string screen, params string[] parts)
@@ -109,21 +109,22 @@ namespace Game.Tests
 			{
 				run.Play(FirstMission);
 				var screen = run.Play(ToSecondMission.Concat(new[] {
-					"call IngameHudScreen.PauseGameClick", "wait 1", "screen", "tap resumeButton", "wait 1", "screen", "wait 24", "screen",
+					"tap pauseButton", "wait 1", "screen", "tap resumeButton", "wait 1", "screen", "wait 24", "screen",
 					"tap skipButton", "wait 3", "screen", "tap skipButton", "wait 3", "tap skipButton", "wait 3", "tap closeButton", "wait 3",
 					"tap bgButton", "wait 3", "screen" }).ToArray());
 				InOrder(screen,
-					"[PauseScreen]", "missionDescription: Beat the boss!", "> resumeButton", "> retryButton", "> quitButton",
+					"[PauseScreen]", "title: Paused", "missionDescription: Beat the boss!", "> resumeButton", "> retryButton", "> quitButton",
 					"[IngameHudScreen]", "countdownText: 3",
-					"[ReviveScreen]", "revivesOwned: 0", "> skipButton",
-					"[MissionOverScreen]", "> skipButton",
+					"[ReviveScreen]", "title: Revive your team?", "revivesOwned: 0", "> skipButton",
+					"[MissionOverScreen]", "title: Mission failed", "> skipButton",
 					"[MissionResultScreen]", "missionCompleteText: Mission failed");
 
-				screen = run.Play(ToSecondMission.Concat(new[] {
-					"call IngameHudScreen.PauseGameClick", "wait 1", "tap retryButton", "wait 3", "screen",
-					"tap startButton", "wait 5", "key Mouse0", "wait 3", "call IngameHudScreen.OnObjectiveViewed", "wait 1", "tap skipButton", "wait 6",
-					"call IngameHudScreen.PauseGameClick", "wait 1", "tap quitButton", "wait 3", "screen" }).ToArray());
-				InOrder(screen, "[TeamSelectionScreen]", "> startButton", "[ChapterSelectionScreen]", "> JokerChapter");
+				// A retry from the pause leaves the game's time stopped, so the next run's objective never offers its
+				// tap-to-continue: the quit is tried on a run of its own.
+				screen = run.Play(ToSecondMission.Concat(new[] { "tap pauseButton", "wait 1", "tap retryButton", "wait 3", "screen" }).ToArray());
+				InOrder(screen, "[TeamSelectionScreen]", "> startButton");
+				screen = run.Play(ToSecondMission.Concat(new[] { "tap pauseButton", "wait 1", "tap quitButton", "wait 3", "screen" }).ToArray());
+				InOrder(screen, "[ChapterSelectionScreen]", "> JokerChapter");
 			}
 		}
 
@@ -134,7 +135,7 @@ namespace Game.Tests
 			{
 				run.Play(FirstMission);
 				var screen = run.Play(ToSecondMission.Concat(new[] {
-					"tap leagueFuryButton", "tap leagueFuryButton", "wait 1", "screen", "wait 8", "call HeroButton.OnButtonPressed",
+					"tap leagueFuryButton", "tap leagueFuryButton", "wait 1", "screen", "wait 8", "tap leftHeroButton",
 					"tap leagueFuryButton", "wait 1", "screen" }).ToArray());
 				// The second press comes while the fury runs, the third once its charge is spent: both refused.
 				InOrder(screen, "nothing to tap named leagueFuryButton", "[IngameHudScreen]", "coinsCollected:",
@@ -330,8 +331,8 @@ namespace Game.Tests
 				var hud = UIManager.GetInstance<IngameHudScreen>();
 				Assert.Same(team[0], runner.CurrentHero);
 
-				hud.transform.Find("leftHeroButton").GetComponent<HeroButton>().OnButtonPressed();
-				Player.Frames(2);
+				Player.Execute("tap leftHeroButton", System.IO.TextWriter.Null);
+				Player.Frames(1);
 				Assert.Same(team[1], runner.CurrentHero);
 				Assert.Same(team[0], hud.transform.Find("leftHeroButton").GetComponent<HeroButton>().DisplayedHero);
 
@@ -446,8 +447,8 @@ namespace Game.Tests
 			"wait 1|tap tapButton|wait 1|tap tapButton|wait 1|tap skipButton|wait 1|tap playButton|wait 5|tap closeButton|wait 1|tap LexChapter|wait 3|" +
 			"tap playButton|wait 3|tap startButton|wait 10|key E|wait 5|tap skipButton|wait 5|tap claimButton|wait 1|tap claimButton|wait 2|" +
 			"tap skipButton|wait 2|tap playButton|wait 3|tap nextMissionButton|wait 1|tap playButton|wait 3|tap startButton|wait 10|key E|wait 5|" +
-			"tap skipButton|wait 5|tap skipButton|wait 2|tap playButton|wait 3|tap playButton|wait 3|tap startButton|wait 5|key Mouse0|wait 3|" +
-			"call IngameHudScreen.OnObjectiveViewed";
+			"tap skipButton|wait 5|tap skipButton|wait 2|tap playButton|wait 3|tap playButton|wait 3|tap startButton|wait 5|key Mouse0|wait 6|" +
+			"tap tapToContinueWrapper";
 
 		[Fact]
 		public void TheBossFightLostOnMissedTargetsLetsTheBossFleeAndWonOnHitOnesCapturesItThenTheResult()
@@ -458,7 +459,7 @@ namespace Game.Tests
 				var taps = Enumerable.Repeat(new[] { "wait 0.5", "tap Target(Clone)" }, 52).SelectMany(t => t);
 				var screen = run.Play(ToBossMission.Split('|').Concat(new[] {
 					"wait 36", "screen", "wait 20", "screen", "tap closeButton", "wait 3", "tap bgButton", "wait 3", "tap skipButton", "wait 3", "screen",
-					"tap retryButton", "wait 3", "tap startButton", "wait 5", "key Mouse0", "wait 3", "call IngameHudScreen.OnObjectiveViewed", "wait 36" })
+					"tap retryButton", "wait 3", "tap startButton", "wait 5", "key Mouse0", "wait 6", "tap tapToContinueWrapper", "wait 36" })
 					.Concat(taps).Concat(new[] { "wait 3", "screen", "tap skipButton", "wait 3", "screen", "tap closeButton", "wait 3", "screen" }).ToArray());
 				InOrder(screen, "[BossFight(Clone)]", "> Target(Clone)",
 					// No target tapped: three rounds lost, a hero down at each, the fight lost with the last.

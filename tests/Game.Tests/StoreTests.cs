@@ -25,7 +25,7 @@ namespace Game.Tests
 		{
 			string words = screen.Split('\n').Last(l => l.Contains("sequenceText:")).Split(':')[1];
 			return words.Split(' ', StringSplitOptions.RemoveEmptyEntries)
-				.Select(w => "call ParentalGateScreen.OnNumberSelected " + (Array.IndexOf(Words, w) + shift) % 10);
+				.Select(w => "tap " + (Array.IndexOf(Words, w) + shift) % 10);
 		}
 
 		[Fact]
@@ -125,8 +125,12 @@ namespace Game.Tests
 			using (var run = new GameRun())
 			{
 				string screen = run.Play("wait 3", "type yearOfBirth 1990", "tap confirmButton", "tap settingsButton", "wait 1",
-					"tap btnCredits", "wait 1", "screen", "tap btnLanguage", "wait 1", "screen", "tap Français", "wait 1");
+					"tap btnCredits", "wait 1", "screen", "key Escape", "wait 1", "screen", "tap btnLanguage", "wait 1", "screen", "tap Français", "wait 1", "screen");
 				Assert.Contains("txtCredits: Credits", screen);
+				// The back key closes the credits and French the locales, each back on the settings.
+				Assert.Equal(1, Screens.Count(screen, "txtCredits: Credits"));
+				Assert.Equal(1, Screens.Count(screen, "label: English"));
+				Assert.Equal(4, Screens.Count(screen, "[SettingScreen]"));
 				Assert.Contains("label: English", screen);
 				Assert.Contains("label: Français", screen);
 

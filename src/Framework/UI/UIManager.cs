@@ -98,10 +98,11 @@ namespace Framework.UI {
 		}
 
 		/// <summary>
-		/// Plays the view's outro, then takes it off.
+		/// Plays the view's outro, then takes it off; a panel (View.IsPanel) is switched off.
 		/// </summary>
 		public static void CloseView(View view) {
-			Instance.Close(Instance.Find(view));
+			if (view.IsPanel) view.gameObject.SetActive(false);
+			else Instance.Close(Instance.Find(view));
 		}
 
 		/// <summary>

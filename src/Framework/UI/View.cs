@@ -18,6 +18,18 @@ namespace Framework.UI {
 		public virtual void Init(IViewInfo viewInfo) {
 		}
 
+		/// <summary>
+		/// A view switched on inside another one (a panel of it) is not shown by the UIManager: it
+		/// plays its intro as it is switched on, and CloseView switches it off.
+		/// </summary>
+		public bool IsPanel {
+			get { return transform.parent != null && transform.parent.GetComponentInParent<View>() != null; }
+		}
+
+		void OnEnable() {
+			if (IsPanel) StartCoroutine(Intro());
+		}
+
 		public virtual void Start() {
 		}
 
