@@ -85,7 +85,7 @@ namespace IXSARIA
             // Loads the locale before saving it, then closes the screen.
             LocalizationManager.Load(locale);
             LocalizationManager.SaveLocale();
-            UIManager.CloseView(this);
+            Close();
         }
     }
 }

@@ -66,11 +66,9 @@ namespace Game.Tests
 		{
 			using (var run = new GameRun())
 			{
-				string screen = run.Play(Then("call DailyGiftScreen.OnClose", "wait 1",
-					"call PopUpJusticeMeterTutorialScreen.Next", "call PopUpJusticeMeterTutorialScreen.Next", "call PopUpJusticeMeterTutorialScreen.Next",
-					"wait 1", "screen", "call PopUpJusticeMeterQuestStartedScreen.Close", "wait 3",
-					"call ChapterSelectionScreen.OnIncreaseCrimeClicked", "wait 3", "screen", "tap closeButton",
-					"call ChapterSelectionScreen.OnIncreaseCrimeClicked", "wait 3", "screen", "call MainScreen.OnCheat", "type Input 0", "wait 1", "screen",
+				string screen = run.Play(Then("tap closeButton", "wait 1", "tap nextButton", "wait 1", "tap nextButton", "wait 1", "tap nextButton",
+					"wait 1", "screen", "tap closeButton", "wait 3", "tap increaseCrimeButton", "wait 3", "screen", "tap closeButton",
+					"tap increaseCrimeButton", "wait 3", "screen", "tap cheatButton", "type Input 0", "wait 1", "screen",
 					"tap claimButton", "wait 1", "screen"));
 				Screens.Order(screen, "[PopUpJusticeMeterQuestStartedScreen]", "prizeTxt: Grand prize:\n  rewardTxt: 3x gold justice bags",
 					"justiceTimerHeader: 6 days left", "[PopUpJusticeMeterWarningScreen]", "justiceRewardQty: 3",

@@ -219,7 +219,7 @@ namespace Game.Tests
 					"tap skipButton", "wait 1", "tap playButton", "wait 5",
 					"tap startEndless", "wait 5", "tap startButton", "wait 10", "key F", "wait 10",
 					"tap btnLeaderboard", "wait 2", "screen", "tap closeBtn",
-					"tap firstNameButton", "tap firstName03", "tap secondNameButton", "tap secondName05",
+					"tap firstNameButton", "tap Brave", "tap secondNameButton", "tap Arrow",
 					"type numberInput 42", "type numberInput 12345", "tap confirmButton", "wait 1", "screen",
 					"tap closeButton", "wait 1", "tap quitButton", "wait 5", "screen", "quit" }));
 

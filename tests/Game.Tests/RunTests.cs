@@ -141,12 +141,10 @@ namespace Game.Tests
 					"[MissionOverScreen]", "title: Mission failed", "> skipButton",
 					"[MissionResultScreen]", "missionCompleteText: Mission failed");
 
-				// A retry from the pause leaves the game's time stopped, so the next run's objective never offers its
-				// tap-to-continue: the quit is tried on a run of its own.
-				screen = run.Play(ToSecondMission.Concat(new[] { "tap pauseButton", "wait 1", "tap retryButton", "wait 3", "screen" }).ToArray());
-				InOrder(screen, "[TeamSelectionScreen]", "> startButton");
-				screen = run.Play(ToSecondMission.Concat(new[] { "tap pauseButton", "wait 1", "tap quitButton", "wait 3", "screen" }).ToArray());
-				InOrder(screen, "[ChapterSelectionScreen]", "> JokerChapter");
+				screen = run.Play(ToSecondMission.Concat(new[] { "tap pauseButton", "wait 1", "tap retryButton", "wait 3", "screen",
+					"tap startButton", "wait 5", "key Mouse0", "wait 6", "tap tapToContinueWrapper", "wait 1", "tap skipButton", "wait 6",
+					"tap pauseButton", "wait 1", "tap quitButton", "wait 3", "screen" }).ToArray());
+				InOrder(screen, "[TeamSelectionScreen]", "> startButton", "[ChapterSelectionScreen]", "> JokerChapter");
 			}
 		}
 

@@ -128,9 +128,10 @@ namespace Game.Tests
 			using (var run = new GameRun())
 			{
 				string screen = run.Play("wait 3", "type yearOfBirth 1990", "tap confirmButton", "tap settingsButton", "wait 1",
-					"tap btnCredits", "wait 1", "screen", "key Escape", "wait 1", "screen", "tap btnLanguage", "wait 1", "screen", "tap Français", "wait 1", "screen");
+					"tap btnCredits", "wait 1", "screen", "key Escape", "wait 1", "screen", "tap btnLanguage", "wait 1", "screen", "tap Français", "wait 1", "screen",
+					"key Escape", "wait 3", "screen");
 				Assert.Contains("txtCredits: Credits", screen);
-				// The back key closes the credits and French the locales, each back on the settings.
+				// The back key closes the credits and French the locales, each back on the settings; the back key then leaves them.
 				Assert.Equal(1, Screens.Count(screen, "txtCredits: Credits"));
 				Assert.Equal(1, Screens.Count(screen, "label: English"));
 				Assert.Equal(4, Screens.Count(screen, "[SettingScreen]"));
