@@ -44,7 +44,7 @@ namespace com.amazon.device.iap.cpt
 					response.ProductDataMap[sku] = new ProductData();
 			}
 			Debug.Log("AmazonIap: GetProductData " + response.ProductDataMap.Count + " products found");
-			AmazonIapCallbacks.Post(() =>
+			NativeCallbacks.Post(() =>
 			{
 				foreach (Action<GetProductDataResponse> listener in productDataListeners.ToArray())
 					listener(response);
@@ -70,7 +70,7 @@ namespace com.amazon.device.iap.cpt
 				response.PurchaseReceipt = new PurchaseReceipt();
 			}
 			Debug.Log("AmazonIap: Purchase " + input.Sku + ": " + response.Status);
-			AmazonIapCallbacks.Post(() =>
+			NativeCallbacks.Post(() =>
 			{
 				foreach (Action<PurchaseResponse> listener in purchaseListeners.ToArray())
 					listener(response);
@@ -80,34 +80,6 @@ namespace com.amazon.device.iap.cpt
 		public void NotifyFulfillment(NotifyFulfillmentInput input)
 		{
 			Debug.Log("AmazonIap: NotifyFulfillment " + input.ReceiptId + ": " + input.FulfillmentResult);
-		}
-	}
-
-	// Raises the queued responses in its Update, a frame after the call, as the native plugin does.
-	class AmazonIapCallbacks : MonoBehaviour
-	{
-		static AmazonIapCallbacks instance;
-		readonly List<Action> pending = new List<Action>();
-
-		internal static void Post(Action callback)
-		{
-			if (instance == null)
-			{
-				GameObject go = new GameObject("AmazonIapV2Impl");
-				DontDestroyOnLoad(go);
-				instance = go.AddComponent<AmazonIapCallbacks>();
-			}
-			instance.pending.Add(callback);
-		}
-
-		void Update()
-		{
-			if (pending.Count == 0)
-				return;
-			Action[] callbacks = pending.ToArray();
-			pending.Clear();
-			foreach (Action callback in callbacks)
-				callback();
 		}
 	}
 }

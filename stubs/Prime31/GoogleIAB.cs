@@ -38,14 +38,14 @@ namespace Prime31
 		{
 			Debug.Log("GoogleIAB: init");
 			initialized = true;
-			GoogleIABManager.Post(() => GoogleIABManager.RaiseBillingSupported());
+			NativeCallbacks.Post(() => GoogleIABManager.RaiseBillingSupported());
 		}
 
 		public static void queryInventory(string[] skus)
 		{
 			if (!initialized)
 			{
-				GoogleIABManager.Post(() => GoogleIABManager.RaiseQueryInventoryFailed("Billing is not set up: call init first"));
+				NativeCallbacks.Post(() => GoogleIABManager.RaiseQueryInventoryFailed("Billing is not set up: call init first"));
 				return;
 			}
 			List<GooglePurchase> purchases = new List<GooglePurchase>();
@@ -67,7 +67,7 @@ namespace Prime31
 					purchases.Add(new GooglePurchase { productId = sku });
 			}
 			Debug.Log("GoogleIAB: queryInventory " + skuInfos.Count + " of " + (skus == null ? 0 : skus.Length) + " products found, " + purchases.Count + " owned");
-			GoogleIABManager.Post(() => GoogleIABManager.RaiseQueryInventorySucceeded(purchases, skuInfos));
+			NativeCallbacks.Post(() => GoogleIABManager.RaiseQueryInventorySucceeded(purchases, skuInfos));
 		}
 
 		public static void purchaseProduct(string sku)
@@ -77,19 +77,19 @@ namespace Prime31
 			if (Find(sku) == null)
 			{
 				Debug.Log("GoogleIAB: purchase of " + sku + " failed: item unavailable");
-				GoogleIABManager.Post(() => GoogleIABManager.RaisePurchaseFailed("Item unavailable: " + sku, RESULT_ITEM_UNAVAILABLE));
+				NativeCallbacks.Post(() => GoogleIABManager.RaisePurchaseFailed("Item unavailable: " + sku, RESULT_ITEM_UNAVAILABLE));
 				return;
 			}
 			if (owned.Contains(sku))
 			{
 				Debug.Log("GoogleIAB: purchase of " + sku + " failed: item already owned");
-				GoogleIABManager.Post(() => GoogleIABManager.RaisePurchaseFailed("Item already owned: " + sku, RESULT_ITEM_ALREADY_OWNED));
+				NativeCallbacks.Post(() => GoogleIABManager.RaisePurchaseFailed("Item already owned: " + sku, RESULT_ITEM_ALREADY_OWNED));
 				return;
 			}
 			if (!pay)
 			{
 				Debug.Log("GoogleIAB: purchase of " + sku + " not paid");
-				GoogleIABManager.Post(() => GoogleIABManager.RaisePurchaseFailed("Purchase not paid: " + sku, RESULT_USER_CANCELED));
+				NativeCallbacks.Post(() => GoogleIABManager.RaisePurchaseFailed("Purchase not paid: " + sku, RESULT_USER_CANCELED));
 				return;
 			}
 			orderCount++;
@@ -98,7 +98,7 @@ namespace Prime31
 				+ "\",\"productId\":\"" + sku + "\",\"purchaseState\":0}";
 			string signature = System.Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes(purchaseData)));
 			Debug.Log("GoogleIAB: purchase of " + sku + " paid (test)");
-			GoogleIABManager.Post(() =>
+			NativeCallbacks.Post(() =>
 			{
 				GoogleIABManager.RaisePurchaseCompleteAwaitingVerification(purchaseData, signature);
 				GoogleIABManager.RaisePurchaseSucceeded(new GooglePurchase { productId = sku });
@@ -110,11 +110,11 @@ namespace Prime31
 			if (owned.Remove(sku))
 			{
 				Debug.Log("GoogleIAB: consumed " + sku);
-				GoogleIABManager.Post(() => GoogleIABManager.RaiseConsumePurchaseSucceeded(new GooglePurchase { productId = sku }));
+				NativeCallbacks.Post(() => GoogleIABManager.RaiseConsumePurchaseSucceeded(new GooglePurchase { productId = sku }));
 			}
 			else
 			{
-				GoogleIABManager.Post(() => GoogleIABManager.RaiseConsumePurchaseFailed("Item not owned: " + sku));
+				NativeCallbacks.Post(() => GoogleIABManager.RaiseConsumePurchaseFailed("Item not owned: " + sku));
 			}
 		}
 

@@ -17,31 +17,6 @@ namespace Prime31
 		public static event Action<GooglePurchase> consumePurchaseSucceededEvent;
 		public static event Action<string> consumePurchaseFailedEvent;
 
-		static GoogleIABManager instance;
-		readonly List<Action> pending = new List<Action>();
-
-		// Queues a callback; the manager object raises it in its next Update.
-		internal static void Post(Action callback)
-		{
-			if (instance == null)
-			{
-				GameObject go = new GameObject("GoogleIABManager");
-				DontDestroyOnLoad(go);
-				instance = go.AddComponent<GoogleIABManager>();
-			}
-			instance.pending.Add(callback);
-		}
-
-		void Update()
-		{
-			if (pending.Count == 0)
-				return;
-			Action[] callbacks = pending.ToArray();
-			pending.Clear();
-			foreach (Action callback in callbacks)
-				callback();
-		}
-
 		internal static void RaiseBillingSupported() { billingSupportedEvent?.Invoke(); }
 		internal static void RaiseQueryInventorySucceeded(List<GooglePurchase> purchases, List<GoogleSkuInfo> skus) { queryInventorySucceededEvent?.Invoke(purchases, skus); }
 		internal static void RaiseQueryInventoryFailed(string error) { queryInventoryFailedEvent?.Invoke(error); }
