@@ -134,6 +134,9 @@ namespace Framework.Camera
             if (orienterB)      camera.orienterB      = (CameraOrienter)      orienterB.Instantiate();
             if (orientationDamper) camera.orientationDamper = (CameraDamper)  orientationDamper.Instantiate();
             if (fieldOfView)    camera.fieldOfView    = (CameraFieldOfView)   fieldOfView.Instantiate();
+
+            camera.positionnersWeight = positionnersWeight;
+            camera.orientersWeight    = orientersWeight;
             
             return camera;
         }
