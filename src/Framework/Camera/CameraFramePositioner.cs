@@ -90,19 +90,20 @@ namespace Framework.Camera
             // Order to compare distance.
             float maxDistance;
 
-            // Only the larger horizontal extent, measured from zero, decides the distance. The
-            // vertical extent does not affect it.
-            if (Mathf.Abs(minX) > Mathf.Abs(maxX))
+            // Only the larger horizontal extent, measured from the middle of the bounds, decides
+            // the distance. The vertical extent does not affect it.
+            float midX = (minX + maxX) * 0.5f;
+            if (Mathf.Abs(minX - midX) > Mathf.Abs(maxX - midX))
             {
-                maxDistance = Mathf.Abs(minX);
+                maxDistance = Mathf.Abs(minX - midX);
             }
             else
             {
-                maxDistance = Mathf.Abs(maxX);
+                maxDistance = Mathf.Abs(maxX - midX);
             }
 
             // The middle of the projected bounds is rotated back into world space.
-            Vector3 center = directionQuaternion * new Vector3((minX + maxX) * 0.5f, (minY + maxY) * 0.5f, 0.0f);
+            Vector3 center = directionQuaternion * new Vector3((minX + maxX) * 0.5f, (minY + maxY) * 0.5f, (directionQuaternionInverse * origin).z);
             // Backs off along the view direction far enough for the extent to fit in half the
             // field of view, then adds offset. With a field of view of 60 and an extent of 3, the
             // distance is 3 / tan 30 ≈ 5.2, plus 5, about 10.2 units.
