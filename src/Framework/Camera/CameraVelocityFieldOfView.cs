@@ -114,7 +114,7 @@ namespace Framework.Camera
         {
             // Speed is the distance moved since the last call divided by the frame time, in units
             // per second.
-            float velocity = Vector3.Magnitude(transform.position - previous) / Time.deltaTime;
+            float velocity = Time.deltaTime > 0.0f ? Vector3.Magnitude(transform.position - previous) / Time.deltaTime : 0.0f;
             // The ratio maps speed into 0..1. With 0..5 and a speed of 2.5, the ratio is 0.5, so
             // the target field of view is 75 between 60 and 90.
             float ratio = Mathf.Clamp((velocity - MinVelocity) / (MaxVelocity - MinVelocity), 0, 1.0f);
