@@ -60,7 +60,7 @@ namespace Framework.Camera
             {
                 // Places the camera on the ray, offset short of the hit. With a hit at 6 units and
                 // offset 0.5, the camera sits 5.5 units from the target.
-                transform.position = (hit.distance - offset) * direction + position;
+                transform.position = Mathf.Max(0f, hit.distance - offset) * direction + position;
             }
 
             return transform;
