@@ -70,7 +70,7 @@ namespace Framework.Pathing
 				{
 					// Maps i onto 0..1 so the first and last copies sit on the spline ends, e.g.
 					// count 5 gives 0, 0.25, 0.5, 0.75, 1.
-					Vector3 position = this.spline.Evaluate((float)i / (float)(this.count - 1));
+					Vector3 position = this.spline.Evaluate((this.count > 1) ? ((float)i / (float)(this.count - 1)) : 0f);
 					this.instances[i] = (GameObject)UnityEngine.Object.Instantiate(this.template, position, Quaternion.identity);
 					yield return null;
 					i++;
