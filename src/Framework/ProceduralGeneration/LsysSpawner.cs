@@ -35,8 +35,8 @@ namespace Framework.ProceduralGeneration
 				LsysSpawned lsysSpawned = gameObject.AddComponent<LsysSpawned>();
 				lsysSpawned.ParentTo = base.transform;
 				LsysSpawnedList.Add(lsysSpawned);
-				gameObject.transform.position = this.target[i].targetPos;
-				gameObject.transform.localRotation = Quaternion.Euler(this.target[i].targetRot);
+				gameObject.transform.position = base.transform.TransformPoint(this.target[i].targetPos);
+				gameObject.transform.rotation = base.transform.rotation * Quaternion.Euler(this.target[i].targetRot);
 				gameObject.transform.localScale = this.target[i].targetScale;
 				LsysSpawner component = gameObject.GetComponent<LsysSpawner>();
 				if (component != null)
