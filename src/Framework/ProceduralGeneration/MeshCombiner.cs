@@ -45,19 +45,25 @@ namespace Framework.ProceduralGeneration
 		{
 			Mesh mesh = new Mesh();
 			mesh.name = mat[0].name + "_MeshCombined";
-			CombineInstance[] instances = new CombineInstance[listmesh.Count];
+			CombineInstance[] instances = new CombineInstance[listmesh.Count * mat.Length];
+			Material[] combinedMats = new Material[listmesh.Count * mat.Length];
 			for (int i = 0; i < listmesh.Count; i++)
 			{
-				CombineInstance combineInstance = default(CombineInstance);
-				combineInstance.mesh = listmesh[i].sharedMesh;
-				// Vertices are baked into root space, so the combined object, placed at identity
-				// under root, lands where the sources were.
-				combineInstance.transform = parent.localToWorldMatrix.inverse * listmesh[i].transform.localToWorldMatrix;
-				instances[i] = combineInstance;
+				for (int j = 0; j < mat.Length; j++)
+				{
+					CombineInstance combineInstance = default(CombineInstance);
+					combineInstance.mesh = listmesh[i].sharedMesh;
+					combineInstance.subMeshIndex = Mathf.Min(j, listmesh[i].sharedMesh.subMeshCount - 1);
+					// Vertices are baked into root space, so the combined object, placed at identity
+					// under root, lands where the sources were.
+					combineInstance.transform = parent.localToWorldMatrix.inverse * listmesh[i].transform.localToWorldMatrix;
+					instances[i * mat.Length + j] = combineInstance;
+					combinedMats[i * mat.Length + j] = listmesh[i].GetComponent<MeshRenderer>().sharedMaterials[j];
+				}
 				// The sources are hidden, not destroyed.
 				listmesh[i].GetComponent<MeshRenderer>().enabled = false;
 			}
-			// Passing false gives each source its own submesh; passing true applies the matrices
+			// Passing false gives each source submesh its own submesh; passing true applies the matrices
 			// above.
 			mesh.CombineMeshes(instances, false, true);
 			GameObject gameObject = new GameObject();
@@ -69,7 +75,7 @@ namespace Framework.ProceduralGeneration
 			MeshFilter meshFilter = (MeshFilter)gameObject.AddComponent(typeof(MeshFilter));
 			MeshRenderer meshRenderer = (MeshRenderer)gameObject.AddComponent(typeof(MeshRenderer));
 			meshFilter.sharedMesh = mesh;
-			meshRenderer.sharedMaterials = mat;
+			meshRenderer.sharedMaterials = combinedMats;
 		}
 
 		private static Material[][] FindAllMaterialsInTransform(Transform target)
@@ -78,7 +84,11 @@ namespace Framework.ProceduralGeneration
 			MeshRenderer[] componentsInChildren = target.GetComponentsInChildren<MeshRenderer>();
 			for (int i = 0; i < componentsInChildren.Length; i++)
 			{
-				list.AddUnique<Material[]>(componentsInChildren[i].sharedMaterials);
+				Material[] shared = componentsInChildren[i].sharedMaterials;
+				if (!list.Any((Material[] m) => m.Length == shared.Length && m.Intersect(shared).Count<Material>() == m.Length))
+				{
+					list.Add(shared);
+				}
 			}
 			return list.ToArray();
 		}

@@ -5,6 +5,7 @@ namespace UnityEngine
 	{
 		public Mesh mesh { get; set; }
 		public Matrix4x4 transform { get; set; }
+		public int subMeshIndex { get; set; }
 	}
 
 	public class Mesh : Object
@@ -23,6 +24,9 @@ namespace UnityEngine
 		public Vector3[] normals { get => (Vector3[])m_Normals.Clone(); set => m_Normals = Copy(value); }
 		public Color[] colors { get => (Color[])m_Colors.Clone(); set => m_Colors = Copy(value); }
 		public Vector4[] tangents { get => (Vector4[])m_Tangents.Clone(); set => m_Tangents = Copy(value); }
+
+		// The stand-in keeps a single triangle list, so every mesh has one submesh.
+		public int subMeshCount => 1;
 
 		static T[] Copy<T>(T[] a) => a == null ? new T[0] : (T[])a.Clone();
 
