@@ -88,10 +88,12 @@ namespace Framework.ProceduralGeneration{
 						vertexBuffer.Add(CachedVertices[j] + Direction * (float)i);
 					}
 					// Every vertex attribute is read by the same index j, so the input mesh needs
-					// uv, normals and colors as long as its vertices.
+					// uv and normals as long as its vertices; colors are copied only when present.
 					uvBuffer.Add(CachedUvs[j]);
 					normalBuffer.Add(CachedNormals[j]);
-					colorBuffer.Add(CachedColors[j]);
+					if (CachedColors.Length == CachedVertices.Length) {
+						colorBuffer.Add(CachedColors[j]);
+					}
 				}
 
 				for (int j = 0; j < CachedIndex.Length; j++) {
