@@ -18,7 +18,7 @@ namespace Framework.ProceduralGeneration.Modifiers
 			Vector3[] vertices = modifiableMesh.VertexBuffer.ToArray();
 			int[] indices = modifiableMesh.IndexBuffer.ToArray();
 			// Copy i is shifted by Offset times i, so copy 0 overlaps the original. Its indices
-			// shift by i times the original vertex count.
+			// shift by i plus one times the original vertex count.
 			for (int i = 0; i < this.Count; i++)
 			{
 				for (int j = 0; j < vertices.Length; j++)
@@ -27,7 +27,7 @@ namespace Framework.ProceduralGeneration.Modifiers
 				}
 				for (int k = 0; k < indices.Length; k++)
 				{
-					modifiableMesh.IndexBuffer.Add(indices[k] + vertices.Length * i);
+					modifiableMesh.IndexBuffer.Add(indices[k] + vertices.Length * (i + 1));
 				}
 			}
 		}
