@@ -58,6 +58,10 @@ namespace Framework.ProceduralGeneration.Modifiers
 				return null;
 			}
 			mesh.uv = this.UvBuffer.ToArray();
+			if (this.ColorBuffer.Count == this.VertexBuffer.Count)
+			{
+				mesh.colors = this.ColorBuffer.ToArray();
+			}
 			// Tangents are filled with zeros, one per vertex.
 			mesh.tangents = new Vector4[mesh.vertices.Length];
 			return mesh;
