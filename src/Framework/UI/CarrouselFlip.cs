@@ -9,7 +9,7 @@ namespace Framework.UI {
 		public override void UpdateItem(RectTransform item, float position)
 		{
 			// Tilts about the x axis: position 0.5, multiply 1, power 1 gives 45 degrees.
-			item.localRotation = Quaternion.Euler(Mathf.Pow(position * multiply, power) * 90, 0, 0);
+			item.localRotation = Quaternion.Euler(Mathf.Sign(position * multiply) * Mathf.Pow(Mathf.Abs(position * multiply), power) * 90, 0, 0);
 		}
 
 	}
