@@ -182,6 +182,7 @@ namespace GridBasedRunner {
 				{
 					for(int i=0; i< objectToDestroy.Count; i++)
 					{
+						if(objectToDestroy[i] == null) continue;
 						DestroyObject(objectToDestroy[i].gameObject);						
 						if(fxOnDestroyObject != null) 
 						{
@@ -383,12 +384,12 @@ namespace GridBasedRunner {
 			{
 				if(objectToDestroy.Count == 0)
 				{	
-					RaycastHit[] hitInfos = Physics.SphereCastAll(transform.position, magnetRadius, Vector3.one);
+					Collider[] hitInfos = Physics.OverlapSphere(transform.position, magnetRadius);
 					if(hitInfos != null && hitInfos.Length > 0)
 					{
 						for(int i=0; i<hitInfos.Length; i++)
 						{
-							Obstacle obst = hitInfos[i].collider.GetComponent<Obstacle>();
+							Obstacle obst = hitInfos[i].GetComponent<Obstacle>();
 							if(obst != null && !objectToDestroy.Contains(obst.gameObject))
 								objectToDestroy.Add(obst.gameObject);
 						}
@@ -401,8 +402,11 @@ namespace GridBasedRunner {
 		{
 			Obstacle obstacle = obj.GetComponent<Obstacle>();
 			if(obstacle)obstacle.PlayHitAudio();
-			fxOnDestroyObject.SetActive(false);
-            fxOnDestroyObject.SetActive(true);
+			if(fxOnDestroyObject != null)
+			{
+				fxOnDestroyObject.SetActive(false);
+				fxOnDestroyObject.SetActive(true);
+			}
 			GameObject.Destroy(obj);
 		}
 

@@ -1,4 +1,4 @@
-// Stands in for the Unity engine's physics queries: Ray, RaycastHit and Physics.Raycast / SphereCast / SphereCastAll,
+// Stands in for the Unity engine's physics queries: Ray, RaycastHit and Physics.Raycast / SphereCast / SphereCastAll / OverlapSphere,
 // cast against the colliders' world volumes (boxes and spheres).
 using System;
 using System.Collections.Generic;
@@ -50,6 +50,20 @@ namespace UnityEngine
 		public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
 			return Cast(origin, direction.normalized, radius, maxDistance, layerMask, true).ToArray();
+		}
+
+		// Every collider that the sphere touches.
+		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = ~0)
+		{
+			var found = new List<Collider>();
+			foreach (var c in Registry.Colliders())
+			{
+				if (!c.Live || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+				if (c.GetSphere(out var center, out var sr) ? (center - position).sqrMagnitude <= (sr + radius) * (sr + radius)
+					: c.GetBox(out var min, out var max) && (Vector3.Min(Vector3.Max(position, min), max) - position).sqrMagnitude <= radius * radius)
+					found.Add(c);
+			}
+			return found.ToArray();
 		}
 
 		// The nearest hit of a ray or swept sphere; colliders that it overlaps at the start are not hit.
