@@ -380,6 +380,7 @@ namespace GridBasedRunner
 				CurrentCostume.OnAnimatorStateEnded -= Runner.Instance.AnimStateEnded;
 			}
 			CurrentPower.IsInUse = false;
+			CurrentCostume.OnAnimatorStateEnded -= Runner.Instance.AnimStateEnded;
 			CurrentCostume.OnAnimatorStateEnded += Runner.Instance.AnimStateEnded;
 			UseIntroSkill();
 		}
@@ -401,6 +402,7 @@ namespace GridBasedRunner
 		public void Deactivate()
 		{
 			ResetSkills();
+			CurrentCostume.OnAnimatorStateEnded -= Runner.Instance.AnimStateEnded;
 			CurrentCostume.Deactivate();
 			
 			GameObject.Destroy(CurrentCostume.VisualInstance);
