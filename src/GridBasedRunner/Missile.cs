@@ -392,6 +392,8 @@ namespace GridBasedRunner
                     coord.pattern.RemoveGpi(coord.IntVector3);
                     Destroy(coord.gameObject);
                 }
+
+                if (!reverseOnCompletion && (collectedCondition || destroyedConditions)) return;
             }
         }
 
@@ -457,7 +459,7 @@ namespace GridBasedRunner
 
             var col = coord.gameObject.GetComponent<Collectable>();
             // The new object is attracted only when the caller asks for it.
-            if (attracted && col != null) AttractCollectable(splCoord, col);
+            if (attracted && col != null) AttractCollectable(coord, col);
 
             Destroy(splCoord.gameObject);
         }
@@ -535,6 +537,7 @@ namespace GridBasedRunner
                 if (SplineSamplePos < 0)
                 {
                     positionInCell = 1;
+                    if (currentModule.Previous == null) return;
                     currentModule  = currentModule.Previous;
                     coord.Z        = currentModule.Pattern.Length - 1;
                     if (OnChangeModule != null) OnChangeModule();
