@@ -104,7 +104,7 @@ namespace GridBasedRunner
 		{
 			// Used when the module has no spline: straight ahead along +z, one GridSizeDepth per
 			// distance step.
-			Vector3 position = transform.position + Vector3.forward * splCoord.Distance * pattern.GridSizeDepth;
+			Vector3 position = pattern.transform.position + Vector3.forward * splCoord.Distance * pattern.GridSizeDepth;
 			Quaternion orientation = Quaternion.identity;
 			Vector3 tangeant = Vector3.forward;
 
