@@ -44,7 +44,7 @@ namespace IXSARIA
 		{
 			base.Deactivate();	
 		
-			GameObject.Destroy(missileInstance);
+			if (missileInstance != null) GameObject.Destroy(missileInstance.gameObject);
 		}
 	}
 }
