@@ -82,6 +82,9 @@ namespace IXSARIA
 		{
 			base.Deactivate();
 
+			missileRate.OnReady -= LaunchMissile;
+			FxRateRate.OnReady -= RateFx;
+
             Runner.Instance.IsInvincible = false;
             
             // Stops if any link from runner down to animator is missing.
