@@ -37,6 +37,7 @@ namespace IXSARIA
 
 			// Missiles are optional. Without a prefab the cooldown still fills, but nothing
 			// listens to it.
+			missileRate.OnReady -= LaunchMissile;
 			if(MissileRef.Object != null)
 				missileRate.OnReady += LaunchMissile;
 
@@ -54,6 +55,7 @@ namespace IXSARIA
 		public override void Deactivate()
 		{
 			base.Deactivate();
+			missileRate.OnReady -= LaunchMissile;
 
 			GameManager.Instance.CameraFollow.CamMode = CameraFollow.CamModeEnum.Running;
 
