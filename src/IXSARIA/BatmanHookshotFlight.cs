@@ -112,7 +112,7 @@ namespace IXSARIA
         {
             if (flyingCollector != null)
             {
-                Destroy(flyingCollector);
+                Destroy(flyingCollector.gameObject);
                 flyingCollector = null;
             }
         }
