@@ -87,8 +87,9 @@ namespace IXSARIA
 		public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 		{
 			// Dividing by timeScale makes the fill follow unscaled time: at timeScale 0.5 it
-			// doubles, and at 0 it is infinite.
-			SpawnButtonRate.Fill(Time.deltaTime * (1 / Time.timeScale));
+			// doubles, and at 0 it does not fill.
+			if (Time.timeScale > 0f)
+				SpawnButtonRate.Fill(Time.deltaTime * (1 / Time.timeScale));
 		}
 
 		//OnStateExit is called when a transition ends and the state machine finishes evaluating this state
