@@ -516,6 +516,7 @@ namespace IXSARIA
 			if(newspaperVillain != EVillain.NONE)
 			{
 				NewspaperData newspaper = Manager<VillainManager>.Instance.GetVillainDataFromType(newspaperVillain).NewspaperData[NewspaperData.NewspaperItems.Escaped];
+				newspaperVillain = EVillain.NONE;
 				NewspaperViewInfo viewInfo = new NewspaperViewInfo(newspaper, AudioTag.MUSIC_NEW_CHAPTER);
 				UIManager.OnClosedView += OnNewspaperClosed;
 				UIManager.ShowView<NewspaperScreen>(ViewLayers.Prompt, viewInfo);

@@ -370,8 +370,10 @@ namespace Game.Tests
 					"key Mouse0", "wait 1", "tap playButton", "wait 3", "tap hitbox", "wait 2", "tap hitbox", "wait 1", "tap hitbox", "wait 2",
 					"tap startButton", "wait 10", "key E", "wait 5", "tap skipButton", "wait 3", "tap skipButton", "wait 5", "tap claimButton", "wait 1",
 					"tap claimButton", "wait 1", "tap skipButton", "wait 3", "tap playButton", "wait 5", "tap playButton", "wait 3", "tap startButton",
-					"wait 10", "key E", "wait 5", "tap skipButton", "wait 3", "tap skipButton", "wait 8", "tap playButton", "wait 5", "tap backButton", "wait 5", "screen", "quit");
-				InOrder(screen, "[NewspaperScreen]", "title: Harley Quinn is on the loose!", "[ChapterSelectionScreen]");
+					"wait 10", "key E", "wait 5", "tap skipButton", "wait 3", "tap skipButton", "wait 8", "tap playButton", "wait 5", "tap backButton", "wait 5", "screen",
+					"tap closeButton", "wait 1", "tap closeButton", "wait 2", "tap backButton", "wait 2", "tap storyButton", "wait 2", "screen", "quit");
+				InOrder(screen, "[NewspaperScreen]", "title: Harley Quinn is on the loose!", "[ChapterSelectionScreen]", "[ChapterSelectionScreen]");
+				Assert.Single(System.Text.RegularExpressions.Regex.Matches(screen, "Harley Quinn is on the loose!"));  // once, not again when the story reopens
 				Assert.Equal(3, OpenChapters(screen));
 				Assert.Equal(0, Profile(run).GetProperty("MissionPoints").GetInt32());
 			}
