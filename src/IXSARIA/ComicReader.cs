@@ -77,6 +77,7 @@ namespace IXSARIA
         public void CloseWebView()
         {
             webViewObject.SetVisibility(false);
+            Destroy(webViewObject.gameObject);
             Destroy(gameObject);
         }
     }

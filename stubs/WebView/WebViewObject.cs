@@ -27,7 +27,7 @@ public class WebViewObject : MonoBehaviour
 	{
 	}
 
-	// The page is fetched in the background; the callback comes in a later Update, on the game's thread.
+	// The page is fetched in the background; the callback comes in the next Update, on the game's thread, once the fetch is done.
 	public void LoadURL(string url)
 	{
 		loadingUrl = url;
@@ -51,11 +51,12 @@ public class WebViewObject : MonoBehaviour
 
 	void Update()
 	{
-		if (loading == null || !loading.IsCompleted)
+		if (loading == null)
 			return;
 		Task<string> done = loading;
 		string url = loadingUrl;
 		loading = null;
+		((IAsyncResult)done).AsyncWaitHandle.WaitOne();
 		if (done.IsCompletedSuccessfully)
 		{
 			if (onLoaded != null)
