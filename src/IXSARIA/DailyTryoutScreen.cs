@@ -63,8 +63,9 @@ namespace IXSARIA
             // The event panel is filled only while the event is active. Otherwise Start hides it.
             if (Framework.Manager<DataManager>.Instance.superHeroEvent.isEventActive)
             {
-                dailyTryout.tryout = Framework.Manager<UserManager>.Instance.FreeSuperHeroTryoutUnlockable;
-                superHeroTryoutPanel.SetData(dailyTryout);
+                var superHeroTryout = new TryoutViewInfo();
+                superHeroTryout.tryout = Framework.Manager<UserManager>.Instance.FreeSuperHeroTryoutUnlockable;
+                superHeroTryoutPanel.SetData(superHeroTryout);
             }
         }
 
