@@ -60,6 +60,7 @@ namespace IXSARIA
 		/// </summary>
 		public void ClearList() {
 			dotList = new List<DotProgress>();
+			index = -1;
 		}
 	}
 }
