@@ -83,6 +83,7 @@ namespace IXSARIA
         public override void Deactivate()
         {
             base.Deactivate();
+            missileRate.OnReady -= LaunchMissile;
             // The camera and the collector are restored before the null checks, so this happens
             // even when no runner is left.
             GameManager.Instance.Cam.TotalOverrideCamera = GameManager.Instance.CameraFollow;
@@ -133,7 +134,7 @@ namespace IXSARIA
 			// The field is cleared, so a second call does nothing.
 			if (flyingCollector != null)
 			{
-				Destroy(flyingCollector);
+				Destroy(flyingCollector.gameObject);
 				flyingCollector = null;
 			}
 		}
