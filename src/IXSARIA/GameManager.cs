@@ -71,7 +71,7 @@ namespace IXSARIA
         /// <summary>
         /// Number of listener on AndroidBackButtonPressed event.
         /// </summary>
-        public int AndroidBackButtonListeners { get { return AndroidBackButtonPressed.GetInvocationList().Length; } }
+        public int AndroidBackButtonListeners { get { return AndroidBackButtonPressed == null ? 0 : AndroidBackButtonPressed.GetInvocationList().Length; } }
 
         public int? currentHeroIndex {
             get {
@@ -589,6 +589,7 @@ namespace IXSARIA
 
             IngameHudScreen.OnNoRevive -= MissionFailed;
             IngameHudScreen.OnCompleteClosed -= EndMissionComplete;
+            Runner.OnJump -= PlayJumpFx;
             Spawner.DestroyAllSpawned();
             // This clears preloaded boss content only when the current mission is a boss mission.
             LoadBossFight(false);
