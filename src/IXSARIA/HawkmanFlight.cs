@@ -31,6 +31,7 @@ namespace IXSARIA
         public override void Deactivate()
         {
             base.Deactivate();
+            missileRate.OnReady -= LaunchMissile;
             
             // The follow camera is restored before the null checks, so it comes back even when no
             // runner is left.
