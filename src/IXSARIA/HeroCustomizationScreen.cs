@@ -488,8 +488,8 @@ namespace IXSARIA
 
 					if (customTutoCheck)
 					{
-						// This is an index into Costumes, the index of the equipped costume.
-						itemToSetAsCurrent = i;
+						// This is an index into carouselData, the position of the equipped costume.
+						itemToSetAsCurrent = carouselData.Count - 1;
 					}
 				}
 			}
@@ -630,11 +630,12 @@ namespace IXSARIA
 
 			if (currentCostumeSelected == null)
 				currentCostumeSelected = currentHeroItem.Hero.CurrentCostume;
+			GridBasedRunner.Costume browsedCostume = carousel.GetComponent<CostumeItem>(costumeIndex).GetCostumeData();
 			// Skips reloading the model when the carousel settles on the costume already shown.
-			if (currentCostumeSelected.IsEqualTo(currentHeroItem.Hero.Costumes[costumeIndex]))
+			if (currentCostumeSelected.IsEqualTo(browsedCostume))
 				return;
 
-			currentCostumeSelected = currentHeroItem.Hero.Costumes[costumeIndex];
+			currentCostumeSelected = browsedCostume;
 			heroPowerDesc.text = currentCostumeSelected.GetPower().SkillName;
 			heroPowerImage.texture = currentCostumeSelected.GetPower().Icon;
 			LoadHeroModel(currentCostumeSelected);
