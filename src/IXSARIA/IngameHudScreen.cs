@@ -721,7 +721,7 @@ namespace IXSARIA
             {
                 endlessMeter.SetActive(false);
 
-                reachMeter.SetActive(GameManager.Instance.CurrentMission.Mission_Type == Mission.MissionType.Reach);
+                reachMeter.SetActive(GameManager.Instance.CurrentMission.Mission_Type == Mission.MissionType.ReSpark);
 
                 // ReSpark and Boss missions have no collect meter; endless missions use the
                 // endless meter alone.
