@@ -125,7 +125,10 @@ namespace IXSARIA
 			leaderboard[type].leaderboard.Sort (SortEntry);
 			// After the descending sort, the last entry holds the lowest remaining score, which
 			// becomes the upper bound passed to the filler rivals.
-			scoreRequiredNext = leaderboard[type].leaderboard[leaderboard[type].leaderboard.Count - 1].score.value;
+			if (leaderboard[type].leaderboard.Count > 0)
+			{
+				scoreRequiredNext = leaderboard[type].leaderboard[leaderboard[type].leaderboard.Count - 1].score.value;
+			}
 			// Pad to userPerTier, re-sort, then trim, so the board ends with exactly userPerTier
 			// entries and keeps the highest.
 			for (int i = leaderboard[type].leaderboard.Count; i < userPerTier; i++)
