@@ -65,6 +65,7 @@ namespace IXSARIA
             // outlives the power even when the restore below is skipped.
             DeleteLeagueFury();
             AudioManager.Stop(AudioTag.SFX_FURY_LOOP);
+            missileRate.OnReady -= LaunchMissile;
             if (Runner.Instance == null)
                 return;
 
