@@ -26,6 +26,7 @@ namespace IXSARIA
 		{
 			base.Deactivate();
 
+			missileRate.OnReady -= LaunchMissile;
 			Runner.Instance.IsFreeModeOn = false;
 			Runner.Instance.IsInvincible = false;
 			Runner.Instance.MainCameraOverrider.SetCameraOverride();
