@@ -41,8 +41,14 @@ namespace IXSARIA
 			// viewInfo must be a NewsDetailsViewInfo; any other type leaves this null and the next
 			// line throws.
 			NewsDetailsViewInfo newsDetailsViewInfo = viewInfo as NewsDetailsViewInfo;
-			// Every occurrence of linkText becomes a TMP link whose ID is linkUrl. linkText must
-			// be non-empty, because string.Replace throws on an empty search value.
+			// Every occurrence of linkText becomes a TMP link whose ID is linkUrl. Without linkText
+			// the title and body are shown as they are.
+			if(string.IsNullOrEmpty(newsDetailsViewInfo.item.linkText))
+			{
+				title.text = newsDetailsViewInfo.item.title;
+				body.text = newsDetailsViewInfo.item.body;
+				return;
+			}
 			title.text = newsDetailsViewInfo.item.title.Replace(newsDetailsViewInfo.item.linkText, "<link=\""+newsDetailsViewInfo.item.linkUrl+"\">"+newsDetailsViewInfo.item.linkText+"</link>");
 			body.text = newsDetailsViewInfo.item.body.Replace(newsDetailsViewInfo.item.linkText, "<link=\""+newsDetailsViewInfo.item.linkUrl+"\">"+newsDetailsViewInfo.item.linkText+"</link>");
 		}
