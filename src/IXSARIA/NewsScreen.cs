@@ -154,6 +154,8 @@ namespace IXSARIA
         public override void OnDestroy()
         {
             GameManager.Instance.AndroidBackButtonPressed -= OnAndroidBackButtonPressed;
+            IXSARIA.MainBackground.onLoaded -= OnLoaded;
+            IXSARIA.MainBackground.onTimeOut -= OnTimeout;
             instance = null;
             base.OnDestroy();
         }
