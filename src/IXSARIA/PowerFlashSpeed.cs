@@ -101,6 +101,7 @@ namespace IXSARIA
             Runner.Instance.Speed.Value = Runner.Instance.oriTargetSpeed;
             Runner.Instance.MainCameraOverrider.SetCameraOverride();
             Runner.Instance.IsInvincible = false;
+            Runner.Instance.OnCouldGetHit -= FxObstacle;
 
             if (this.FxSpeedLinesInstance != null)
             {
