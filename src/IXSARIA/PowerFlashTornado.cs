@@ -78,6 +78,7 @@ namespace IXSARIA
             // Use.
             Runner.Instance.MainCameraOverrider.SetCameraOverride();
             Runner.Instance.IsInvincible = false;
+            Runner.Instance.OnCouldGetHit -= FxObstacle;
             if(FxSpeedLinesInstance != null)
                 GameObject.Destroy(FxSpeedLinesInstance);
             if(FxGoInstance != null)
