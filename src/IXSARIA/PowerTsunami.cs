@@ -28,7 +28,7 @@ namespace IXSARIA
 			
 			if (tsunamiMissile != null)
 			{
-				GameObject.Destroy(tsunamiMissile);
+				GameObject.Destroy(tsunamiMissile.gameObject);
 				tsunamiMissile = null;
 			}
 			
