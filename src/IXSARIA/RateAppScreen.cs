@@ -38,6 +38,7 @@ namespace IXSARIA
 		public static void Pop()
 		{
 			// Closing any existing prompt first keeps at most one on screen.
+			instance = null;
 			UIManager.CloseAllViewOfType<RateAppScreen>();
 			UIManager.ShowView<RateAppScreen>(ViewLayers.Modal);
 		}
@@ -45,9 +46,9 @@ namespace IXSARIA
 		public override void OnDestroy()
 		{
 			GameManager.Instance.AndroidBackButtonPressed -= Close;
-			// Handlers still attached when the prompt is destroyed are dropped, so they cannot
+			// Handlers still attached when the current prompt is destroyed are dropped, so they cannot
 			// fire for a later prompt.
-			if(onSelection != null) onSelection.Clear();
+			if(instance == this && onSelection != null) onSelection.Clear();
 			base.OnDestroy();
 		}
 
