@@ -123,6 +123,7 @@ namespace IXSARIA
 		public override void OnDestroy()
 		{
 			LocalizationManager.OnLocalizationLoaded -= LanguageChanged;
+			GameManager.Instance.AndroidBackButtonPressed -= OnAndroidBackButtonPressed;
 			
 			base.OnDestroy();
 		}

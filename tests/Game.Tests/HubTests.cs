@@ -176,6 +176,8 @@ namespace Game.Tests
 				var screens = Screens(run, Commands(FirstPopUps, "key Escape", "wait 1", "screen", "tap cancelButton",
 					"tap btnMissions", "wait 1", "screen", "tap btnBios", "wait 3", "screen",
 					"tap btnMissions", "wait 3", "tap closeButton", "wait 1", "tap storyButton", "screen", "tap backButton", "screen",
+					"tap settingsButton", "wait 2", "tap backButton", "wait 2", "tap shopButton", "wait 2", "key Escape", "wait 2", "screen",
+					"tap closeButton", "wait 1", "tap closeButton", "wait 1",
 					"tap settingsButton", "wait 2", "screen", "key Escape", "wait 1", "tap closeButton", "wait 1", "key Escape", "wait 1", "tap confirmButton", "screen"));
 				Assert.Equal("GenericAlertScreen", Views(screens[0])[0]);
 				Assert.Contains("displayedTitle: Leaving the game", screens[0]);
@@ -185,8 +187,9 @@ namespace Game.Tests
 				Assert.Contains("title: Story Mode", screens[3]);
 				Assert.Contains("title: Main Menu", screens[4]);
 				Assert.DoesNotContain("> backButton", screens[4]);
-				Assert.Equal("SettingScreen", Views(screens[5])[1]);
-				Assert.Equal(6, screens.Length);  // confirming the quit ended the game
+				Assert.DoesNotContain("StoreScreen", Views(screens[5]));  // settings left by its button: the key still closes the store
+				Assert.Equal("SettingScreen", Views(screens[6])[1]);
+				Assert.Equal(7, screens.Length);  // confirming the quit ended the game
 				Assert.EndsWith("Application.Quit\nSwrve user properties {level=1}\n", run.Log);  // the game told it quits
 			}
 		}
