@@ -111,7 +111,8 @@ namespace IXSARIA
 
         protected virtual void Start()
         {
-            DestroyIfToCloseFromStart();
+            if (DestroyIfToCloseFromStart())
+                return;
             if (Target == null)
             {
                 Destroy(gameObject);
