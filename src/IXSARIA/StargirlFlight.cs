@@ -132,7 +132,7 @@ namespace IXSARIA
             // The field is cleared, so a second call does nothing.
             if (flyingCollector != null)
             {
-                Destroy(flyingCollector);
+                Destroy(flyingCollector.gameObject);
                 flyingCollector = null;
             }
         }
