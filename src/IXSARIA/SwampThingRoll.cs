@@ -29,6 +29,7 @@ namespace IXSARIA
             }
             
             // LaunchMissile runs on every ready event of missileRate from now on.
+            missileRate.OnReady -= LaunchMissile;
             missileRate.OnReady += LaunchMissile;
         }
 
