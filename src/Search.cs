@@ -194,7 +194,10 @@ public class Search : MonoBehaviour
 				JSONNode youtubeNewReturn = JSON.Parse (ncal.text);
 		
 				// Only one id is requested, so only the first item is read.
-				JSONNode data = JSON.Parse (youtubeNewReturn ["items"] [0].ToString ());
+				// A failed request or one with no items adds no video but still counts as done.
+				JSONNode items = youtubeNewReturn != null ? youtubeNewReturn ["items"] : null;
+				if (items != null && items.Count > 0) {
+				JSONNode data = JSON.Parse (items [0].ToString ());
 		
 				string title = videoTitle;
 				string desc = videoDescription;
@@ -216,6 +219,7 @@ public class Search : MonoBehaviour
 
 		
 				videos.Add (new vData (title, duration, thumb, id, desc, views, likes, dislikes, favorites, comments));
+				}
 		
 				currentLoadCounter++;
 		
