@@ -18,6 +18,7 @@ public class VideoGroupSearch : MonoBehaviour
 		public Texture2D[] thumbs;
 		string YourAPIKey = "YOUR_API_KEY";
 		int videoToLoad = 0;
+		int loadGeneration = 0;
 
 		void Start ()
 		{
@@ -26,6 +27,7 @@ public class VideoGroupSearch : MonoBehaviour
 
 		public void LoadVideoGroup(List<string>videoIdList)
 		{
+			loadGeneration++;
 			videoList = new List <vData> ();
 			
 			thumbs = new Texture2D[videoIdList.Count];
@@ -41,7 +43,8 @@ public class VideoGroupSearch : MonoBehaviour
 
 		IEnumerator LoadVideos(List<string>videoIdList)
 		{
-			for(int i=0; i<videoIdList.Count; i++)
+			int generation = loadGeneration;
+			for(int i=0; i<videoIdList.Count && generation == loadGeneration; i++)
 				{
 					// The requests run one at a time: each waits for the previous one plus one
 					// extra frame.
@@ -52,8 +55,11 @@ public class VideoGroupSearch : MonoBehaviour
 	
 		IEnumerator GetVideoInfo (string videoId)
 		{
+			int generation = loadGeneration;
 			WWW ncal = new WWW ("https://www.googleapis.com/youtube/v3/videos?key=" + YourAPIKey + "&part=contentDetails,statistics,snippet&id=" + videoId + "");
 			yield return ncal;
+			if (generation != loadGeneration)
+				yield break;
 			JSONNode youtubeNewReturn = null;
 			
 			if (ncal != null && ncal.text != null)
