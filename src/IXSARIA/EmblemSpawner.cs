@@ -26,7 +26,8 @@ namespace IXSARIA
         /// </summary>
         protected override void Start()
         {
-            DestroyIfToCloseFromStart();
+            if (DestroyIfToCloseFromStart())
+                return;
             if(!SpawnHeroEmblem())
 				SpawnSuperHeroEmblem();
             Destroy(this.gameObject);

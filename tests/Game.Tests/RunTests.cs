@@ -471,6 +471,9 @@ namespace Game.Tests
 			"tap skipButton|wait 5|tap skipButton|wait 2|tap playButton|wait 3|tap playButton|wait 3|tap startButton|wait 5|key Mouse0|wait 6|" +
 			"tap tapToContinueWrapper";
 
+		// The random numbers under which that path leads there and every target tapped wins the second fight.
+		static readonly Dictionary<string, string> BossSeed = new Dictionary<string, string> { ["GAME_SEED"] = "19" };
+
 		[Fact]
 		public void TheBossFightLostOnMissedTargetsLetsTheBossFleeAndWonOnHitOnesCapturesItThenTheResult()
 		{
@@ -478,7 +481,7 @@ namespace Game.Tests
 			{
 				// Each target tapped as it shows: a good one adds to the round's points, a bad one takes them away.
 				var taps = Enumerable.Repeat(new[] { "wait 0.5", "tap Target(Clone)" }, 52).SelectMany(t => t);
-				var screen = run.Play(Seeded, ToBossMission.Split('|').Concat(new[] {
+				var screen = run.Play(BossSeed, ToBossMission.Split('|').Concat(new[] {
 					"wait 36", "screen", "wait 20", "screen", "tap closeButton", "wait 3", "tap bgButton", "wait 3", "tap skipButton", "wait 3", "screen",
 					"tap retryButton", "wait 3", "tap startButton", "wait 5", "key Mouse0", "wait 6", "tap tapToContinueWrapper", "wait 36" })
 					.Concat(taps).Concat(new[] { "wait 3", "screen", "tap skipButton", "wait 3", "screen", "tap closeButton", "wait 3", "screen" }).ToArray());
