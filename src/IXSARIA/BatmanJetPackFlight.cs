@@ -110,7 +110,7 @@ namespace IXSARIA
         {
             if (flyingCollector != null)
             {
-                Destroy(flyingCollector);
+                Destroy(flyingCollector.gameObject);
                 flyingCollector = null;
             }
         }
