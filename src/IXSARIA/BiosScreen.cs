@@ -111,6 +111,7 @@ namespace IXSARIA
         public override void OnDestroy()
         {
             GameManager.Instance.AndroidBackButtonPressed -= OnAndroidBackButtonPressed;
+            MainBackground.onLoaded -= OnLoaded;
             instance = null;
 			
 			base.OnDestroy ();

@@ -582,6 +582,7 @@ namespace IXSARIA
 			instance = null;
 			UIManager.OnShowedView -= OnShowedView;
 			GameManager.Instance.AndroidBackButtonPressed -= OnAndroidBackButtonPressed;
+			MainBackground.onLoaded -= OnLoaded;
 			base.OnDestroy();
 		}
 

@@ -180,6 +180,8 @@ namespace IXSARIA
         public override void OnDestroy()
         {
             GameManager.Instance.AndroidBackButtonPressed -= OnAndroidBackButtonPressed;
+            MainBackground.onLoaded -= OnLoaded;
+            MainBackground.onTimeOut -= OnTimeout;
 
             base.OnDestroy();
         }
