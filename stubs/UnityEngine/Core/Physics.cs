@@ -55,13 +55,13 @@ namespace UnityEngine
 		// Every collider that the sphere touches.
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = ~0)
 		{
+			var sphere = new Contacts.Shape { Sphere = true, Center = position, Radius = radius };
 			var found = new List<Collider>();
 			foreach (var c in Registry.Colliders())
 			{
 				if (!c.Live || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
-				if (c.GetSphere(out var center, out var sr) ? (center - position).sqrMagnitude <= (sr + radius) * (sr + radius)
-					: c.GetBox(out var min, out var max) && (Vector3.Min(Vector3.Max(position, min), max) - position).sqrMagnitude <= radius * radius)
-					found.Add(c);
+				var shape = Contacts.ShapeOf(c);
+				if (shape != null && Contacts.Overlap(sphere, shape)) found.Add(c);
 			}
 			return found.ToArray();
 		}
@@ -154,7 +154,7 @@ namespace UnityEngine
 	{
 		static readonly List<(Collider a, Collider b)> s_Current = new List<(Collider, Collider)>();
 
-		sealed class Shape
+		internal sealed class Shape
 		{
 			public Collider C;
 			public Vector3 Min, Max, Center;
@@ -168,10 +168,8 @@ namespace UnityEngine
 			foreach (var c in Registry.Colliders())
 			{
 				if (!c.Live || c is MeshCollider) continue;
-				var s = new Shape { C = c };
-				s.Sphere = c.GetSphere(out s.Center, out s.Radius);
-				if (!c.GetBox(out s.Min, out s.Max)) continue;
-				shapes.Add(s);
+				var s = ShapeOf(c);
+				if (s != null) shapes.Add(s);
 			}
 			shapes.Sort((x, y) => x.Min.z.CompareTo(y.Min.z));
 
@@ -205,7 +203,15 @@ namespace UnityEngine
 			}
 		}
 
-		static bool Overlap(Shape x, Shape y)
+		// The collider's world volume, or null when it has no box.
+		internal static Shape ShapeOf(Collider c)
+		{
+			var s = new Shape { C = c };
+			s.Sphere = c.GetSphere(out s.Center, out s.Radius);
+			return c.GetBox(out s.Min, out s.Max) ? s : null;
+		}
+
+		internal static bool Overlap(Shape x, Shape y)
 		{
 			if (x.Sphere && y.Sphere)
 			{
