@@ -440,6 +440,7 @@ public class GamePlayChalenge : Chalenge
         RunnerGameManager.Instance.OnRunnerGpiDestroyed -= GpiDestroyed;
         RunnerGameManager.Instance.OnRunnerGpiUsed -= GpiUsed;
         IngameHudScreen.OnRevive -= Revive;
+        IngameHudScreen.OnRevive -= ReviveBoosterUsed;
         IngameHudScreen.OnLeagueFuryUsed -= LeagueFuryUsed;
         IngameHudScreen.OnLoboEnded -= LoboFightEnded;
         GameManager.Instance.OnMissionEnded -= MissionEnded;
@@ -465,6 +466,7 @@ public class GamePlayChalenge : Chalenge
         RunnerGameManager.Instance.OnRunnerGpiDestroyed += GpiDestroyed;
         RunnerGameManager.Instance.OnRunnerGpiUsed += GpiUsed;
         IngameHudScreen.OnRevive += Revive;
+        IngameHudScreen.OnRevive += ReviveBoosterUsed;
         IngameHudScreen.OnLeagueFuryUsed += LeagueFuryUsed;
         IngameHudScreen.OnLoboEnded += LoboFightEnded;
         GameManager.Instance.OnMissionEnded += MissionEnded;
