@@ -31,8 +31,9 @@ namespace IXSARIA
 		{
 			base.Deactivate();
 
-			// The missiles are destroyed before the runner checks, so they are removed even when
-			// the runner or hero is already gone.
+			// The loop sound is stopped and the missiles are destroyed before the runner checks, so
+			// they end even when the runner or hero is already gone.
+			AudioManager.Stop(audioToPlayOnLoop,false);
 			if(cardTrickMissile != null)
 			{
 				Destroy(cardTrickMissile.gameObject);
@@ -57,8 +58,8 @@ namespace IXSARIA
 			// Undoes ShowShadow(false) from Use.
 			GridBasedRunner.Runner.Instance.ShowShadow(true);
 			GridBasedRunner.Runner.Instance.MainCameraOverrider.SetCameraOverride();
-			// The landing animation, the end missile and the switch from loop sound to stop sound
-			// all happen only when an end missile prefab is set.
+			// The landing animation, the end missile and the stop sound all happen only when an end
+			// missile prefab is set.
 			if(MissileEndRef.Object != null)
 			{
 				GridBasedRunner.Runner.Instance.CurrentHero.CurrentCostume.animator.Play("Jump_Landing");
@@ -69,7 +70,6 @@ namespace IXSARIA
 				MissileEndInstance.Height += GridBasedRunner.RunnerGameManager.Runner.HeightOffset;
 				MissileEndInstance.PositionInCell = GridBasedRunner.RunnerGameManager.Runner.PositionInCell;
 				MissileEndInstance.FreeModePos = GridBasedRunner.Runner.Instance.FreeFromLanesPosition;
-				AudioManager.Stop(audioToPlayOnLoop,false);
 				AudioManager.Play(audioToPlayOnStop,false);
 			}
 		}
