@@ -30,8 +30,8 @@ namespace IXSARIA
         private System.DateTime lastDateClaimed;
         private int numDayClaimed;
         /// <summary>
-        /// In Group B this is the end of the day that contains now, or default(DateTime) when no
-        /// day contains now.
+        /// In Group B this is the end of the day that contains now, the first day's start before
+        /// the calendar starts, or default(DateTime) after its last day.
         /// </summary>
         private System.DateTime nextReset;
         private int unvalidDayGift;
@@ -403,14 +403,15 @@ namespace IXSARIA
             System.DateTime actuelDate = System.DateTime.Now;
             dateOut = new System.DateTime();
 
-            // isWaitToNextUpdate is set only when a day contains now. Otherwise dateOut stays
-            // default(DateTime) and the flag is unchanged.
+            // isWaitToNextUpdate is set when a day contains now, or when the calendar has not
+            // started yet, as after a restart: then dateOut is the first day's start. After the
+            // last day dateOut stays default(DateTime) and the flag is unchanged.
             for (int i = 0; i < listDayVisited.Count; i++)
             {
-                if (actuelDate >= listDayVisited[i].startDate && actuelDate <= listDayVisited[i].endDate)
+                if (actuelDate <= listDayVisited[i].endDate)
                 {
                     isWaitToNextUpdate = true;
-                    dateOut = listDayVisited[i].endDate;
+                    dateOut = actuelDate < listDayVisited[i].startDate ? listDayVisited[i].startDate : listDayVisited[i].endDate;
                     return true;
                 }
             }
@@ -495,9 +496,9 @@ namespace IXSARIA
             if (Swrve.Instance.UserSwrveGroup == (int)EGroupAb.Group_B)
             {
 
-                // Waits for the end of the current day. If that was the last day and no reward is
-                // left Available, the cycle restarts. Otherwise the days are re-evaluated, which
-                // also finds the next reset.
+                // Waits for the end of the current day, or the start of the first. If that was the
+                // end of the last day and no reward is left Available, the cycle restarts.
+                // Otherwise the days are re-evaluated, which also finds the next reset.
                 if (isWaitToNextUpdate && System.DateTime.Now > nextReset)
                 {
 
@@ -1002,7 +1003,7 @@ namespace IXSARIA
         {
             if (Swrve.Instance.UserSwrveGroup == (int)EGroupAb.Group_B)
             {
-                // Group B: the end of the day that contains now.
+                // Group B: the end of the day that contains now, or the start of the first day.
                 FindNextResetDate(out nextReset);
             }
             else

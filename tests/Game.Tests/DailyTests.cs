@@ -58,6 +58,10 @@ namespace Game.Tests
 				string screen = run.Play(Group(2), "wait 3", "key L", "wait 1", "tap dailyGiftButton", "wait 1", "screen");
 				Assert.Contains("[DailyGiftScreen]\n  title: 1\n  collected: Collected\n  title: 2\n  > claimButton\n  title: 3\n", screen);
 				Assert.Contains("  title: 6\n  lost: Missed\n", screen);
+
+				// A restarted calendar begins at the next reset hour: the screen counts down to its first day.
+				string restarted = run.Play(Group(2), "wait 3", "tap closeButton", "key R", "tap dailyGiftButton", "wait 1", "screen");
+				Assert.Contains("  unlockText: Unlock\n  nextPrize: Next gift in\n  timer: ", restarted.Substring(restarted.LastIndexOf("[DailyGiftScreen]")));
 			}
 		}
 
