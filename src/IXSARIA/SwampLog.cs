@@ -85,8 +85,8 @@ namespace IXSARIA
 				MissileEndInstance.Height += GridBasedRunner.RunnerGameManager.Runner.HeightOffset;
 				MissileEndInstance.PositionInCell = GridBasedRunner.RunnerGameManager.Runner.PositionInCell;
 				MissileEndInstance.FreeModePos = GridBasedRunner.Runner.Instance.FreeFromLanesPosition;
-				AudioManager.Stop(logsound, false);
 			}
+			AudioManager.Stop(logsound, false);
 		}
 	}
 }
